@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SettingsMenuHandler : MonoBehaviour {
+	
+	public GameObject parentPanel;
+
+	private InputField catsName;
+	
+	void OnEnable() {
+	}
+	
+	/// <summary>
+	/// The name field is found only after the panel is active, since GameObject.Find skips inactive
+	/// objects.
+	/// </summary>
+	public void showSettings() {
+		parentPanel.SetActive(false);
+		this.gameObject.SetActive(true);
+		catsName = GameObject.Find("CatsName").GetComponent<InputField>();
+		catsName.text = PlayerPrefs.GetString("catsname");
+	}
+	
+	public void returnToParent() {
+		parentPanel.SetActive(true);
+		this.gameObject.SetActive(false);
+		
+		// The name is saved before the costume is reselected.
+		PlayerPrefs.SetString("catsname", catsName.text);
+
+		//reselect costume
+		CostumeSelector player = GameObject.Find("Player").GetComponent<CostumeSelector>();
+		if (player != null) {
+			player.reselectCostume();
+		}
+	}
+	
+	void Update () {
+		if (Input.GetKeyDown(KeyCode.Escape)) {
+			returnToParent();
+		}
+	}
+}
