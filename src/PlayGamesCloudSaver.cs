@@ -1,5 +1,4 @@
 using GooglePlayGames.BasicApi.SavedGame;
-using GooglePlayGames.OurUtils;
 using System;
 using GooglePlayGames;
 using UnityEngine;

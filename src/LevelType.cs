@@ -1,0 +1,8 @@
+public enum LevelType {
+	City,
+	Halloween,
+	Winter,
+	Train,
+	Asteroids,
+	None
+}

@@ -1,0 +1,6 @@
+public enum PrizeType {
+	Energy,
+	Coins,
+	Character,
+	Puzzle
+}

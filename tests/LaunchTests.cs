@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LaunchTests : EngineTest
+{
+    static void SplashScene()
+    {
+        GameObject splash = Stage.Object("splash", typeof(FadeScreenScript), typeof(SplashHandler));
+        for (int i = 0; i < 5; i++)
+            splash.AddComponent<AudioSource>();
+        Stage.Object("TalteVanLogo", typeof(SpriteRenderer));
+        Stage.Md5();
+    }
+
+    /// <summary>Starts the game on the saved data in dir and tells which scenes it went through.</summary>
+    static string Launch(string dir, bool notified = false)
+    {
+        Host.Reset(dir);
+        var visited = new List<string>();
+        foreach (string scene in new[] { "LoadingScene", "CityScene", "MainMenuScene", "GiftScene" })
+        {
+            string name = scene;
+            Host.Scene(name, () => visited.Add(name));
+        }
+        if (notified)
+            PlayerPrefs.SetString("giftnotificationactivated", "NOTIFIED");
+        Host.Scene("SplashScene", SplashScene);
+        SceneManager.LoadScene("SplashScene");
+        Host.Frames(5);
+        Assert.Null(GameObject.Find("splash"));
+        return string.Join(",", visited);
+    }
+
+    [Fact]
+    public void FirstLaunchGoesToTheCityLaterOnesToTheMenuOrAReadyGift()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "launch-" + System.Guid.NewGuid().ToString("N"));
+        Assert.Equal("CityScene", Launch(dir));
+        Assert.Equal("MainMenuScene", Launch(dir));
+        Assert.Equal("GiftScene", Launch(dir, notified: true));
+        Assert.Equal("GiftScene", SceneManager.GetActiveScene().name);
+    }
+}
