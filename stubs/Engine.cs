@@ -111,6 +111,14 @@ namespace UnityEngine
             return default(T);
         }
 
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components)
+                if (type.IsInstanceOfType(c) && !c.destroyed)
+                    return c;
+            return null;
+        }
+
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -377,6 +385,8 @@ namespace UnityEngine
         internal static List<MonoBehaviour> pendingWake = new List<MonoBehaviour>();
         internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        /// <summary>Makes the prefab for a Resources path that has none registered yet (null: none).</summary>
+        public static Func<string, GameObject> PrefabMaker;
         internal static List<string> pendingLoads = new List<string>();
         internal static List<AsyncOperation> pendingOps = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
@@ -398,7 +408,7 @@ namespace UnityEngine
             foreach (var mb in behaviours)
                 mb.destroyed = true;
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); invokes.Clear(); coroutines.Clear();
-            pendingWake.Clear(); scenes.Clear(); prefabs.Clear(); pendingLoads.Clear(); pendingOps.Clear();
+            pendingWake.Clear(); scenes.Clear(); prefabs.Clear(); PrefabMaker = null; pendingLoads.Clear(); pendingOps.Clear();
             Log.Clear(); Errors.Clear();
             building = 0; frame = 0; FrameTime = 0.02f;
             Time.Reset();
@@ -436,6 +446,19 @@ namespace UnityEngine
             go.transform.parent = null;
             go.isAsset = true;
             prefabs[path] = go;
+        }
+
+        internal static GameObject MakePrefab(string path)
+        {
+            if (PrefabMaker == null)
+                return null;
+            building++;
+            GameObject made;
+            try { made = PrefabMaker(path); }
+            finally { building--; }
+            if (made != null)
+                Prefab(path, made);
+            return made;
         }
 
         public static void Touch(TouchPhase phase, Vector2 position) { Input.touchList.Add(new Touch { phase = phase, position = position }); }

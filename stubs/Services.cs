@@ -125,6 +125,9 @@ namespace UnityEngine
         {
             if (Host.prefabs.TryGetValue(path, out GameObject prefab))
                 return prefab;
+            GameObject made = Host.MakePrefab(path);
+            if (made != null)
+                return made;
             if (systemTypeInstance == typeof(GameObject))
             {
                 var blank = new GameObject(path.Substring(path.LastIndexOf('/') + 1));

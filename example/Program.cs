@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start: plays the engine's part for one launch of the game on the saved data in the folder
+/// given as the argument. It builds the splash scene, runs frames until the splash has routed, then
+/// plays the scene it chose and prints what happened.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length != 1)
+        {
+            Console.WriteLine("usage: dotnet run --project example -- <folder for saved data>");
+            return 2;
+        }
+        Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+        Host.Reset(Path.GetFullPath(args[0]));
+        Host.Quiet = true;
+        Scenes.Register();
+        SceneManager.LoadScene("SplashScene");
+        while (SceneManager.GetActiveScene().name == "SplashScene")
+            Host.Frames(1);
+        Host.Frames(2);
+        string scene = SceneManager.GetActiveScene().name;
+        Console.WriteLine("The splash chose " + scene);
+        if (scene == "CityScene")
+            PlayCity();
+        else if (scene == "MainMenuScene")
+            Console.WriteLine("Gift button shown: " + GameObject.Find("menu").GetComponent<MainMenuHandler>().giftButton.activeSelf
+                + "; sound " + (AudioListener.volume == 1 ? "on" : "off"));
+        else if (scene == "GiftScene")
+            Console.WriteLine("Gift button shown: " + GameObject.Find("giftButton").activeSelf
+                + "; next gift button shown: " + GameObject.Find("gameLayer").GetComponent<GiftHandler>().nextGiftButton.activeSelf);
+        Application.Quit();
+        foreach (Exception e in Host.Errors)
+            Console.WriteLine("Script error: " + e.Message);
+        return Host.Errors.Count == 0 ? 0 : 1;
+    }
+
+    /// <summary>About 20 seconds of game time with a tap every 1.5 seconds, then the cat falls into the killzone.</summary>
+    static void PlayCity()
+    {
+        GameObject player = GameObject.Find("Player");
+        ScoreHandler score = player.GetComponent<ScoreHandler>();
+        int frames = 0;
+        while (Time.time < 20f)
+        {
+            if (frames % 75 == 0)
+                Host.Touch(TouchPhase.Began, new Vector2(100, 100));
+            if (frames % 75 == 1)
+                Host.Touch(TouchPhase.Ended, new Vector2(100, 100));
+            Host.Frames(1);
+            frames++;
+        }
+        Transform tiles = GameObject.Find("tiles").transform;
+        int types = 0;
+        while (tiles.FindChild("Type" + (types + 1)) != null)
+            types++;
+        Console.WriteLine("Building types loaded: " + types);
+        Console.WriteLine("Objects in gameLayer: " + GameObject.Find("gameLayer").transform.childCount);
+        Console.WriteLine("Distance: " + score.Points + " m, coins: " + score.Coins + ", energy: " + score.Energy);
+        GameObject.Find("killzone").SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
+        Host.Frames(2);
+        Console.WriteLine("Best distance saved for the City: " + ScoreHandler.getHighScoreFromDB(LevelType.City) + " m");
+    }
+}
