@@ -6,15 +6,6 @@ using Xunit;
 
 public class LaunchTests : EngineTest
 {
-    static void SplashScene()
-    {
-        GameObject splash = Stage.Object("splash", typeof(FadeScreenScript), typeof(SplashHandler));
-        for (int i = 0; i < 5; i++)
-            splash.AddComponent<AudioSource>();
-        Stage.Object("TalteVanLogo", typeof(SpriteRenderer));
-        Stage.Md5();
-    }
-
     /// <summary>Starts the game on the saved data in dir and tells which scenes it went through.</summary>
     static string Launch(string dir, bool notified = false)
     {
@@ -27,7 +18,7 @@ public class LaunchTests : EngineTest
         }
         if (notified)
             PlayerPrefs.SetString("giftnotificationactivated", "NOTIFIED");
-        Host.Scene("SplashScene", SplashScene);
+        Host.Scene("SplashScene", Scenes.Splash);
         SceneManager.LoadScene("SplashScene");
         Host.Frames(5);
         Assert.Null(GameObject.Find("splash"));
