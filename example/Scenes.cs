@@ -100,8 +100,10 @@ public static class Scenes
         GameObject screenshotCamera = Make("screenshotCamera", typeof(Camera));
         gameLayer.GetComponent<ScreenshotManager>().screenshotCamera = screenshotCamera.GetComponent<Camera>();
         gameLayer.GetComponent<ScreenshotManager>().player = player;
-        foreach (string name in new[] { "PhotoResultsText", "scoreText" })
-            Make(name, typeof(Text));
+        foreach (string name in new[] { "PhotoResultsText", "scoreText", "CatRunnerText" })
+            Make(name, typeof(Text), typeof(RectTransform));
+        foreach (string name in new[] { "LeftPanel", "RightPanel", "TopPanel", "BottomPanel" })
+            Make(name, typeof(RectTransform));
 
         GameObject nlo = Make("NLO", typeof(NLOHandler), typeof(AudioSource));
         nlo.transform.position = start + new Vector3(-12, 3, 0);
@@ -120,7 +122,13 @@ public static class Scenes
         killzone.GetComponent<KillzoneFollow>().target = player.transform;
         killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
 
-        GameObject input = Make("input", typeof(InputController));
+        Controls();
+    }
+
+    /// <summary>The tap handler, the two balloons it drops and the tutorial overlay with its pause button.</summary>
+    public static void Controls()
+    {
+        Make("input", typeof(InputController));
         for (int i = 0; i < 2; i++)
         {
             GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(BoxCollider2D), typeof(BalloonScript));

@@ -448,6 +448,23 @@ namespace UnityEngine
             prefabs[path] = go;
         }
 
+        /// <summary>What the phone is: a mobile platform, or the editor.</summary>
+        public static void Device(bool mobile, bool editor)
+        {
+            Application.isMobilePlatform = mobile;
+            Application.isEditor = editor;
+        }
+
+        public static void ScreenSize(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+
+        public static SystemLanguage Language { set { Application.systemLanguage = value; } }
+
+        public static bool DebugBuild { set { Debug.isDebugBuild = value; } }
+
         internal static GameObject MakePrefab(string path)
         {
             if (PrefabMaker == null)

@@ -1,0 +1,119 @@
+using UnityEngine;
+using Xunit;
+
+public class RunTests : EngineTest
+{
+    GameObject player, camera, killzone;
+    Rigidbody2D body;
+
+    /// <summary>A long ground box, the cat on it (held up: the stand-in has no collision response) and the controls.</summary>
+    void Scene()
+    {
+        Host.Build(() =>
+        {
+            Scenes.Salt();
+            GameObject ground = Scenes.Make("ground", typeof(BoxCollider2D));
+            ground.layer = Scenes.GroundLayer;
+            ground.GetComponent<BoxCollider2D>().size = new Vector2(1000, 2);
+            player = Scenes.Player(typeof(PlayerHandler));
+            player.transform.position = new Vector3(0, 1.2f, 0);
+            player.GetComponent<PlayerHandler>().groundLayer = 1 << Scenes.GroundLayer;
+            player.GetComponent<Rigidbody2D>().gravityScale = 0;
+            Scenes.Make("gameLayer");
+            Scenes.Controls();
+            camera = Scenes.Make("Main Camera", typeof(Camera), typeof(Camera2DFollow));
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0, 2, -10);
+            camera.GetComponent<Camera2DFollow>().target = player.transform;
+            camera.GetComponent<Camera2DFollow>().minY = 2;
+            killzone = Scenes.Make("killzone", typeof(KillzoneFollow));
+            killzone.GetComponent<KillzoneFollow>().target = player.transform;
+            killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
+        });
+        body = player.GetComponent<Rigidbody2D>();
+    }
+
+    static void Tap(TouchPhase phase)
+    {
+        Host.Touch(phase, new Vector2(10, 10));
+        Host.Frames(1);
+    }
+
+    [Fact]
+    public void TheCatWaitsForTheFirstTapRunsJumpsHeldAndBoostsOnceInTheAir()
+    {
+        Scene();
+        Host.Frames(1);
+        Vector3 at = player.transform.position;
+        Host.Frames(20);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(at, player.transform.position);
+        Tap(TouchPhase.Ended);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(GameObject.Find("pauseButton").activeSelf);
+        Assert.Null(GameObject.Find("learning"));
+
+        Host.Seconds(1);
+        Assert.InRange(body.velocity.x, 1.5f, 1.5f + 4 * 0.02f);
+        Assert.Equal(Mathf.RoundToInt(player.transform.position.x), player.GetComponent<ScoreHandler>().Points);
+
+        Tap(TouchPhase.Began);
+        Host.Seconds(1);
+        Assert.Equal(5f, body.velocity.y, 3);
+        Host.Seconds(0.2f);
+        Assert.Equal(5f, body.velocity.y, 3);
+        Tap(TouchPhase.Ended);
+        Tap(TouchPhase.Began);
+        Host.Frames(1);
+        Assert.Equal(5.2f, body.velocity.y, 3);
+        Tap(TouchPhase.Began);
+        Host.Frames(1);
+        Assert.Equal(5.2f, body.velocity.y, 3);
+        foreach (GameObject balloon in GameObject.FindGameObjectsWithTag("Ballons"))
+            Assert.False(balloon.GetComponent<BoxCollider2D>().enabled);
+    }
+
+    [Fact]
+    public void ClicksDriveTheGameInTheEditorAndThePauseButtonStopsTime()
+    {
+        Host.Device(false, true);
+        Scene();
+        Host.Frames(1);
+        Host.MouseUp(Vector3.zero);
+        Host.Frames(1);
+        Assert.Equal(1f, Time.timeScale);
+        Host.Seconds(1);
+        Host.MouseDown(Vector3.zero);
+        Host.Frames(1);
+        Assert.True(body.velocity.y > 0.9f);
+
+        PlayerHandler handler = player.GetComponent<PlayerHandler>();
+        handler.pauseGame();
+        Assert.Equal(0f, Time.timeScale);
+        Vector3 at = player.transform.position;
+        Host.Seconds(1);
+        Assert.Equal(at, player.transform.position);
+        handler.pauseGame();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(handler.GamePaused);
+    }
+
+    [Fact]
+    public void TheCameraAndTheKillzoneLookAheadAndKeepAboveTheirFloor()
+    {
+        Scene();
+        Tap(TouchPhase.Ended);
+        body.isKinematic = true;
+        Host.Frames(1);
+        player.transform.position = new Vector3(1, -5, 0);
+        for (int i = 0; i < 100; i++)
+        {
+            Host.Frames(1);
+            Assert.True(camera.transform.position.y >= 2 - 0.001f);
+            Assert.True(killzone.transform.position.y >= -4 - 0.001f);
+        }
+        Assert.True(camera.transform.position.x > player.transform.position.x + 1);
+        Assert.True(killzone.transform.position.x > player.transform.position.x + 1);
+        Assert.Equal(-10f, camera.transform.position.z, 3);
+    }
+}
