@@ -1,0 +1,169 @@
+using System;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DeathTests : EngineTest
+{
+    GameObject player;
+    ScoreHandler scores;
+    PlayerHandler handler;
+    RespawnHandler respawn;
+
+    /// <summary>The City scene with the cat held still at x, energy to spend and the tutorial gone.</summary>
+    void Level(float x, int energy, Action extra = null)
+    {
+        Host.Build(() =>
+        {
+            Scenes.City();
+            extra?.Invoke();
+        });
+        Host.Touch(TouchPhase.Ended, Vector2.zero);
+        Host.Frames(1);
+        player = GameObject.Find("Player");
+        scores = player.GetComponent<ScoreHandler>();
+        handler = player.GetComponent<PlayerHandler>();
+        respawn = GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>();
+        player.GetComponent<Rigidbody2D>().isKinematic = true;
+        player.GetComponent<Rigidbody2D>().gravityScale = 0;
+        handler.minXVelocity = 0;
+        player.transform.position = new Vector3(x, 2.3f, 0);
+        scores.Energy = energy;
+        Host.Frames(2);
+    }
+
+    void Enter(string zone)
+    {
+        GameObject.Find(zone).SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
+    }
+
+    bool Offered { get { return respawn.questionPanel.activeSelf; } }
+
+    [Fact]
+    public void TheKillzoneEndsARunWithoutEnergyAndSavesTheBest()
+    {
+        Level(30, 0);
+        Assert.Equal(30, scores.Points);
+        Enter("killzone");
+        Assert.False(Offered);
+        Assert.True(handler.IsDead);
+        Assert.Equal(-60f, player.transform.position.y);
+        Assert.True(handler.GamePaused);
+        Assert.Equal(30, ScoreHandler.getHighScoreFromDB(LevelType.City));
+    }
+
+    [Fact]
+    public void AnEnemyKillLeadsToTheOfferWhichYesPaysForThenEscapeRefusesTheDoubledOne()
+    {
+        GameObject enemy = null;
+        Level(10, 200, () =>
+        {
+            enemy = Scenes.Make("enemy", typeof(Rigidbody2D), typeof(Animator), typeof(EnemyHandler));
+            enemy.tag = "Enemy";
+            enemy.transform.position = new Vector3(12, 2.5f, 0);
+        });
+        Enter("enemy");
+        Assert.Equal(3, enemy.GetComponent<Animator>().GetInteger("animState"));
+        Assert.True(handler.isCatotonic);
+        Host.Seconds(1.4f);
+        Assert.False(Offered);
+        Host.Seconds(0.2f);
+        Assert.True(Offered);
+        Assert.False(respawn.gamePanel.activeSelf);
+        Assert.Equal("50", respawn.respawnEnergyText.text);
+        Assert.Equal(0f, Time.timeScale);
+        Host.Seconds(3);
+        Assert.Equal(7f, respawn.progressBar.maxValue);
+        Assert.InRange(respawn.progressBar.value, 2.9f, 3.1f);
+
+        Vector3 nloAt = GameObject.Find("NLO").transform.position;
+        respawn.positiveAnswer();
+        Assert.Equal(150, scores.Energy);
+        Assert.Equal(-8f, enemy.transform.position.x, 3);
+        Assert.Equal(nloAt.x - 10, GameObject.Find("NLO").transform.position.x, 3);
+        Host.Seconds(1);
+        Assert.False(Offered);
+        Assert.True(respawn.gamePanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(handler.IsDead || handler.isCatotonic);
+        Assert.NotNull(Physics2D.Raycast(player.transform.position, Vector2.down, 2, 1 << Scenes.GroundLayer).collider);
+
+        Enter("killzone");
+        Assert.Equal("100", respawn.respawnEnergyText.text);
+        Host.Key(KeyCode.Escape);
+        Host.Frames(1);
+        Assert.False(Offered);
+        Assert.True(handler.IsDead);
+        Assert.Equal(150, scores.Energy);
+    }
+
+    [Fact]
+    public void TheSmokeHidesTheCatAndAnUnansweredOfferEndsTheRunAfterSevenSeconds()
+    {
+        GameObject zone = null, smokes = null;
+        Level(10, 100, () =>
+        {
+            zone = Scenes.Make("smokeZone", typeof(SmokeKillZoneScript));
+            smokes = Scenes.Make("smokes");
+            smokes.SetActive(false);
+            zone.GetComponent<SmokeKillZoneScript>().smokes = smokes;
+            zone.GetComponent<SmokeKillZoneScript>().offset = new Vector3(0, 1, 0);
+            zone.transform.position = new Vector3(11, 2, 0);
+        });
+        Enter("smokeZone");
+        Assert.True(smokes.activeSelf);
+        Assert.Equal(new Vector3(11, 3, 0), smokes.transform.position);
+        Assert.False(player.activeSelf);
+        Host.Seconds(0.7f);
+        Assert.False(Offered);
+        Host.Seconds(0.1f);
+        Assert.True(Offered);
+        Assert.Equal(new Vector3(-20, -60, 0), zone.transform.position);
+        Host.Seconds(6.8f);
+        Assert.True(Offered);
+        Host.Seconds(0.3f);
+        Assert.False(Offered);
+        Assert.True(player.activeSelf);
+        Assert.True(handler.IsDead);
+        Assert.Equal(10, ScoreHandler.getHighScoreFromDB(LevelType.City));
+    }
+
+    [Fact]
+    public void NoContinueForAShortRunBelowTheBestAndTheCostDoublesUntilASpawn()
+    {
+        Level(50, 1000);
+        ScoreHandler.saveVal("score_1", 60);
+        Enter("killzone");
+        Assert.False(Offered);
+        Assert.True(handler.IsDead);
+        handler.spawn();
+        Assert.Equal(new[] { 50, 100, 200 }, new[] { handler.RespawnContinueEnergy, handler.RespawnContinueEnergy, handler.RespawnContinueEnergy });
+        handler.spawn();
+        Assert.Equal(50, handler.RespawnContinueEnergy);
+    }
+
+    [Fact]
+    public void TheUfoFollowsClimbsBeforeGroundAndCarriesACaughtCatUp()
+    {
+        PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+        Level(-1.5f, 0);
+        Transform nlo = GameObject.Find("NLO").transform;
+        Vector3 from = nlo.position;
+        Host.Seconds(1);
+        Assert.True(nlo.position.x > from.x + 0.4f);
+        Assert.True(nlo.position.y < from.y);
+
+        nlo.position = new Vector3(-6, 1.5f, 0);
+        Host.Seconds(0.2f);
+        Assert.True(nlo.position.y > 1.5f + 0.15f);
+
+        Enter("NLO");
+        Assert.True(handler.isCatotonic);
+        Assert.Contains("ACHIEVEMENT_GONE_WITH_UFO_ID", PlayGamesPlatform.Instance.achievements);
+        float y = player.transform.position.y;
+        Host.Frames(10);
+        Assert.Equal(y + 0.7f, player.transform.position.y, 2);
+    }
+}
