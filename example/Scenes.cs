@@ -232,7 +232,8 @@ public static class Scenes
         if (path.StartsWith("Characters/"))
         {
             GameObject costume = Make(name, typeof(Animator), typeof(SpriteRenderer));
-            costume.AddComponent(name == "MoneyMaker" ? typeof(MoneyBagCharacter) : name.StartsWith("Ghost") ? typeof(GhostCharacter) : typeof(BaseCharacter));
+            costume.AddComponent(name == "MoneyMaker" ? typeof(MoneyBagCharacter) : name == "Vampire" ? typeof(EnergyCharacter)
+                : name == "Witch" ? typeof(BroomCharacter) : name.StartsWith("Ghost") ? typeof(GhostCharacter) : typeof(BaseCharacter));
             return costume;
         }
         if (path.StartsWith("Crates/"))

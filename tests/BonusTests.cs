@@ -1,0 +1,196 @@
+using System;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class BonusTests : EngineTest
+{
+    GameObject player;
+    ScoreHandler scores;
+    PlayerHandler handler;
+
+    /// <summary>The City scene with the cat held still and the tutorial gone.</summary>
+    void Level(Action extra = null)
+    {
+        Host.Build(() =>
+        {
+            Scenes.City();
+            extra?.Invoke();
+        });
+        Host.Touch(TouchPhase.Ended, Vector2.zero);
+        Host.Frames(1);
+        player = GameObject.Find("Player");
+        scores = player.GetComponent<ScoreHandler>();
+        handler = player.GetComponent<PlayerHandler>();
+        player.GetComponent<Rigidbody2D>().isKinematic = true;
+        player.GetComponent<Rigidbody2D>().gravityScale = 0;
+    }
+
+    void Enter(GameObject zone, string tag = "Player")
+    {
+        GameObject other = tag == "Player" ? player : Scenes.Make("other");
+        other.tag = tag;
+        zone.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>() ?? other.AddComponent<BoxCollider2D>());
+    }
+
+    static GameObject Crate(string name, string tag = "Crate")
+    {
+        GameObject crate = Scenes.Under(GameObject.Find("gameLayer"), name, typeof(CrateScript));
+        crate.tag = tag;
+        return crate;
+    }
+
+    [Fact]
+    public void TheManagerPlacesOneCrateAtATimeAboveTheLastTileAndNeverTwice()
+    {
+        GameObject second = null;
+        Level(() =>
+        {
+            second = Crate("second");
+            GameObject.Find("gameLayer").GetComponent<CrateManager>().reloadTime = 3;
+        });
+        GameObject first = GameObject.Find("crate");
+        var manager = GameObject.Find("gameLayer").GetComponent<CrateManager>();
+        manager.FreeCrates();
+        Host.Seconds(3.1f);
+        LevelCreatorBase creator = Camera.main.GetComponent<LevelCreatorBase>();
+        Vector3 tile = creator.tilePos.transform.position;
+        GameObject placed = first.GetComponent<CrateScript>().inPlay ? first : second;
+        GameObject waiting = placed == first ? second : first;
+        Assert.True(placed.GetComponent<CrateScript>().inPlay);
+        Assert.False(waiting.GetComponent<CrateScript>().inPlay);
+        Assert.InRange(placed.transform.position.x - tile.x, -1.3f, 1);
+        Assert.InRange(placed.transform.position.y - tile.y, 2.5f - 1.3f * 2, 4 + 1.3f * 2);
+        Vector3 at = placed.transform.position;
+        Host.Seconds(2.5f);
+        Assert.Equal(at, placed.transform.position);
+        Assert.False(waiting.GetComponent<CrateScript>().inPlay);
+        Host.Seconds(1);
+        Assert.True(waiting.GetComponent<CrateScript>().inPlay);
+        Assert.Equal(at, placed.transform.position);
+    }
+
+    [Fact]
+    public void ATakenCrateCreditsTimesTheCostumeFactorsSpeedsUpAndItsCarriersFlyToTheCounters()
+    {
+        Level(() =>
+        {
+            foreach (string carrier in new[] { "Crates/energyCarrier", "Crates/coinCarrier" })
+            {
+                GameObject prefab = Scenes.Make(carrier, typeof(BonusCarrier));
+                prefab.tag = carrier;
+                Host.Prefab(carrier, prefab);
+            }
+            Opener.openAccessLevel(4);
+            CostumeSelector.setCurrentCostumeIndex(4);
+            GameObject.Find("crate").GetComponent<CrateScript>().bonusSpeed = 2;
+        });
+        GameObject crate = GameObject.Find("crate");
+        crate.transform.position = new Vector3(3, 3, 0);
+        Assert.Equal(2, scores.CoinKoeff);
+        float min = handler.minXVelocity, max = handler.maxVelocity.x, speed = player.GetComponent<Rigidbody2D>().velocity.x;
+        Enter(crate);
+        Assert.Equal(6, scores.Coins);
+        Assert.Equal(2, scores.Energy);
+        Assert.Equal(min + 1, handler.minXVelocity);
+        Assert.Equal(max + 2, handler.maxVelocity.x);
+        Assert.Equal(speed + 20, player.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.False(crate.GetComponent<CrateScript>().inPlay);
+        Assert.Equal(new Vector3(-7, 33, 0), crate.transform.position);
+        Assert.True(GameObject.Find("fastAffector(Clone)").activeSelf);
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("Crates/energyCarrier").Length);
+        Assert.Equal(3, GameObject.FindGameObjectsWithTag("Crates/coinCarrier").Length);
+        Host.Frames(60);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Crates/coinCarrier"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Crates/energyCarrier"));
+    }
+
+    [Fact]
+    public void ADeadOrCarriedOffCatTakesNothing()
+    {
+        Level();
+        GameObject crate = GameObject.Find("crate");
+        handler.isCatotonic = true;
+        Enter(crate);
+        handler.isCatotonic = false;
+        handler.die();
+        Enter(crate);
+        Assert.Equal(0, scores.Coins);
+        Assert.Equal(0, scores.Energy);
+    }
+
+    [Fact]
+    public void TheChickenMultipliesTheBirdsCoinsFliesUpAndComesBackAfterTenSeconds()
+    {
+        GameObject breeder = null, bird = null;
+        Level(() =>
+        {
+            breeder = Scenes.Under(GameObject.Find("gameLayer"), "breeder", typeof(BreederCrateScript));
+            breeder.tag = "Breeder";
+            breeder.GetComponent<BreederCrateScript>().breederXX = 3;
+            bird = Scenes.Make("bird", typeof(AudioSource), typeof(AudioSource), typeof(BirdFlyScript));
+            bird.tag = "Bird";
+        });
+        float cameraY = Camera.main.transform.position.y;
+        Assert.Equal(new Vector3(50, cameraY, 0), breeder.transform.position);
+        Enter(bird);
+        Assert.Equal(1, scores.Coins);
+        Enter(breeder);
+        Host.Seconds(3);
+        Assert.Equal(cameraY + 30, breeder.transform.position.y, 1);
+        Enter(bird);
+        Assert.Equal(4, scores.Coins);
+        Assert.True(bird.GetComponents<AudioSource>()[1].isPlaying);
+        Host.Seconds(7.1f);
+        Assert.Equal(50f, breeder.transform.position.x);
+        Assert.True(breeder.GetComponent<BreederCrateScript>().inPlay);
+    }
+
+    [Fact]
+    public void TheBalloonLiftsZoomsOutHidesTheFogAndDropsOnAForeignTrigger()
+    {
+        PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+        Level(() =>
+        {
+            GameObject.Find("crate").GetComponent<CrateScript>().bonusBallons = true;
+            GameObject.Find("crate").GetComponent<CrateScript>().ballons = GameObject.Find("ballons0");
+            Camera.main.orthographicSize = 3;
+        });
+        GameObject balloon = GameObject.Find("ballons0");
+        Transform fog = GameObject.Find("fogLayer").transform;
+        Enter(GameObject.Find("crate"));
+        Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
+        Assert.Equal(player.transform.position.y + 0.5f, balloon.transform.position.y, 3);
+        Assert.Equal(100f, fog.position.z);
+        Assert.Contains("ACHIEVEMENT_FLEW_OVER_ID", PlayGamesPlatform.Instance.achievements);
+        float x = balloon.transform.position.x;
+        Host.Seconds(1);
+        Assert.InRange(Camera.main.orthographicSize, 3.33f, 3.38f);
+        Assert.Equal(x + 2, balloon.transform.position.x, 1);
+        Enter(balloon, "Crate");
+        Enter(balloon, "Bird");
+        Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
+        Enter(balloon, "Untagged");
+        Assert.False(balloon.GetComponent<BalloonScript>().isConnected);
+        Assert.Equal(100f, fog.position.z);
+        Host.Seconds(1);
+        Assert.InRange(Camera.main.orthographicSize, 2.9f, 3.0f);
+        Assert.Equal(0f, fog.position.z);
+    }
+
+    [Fact]
+    public void TheBestMarkerStandsAtTheSavedBestDistance()
+    {
+        GameObject marker = null;
+        Level(() =>
+        {
+            ScoreHandler.saveVal("score_1", 120);
+            marker = Scenes.Make("bestMarker", typeof(BestMarkerScript));
+        });
+        Assert.Equal(120f, marker.transform.position.x);
+        ScoreHandler.saveVal("score_1", 150);
+        Camera.main.GetComponent<LevelCreatorBase>().ReloadLevel();
+        Assert.Equal(150f, marker.transform.position.x);
+    }
+}
