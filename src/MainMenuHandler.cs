@@ -14,7 +14,7 @@ public class MainMenuHandler : MonoBehaviour {
 	
 	public float starsAppearing = 0.1f;
 	
-	private int sign = 1;
+	private int sign = -1;
 	
 	private SpriteRenderer stars1;
 	private SpriteRenderer stars2;

@@ -465,6 +465,9 @@ namespace UnityEngine
 
         public static bool DebugBuild { set { Debug.isDebugBuild = value; } }
 
+        /// <summary>Whether the game asked to quit.</summary>
+        public static bool Quitted { get { return Application.quitting; } }
+
         internal static GameObject MakePrefab(string path)
         {
             if (PrefabMaker == null)

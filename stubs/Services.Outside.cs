@@ -317,11 +317,14 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         internal static bool payNext;
+        /// <summary>The products of the last set-up, for the host to read.</summary>
+        public static ProductCollection products;
 
         public static void AnswerNextPurchasePaid() { payNext = true; }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            products = builder.products;
             listener.OnInitialized(new Controller { listener = listener, products = builder.products }, new Extensions());
         }
 

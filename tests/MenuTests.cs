@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames;
+using SelveRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests : EngineTest
+{
+    readonly List<string> visited = new List<string>();
+
+    void Menu()
+    {
+        Scenes.Register();
+        foreach (string scene in new[] { "LoadingScene", "CreditsScene" })
+        {
+            string name = scene;
+            Host.Scene(name, () => visited.Add(name));
+        }
+        SceneManager.LoadScene("MainMenuScene");
+        Host.Frames(1);
+    }
+
+    static void NextGiftIn(int minutes)
+    {
+        ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
+    }
+
+    [Fact]
+    public void TheMenuSkyMovesAndTheGiftButtonFollowsTheGiftEveryThirtySeconds()
+    {
+        Menu();
+        Transform moon = GameObject.Find("menu_moon").transform, voyager = GameObject.Find("menu_star_voyadger").transform;
+        GameObject gift = GameObject.Find("menu").GetComponent<MainMenuHandler>().giftButton;
+        Assert.True(gift.activeSelf);
+        Vector3 moonAt = moon.position, voyagerAt = voyager.position;
+        Host.Seconds(1);
+        Assert.Equal(moonAt.x + 0.1f, moon.position.x, 4);
+        Assert.Equal(moonAt.y + 0.02f, moon.position.y, 4);
+        Assert.Equal(voyagerAt.x - 1, voyager.position.x, 4);
+        Assert.InRange(GameObject.Find("menu_stars_2").GetComponent<SpriteRenderer>().color.a, 0.09f, 0.11f);
+        Assert.InRange(GameObject.Find("menu_stars_1").GetComponent<SpriteRenderer>().color.a, 0.89f, 0.91f);
+        Host.Seconds(14);
+        Assert.InRange(voyager.position.x, 19, 50);
+
+        NextGiftIn(30);
+        Host.Seconds(14);
+        Assert.True(gift.activeSelf);
+        Host.Seconds(1.1f);
+        Assert.False(gift.activeSelf);
+    }
+
+    [Fact]
+    public void CreditsBackAndExit()
+    {
+        Menu();
+        MainMenuHandler menu = GameObject.Find("menu").GetComponent<MainMenuHandler>();
+        menu.LoadCreditsLevel();
+        Host.Frames(3);
+        Assert.Equal("CreditsScene", SceneManager.GetActiveScene().name);
+        menu.doExit2MainMenu();
+        Host.Frames(3);
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "LoadingScene", "CreditsScene", "LoadingScene" }, visited);
+        GameObject.Find("menu").GetComponent<MainMenuHandler>().doExit();
+        Assert.True(Host.Quitted);
+    }
+
+    [Fact]
+    public void AllCostumesOpenUnlockTheAchievement()
+    {
+        PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+        Host.Build(() =>
+        {
+            Scenes.Salt();
+            for (int i = 1; i <= 8; i++)
+                Opener.openAccessLevel(i);
+        });
+        Menu();
+        Assert.Contains("ACHIEVEMENT_ALL_STAFF_ID", PlayGamesPlatform.Instance.achievements);
+    }
+
+    [Fact]
+    public void TheMenuSoundsTheCatAndTheTipOfTheDay()
+    {
+        Menu();
+        AudioSource[] sounds = GameObject.Find("menuSounds").GetComponents<AudioSource>();
+        Host.Seconds(5.1f);
+        Assert.Equal(1, sounds[1].plays);
+        Host.Seconds(5.1f);
+        Assert.Equal(2, sounds.Sum(s => s.plays));
+        Assert.Equal(1, sounds[1].plays);
+
+        int shown = 0;
+        foreach (Transform tip in GameObject.Find("tips").transform)
+            shown += tip.gameObject.activeSelf ? 1 : 0;
+        Assert.Equal(1, shown);
+
+        GameObject cat = GameObject.Find("Player");
+        MenuPlayerHandler walker = cat.GetComponent<MenuPlayerHandler>();
+        Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x);
+        GameObject stop = Scenes.Make("stop", typeof(MainMenuColliderHandler));
+        Host.Frames(1);
+        stop.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
+        Assert.True(walker.isRunPaused);
+        Assert.Equal(3, cat.transform.GetChild(0).GetComponent<Animator>().GetInteger("animState"));
+        Host.Seconds(3.1f);
+        Assert.Equal(-1f, cat.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.Equal(-1f, cat.transform.localScale.x);
+        Assert.Equal(0, cat.transform.GetChild(0).GetComponent<Animator>().GetInteger("animState"));
+        Host.Seconds(1.1f);
+        Assert.False(walker.isRunPaused);
+    }
+
+    [Fact]
+    public void SoundStartsOffWithNoSavedVolumeTogglesAndIsKept()
+    {
+        Menu();
+        Transform sound = GameObject.Find("sound").transform;
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.True(sound.FindChild("soundOnButton").gameObject.activeSelf);
+        Assert.False(sound.FindChild("soundOffButton").gameObject.activeSelf);
+        sound.GetComponent<SoundManager>().soundEnable(true);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.False(sound.FindChild("soundOnButton").gameObject.activeSelf);
+        SceneManager.LoadScene("MainMenuScene");
+        Host.Frames(1);
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.True(GameObject.Find("soundOffButton").activeSelf);
+    }
+
+    [Fact]
+    public void TheCatsNameIsShownAndSavedOnReturnOrEscapeAndTheCostumeReselected()
+    {
+        GameObject settings = null, parent = null;
+        Host.Build(() =>
+        {
+            Scenes.Salt();
+            Scenes.Player(typeof(PlayerHandler)).GetComponent<PlayerHandler>().enabled = false;
+            parent = Scenes.Make("menuPanel");
+            settings = Scenes.Make("settings", typeof(SettingsMenuHandler));
+            settings.GetComponent<SettingsMenuHandler>().parentPanel = parent;
+            Scenes.Under(settings, "CatsName", typeof(InputField));
+            settings.SetActive(false);
+            PlayerPrefs.SetString("catsname", "Tom");
+        });
+        Host.Frames(1);
+        var handler = settings.GetComponent<SettingsMenuHandler>();
+        handler.showSettings();
+        InputField field = GameObject.Find("CatsName").GetComponent<InputField>();
+        Assert.Equal("Tom", field.text);
+        Assert.False(parent.activeSelf);
+        field.text = "Felix";
+        Opener.openAccessLevel(4);
+        CostumeSelector.setCurrentCostumeIndex(4);
+        handler.returnToParent();
+        Host.Frames(1);
+        Assert.Equal("Felix", PlayerPrefs.GetString("catsname"));
+        Assert.True(parent.activeSelf && !settings.activeSelf);
+        Assert.Equal("MoneyMaker(Clone)", GameObject.Find("Player").transform.GetChild(0).name);
+
+        handler.showSettings();
+        Host.Frames(1);
+        field.text = "Tim";
+        Host.Key(KeyCode.Escape);
+        Host.Frames(1);
+        Assert.Equal("Tim", PlayerPrefs.GetString("catsname"));
+        Assert.False(settings.activeSelf);
+    }
+
+    static string Label(string key)
+    {
+        GameObject label = null;
+        Host.Build(() =>
+        {
+            label = Scenes.Make("label", typeof(Text), typeof(SYLARIATextLocalization));
+            label.GetComponent<SYLARIATextLocalization>().fileName = "gift";
+            label.GetComponent<SYLARIATextLocalization>().phraseKey = key;
+        });
+        Host.Frames(1);
+        return label.GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void LabelsAreTranslatedForTheSystemLanguage()
+    {
+        Assert.Equal("Next Gift after", Label("nextgiftafter"));
+        Host.Language = SystemLanguage.Russian;
+        Assert.Equal("Подарок уже здесь!", Label("giftalreadyhere"));
+        Host.Language = SystemLanguage.German;
+        Assert.Equal("Gift already here!", Label("giftalreadyhere"));
+        Assert.Equal("", Label("nosuchkey"));
+    }
+}
