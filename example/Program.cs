@@ -22,6 +22,7 @@ public static class Program
         Host.Quiet = true;
         Scenes.Register();
         SceneManager.LoadScene("SplashScene");
+        Host.Frames(1);
         while (SceneManager.GetActiveScene().name == "SplashScene")
             Host.Frames(1);
         Host.Frames(2);

@@ -503,9 +503,10 @@ namespace UnityEngine
         {
             frame++;
             Time.BeginFrame(FrameTime);
-            foreach (string scene in pendingLoads.ToArray())
-                SceneManagement.SceneManager.LoadScene(scene);
+            string[] loads = pendingLoads.ToArray();
             pendingLoads.Clear();
+            foreach (string scene in loads)
+                SceneManagement.SceneManager.Load(scene);
             foreach (var op in pendingOps.ToArray())
                 op.isDone = true;
             pendingOps.Clear();

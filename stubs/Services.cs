@@ -257,21 +257,29 @@ namespace UnityEngine.SceneManagement
     {
         internal static string activeName = "";
 
-        /// <summary>Ends the current scene (all but what DontDestroyOnLoad kept), then builds the named one.</summary>
+        /// <summary>
+        /// At the start of the next frame, ends the current scene (all but what DontDestroyOnLoad
+        /// kept), makes the named one active and runs its builder.
+        /// </summary>
         public static void LoadScene(string sceneName)
         {
-            Host.Unload();
-            activeName = sceneName;
-            Host.RunBuilder(sceneName);
+            Host.pendingLoads.Add(sceneName);
         }
 
-        /// <summary>Loads the scene at the start of the next frame; the operation is done then.</summary>
+        /// <summary>Loads the scene as LoadScene does; the operation is done then.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
             Host.pendingLoads.Add(sceneName);
             Host.pendingOps.Add(op);
             return op;
+        }
+
+        internal static void Load(string sceneName)
+        {
+            Host.Unload();
+            activeName = sceneName;
+            Host.RunBuilder(sceneName);
         }
 
         public static Scene GetActiveScene() { return new Scene { name = activeName }; }
