@@ -199,6 +199,7 @@ public static class Scenes
         gift.giftCarrier = Make("giftCarrier", typeof(PrizeCarrier));
         gift.giftCarrier.GetComponent<PrizeCarrier>().prizeType = PrizeType.Coins;
         gift.giftCarrier.GetComponent<PrizeCarrier>().bonusTarget = coins;
+        gift.giftCarrier.GetComponent<PrizeCarrier>().lerp = false;
         Under(gift.giftCarrier, "amount", typeof(Text));
         gift.getButton = Make("getButton", typeof(Button));
         gift.nextGiftButton = Make("nextGiftButton", typeof(Button));

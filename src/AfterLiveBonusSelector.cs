@@ -64,6 +64,7 @@ public class AfterLiveBonusSelector : MonoBehaviour {
         } else {
             this.levelLocked = true;
         }
+        this.allLevelOpened = LevelLocker.isAllLevelsOpened();
 
         GameObject ga = GameObject.Find("GAv4");
         if (ga != null) {

@@ -482,8 +482,13 @@ namespace UnityEngine
         }
 
         public static void Touch(TouchPhase phase, Vector2 position) { Input.touchList.Add(new Touch { phase = phase, position = position }); }
-        public static void MouseDown(Vector3 position) { Input.mousePosition = position; Input.mouseDown = true; }
-        public static void MouseUp(Vector3 position) { Input.mousePosition = position; Input.mouseUp = true; }
+        /// <summary>Moves the pointer for the next frame; down and up say that the left button went down or up there.</summary>
+        public static void Mouse(Vector3 position, bool down = false, bool up = false)
+        {
+            Input.mousePosition = position;
+            Input.mouseDown = down;
+            Input.mouseUp = up;
+        }
         public static void Key(KeyCode key) { Input.keys.Add(key); }
 
         /// <summary>Runs n frames.</summary>

@@ -79,11 +79,11 @@ public class RunTests : EngineTest
         Host.Device(false, true);
         Scene();
         Host.Frames(1);
-        Host.MouseUp(Vector3.zero);
+        Host.Mouse(Vector3.zero, up: true);
         Host.Frames(1);
         Assert.Equal(1f, Time.timeScale);
         Host.Seconds(1);
-        Host.MouseDown(Vector3.zero);
+        Host.Mouse(Vector3.zero, down: true);
         Host.Frames(1);
         Assert.True(body.velocity.y > 0.9f);
 
