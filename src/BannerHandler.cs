@@ -17,9 +17,8 @@ public class BannerHandler : MonoBehaviour
 
     void Awake() {
         if (instance != null) {
-            // Destroys the existing instance's component rather than this new one, while instance
-            // keeps pointing at it.
-            Destroy(instance);
+            // A later scene's copy goes, so the first instance keeps its banner.
+            Destroy(this);
         } else {
             instance = this;
         }
