@@ -144,75 +144,102 @@ public class SceneryTests : EngineTest
     }
 
     [Fact]
-    public void HoveringHorizontalAndParallaxMovers()
+    public void AHoveringThingMovesWhileVisibleAndTurnsPastItsBounds()
     {
-        GameObject target = null, hover = null, mover = null, follower = null;
-        Host.Build(() =>
-        {
-            target = MainCamera();
-            hover = Scenes.Make("hover", typeof(HoveringScript));
-            hover.GetComponent<HoveringScript>().maxY = 0.1f;
-            mover = Scenes.Make("mover", typeof(HorizontalMover));
-            mover.GetComponent<HorizontalMover>().xSpeed = 2;
-            follower = Scenes.Make("follower", typeof(TargetFollowScript));
-            follower.GetComponent<TargetFollowScript>().parallaxKoeff = new Vector3(0.5f, 0.25f, 0);
-        });
+        GameObject hover = One(Of(typeof(HoveringScript)), go => go.GetComponent<HoveringScript>().maxY = 0.1f);
         Host.Frames(10);
         Assert.Equal(0f, hover.transform.position.y);
-        Assert.Equal(0.2f, mover.transform.position.x, 3);
         hover.SendMessage("OnBecameVisible");
-        target.transform.position += new Vector3(4, 4, 0);
         Host.Frames(10);
         Assert.Equal(0.05f, hover.transform.position.y, 3);
-        Assert.Equal(2f, follower.transform.position.x, 3);
-        Assert.Equal(1f, follower.transform.position.y, 3);
         Host.Frames(30);
         Assert.InRange(hover.transform.position.y, -0.001f, 0.011f);
     }
 
     [Fact]
-    public void AntennasAndAnimationsSwitchWithVisibility()
+    public void AHorizontalMoverStepsAHundredthOfItsSpeed()
     {
-        GameObject antenna = One(Of(typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(AntennScript)), go => go.GetComponent<AntennScript>().needReset = true);
-        GameObject animated = One(Of(typeof(Animator), typeof(AnimationDisablerScript)));
-        Assert.False(animated.GetComponent<Animator>().enabled);
-        foreach (GameObject go in new[] { antenna, animated })
-            go.SendMessage("OnBecameVisible");
-        Assert.False(antenna.GetComponent<Rigidbody2D>().isKinematic);
-        Assert.True(antenna.GetComponent<HingeJoint2D>().enabled && animated.GetComponent<Animator>().enabled);
-        foreach (GameObject go in new[] { antenna, animated })
-            go.SendMessage("OnBecameInvisible");
-        Assert.True(antenna.GetComponent<Rigidbody2D>().isKinematic);
-        Assert.False(antenna.GetComponent<HingeJoint2D>().enabled || animated.GetComponent<Animator>().enabled);
+        GameObject mover = One(Of(typeof(HorizontalMover)), go => go.GetComponent<HorizontalMover>().xSpeed = 2);
+        Host.Frames(9);
+        Assert.Equal(0.2f, mover.transform.position.x, 3);
     }
 
     [Fact]
-    public void TriggersExplodeForTheCatPushItOnceAndPlayTheirSound()
+    public void AFollowerMovesByItsParallaxShareOfTheMainCamerasMove()
     {
-        GameObject cat = null;
-        GameObject explosion = One(Of(typeof(Animator), typeof(ExplosionHandler)), go => go.transform.position = new Vector3(3, 3, 7), () =>
+        GameObject camera = null;
+        GameObject follower = One(Of(typeof(TargetFollowScript)), go => go.GetComponent<TargetFollowScript>().parallaxKoeff = new Vector3(0.5f, 0.25f, 0), () => camera = MainCamera());
+        camera.transform.position += new Vector3(4, 4, 0);
+        Host.Frames(10);
+        Assert.Equal(2f, follower.transform.position.x, 3);
+        Assert.Equal(1f, follower.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void AnAntennaSwingsOnlyWhileVisible()
+    {
+        GameObject antenna = One(Of(typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(AntennScript)), go => go.GetComponent<AntennScript>().needReset = true);
+        antenna.SendMessage("OnBecameVisible");
+        Assert.False(antenna.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.True(antenna.GetComponent<HingeJoint2D>().enabled);
+        antenna.SendMessage("OnBecameInvisible");
+        Assert.True(antenna.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.False(antenna.GetComponent<HingeJoint2D>().enabled);
+    }
+
+    [Fact]
+    public void AnAnimationRunsOnlyWhileVisible()
+    {
+        GameObject animated = One(Of(typeof(Animator), typeof(AnimationDisablerScript)));
+        Assert.False(animated.GetComponent<Animator>().enabled);
+        animated.SendMessage("OnBecameVisible");
+        Assert.True(animated.GetComponent<Animator>().enabled);
+        animated.SendMessage("OnBecameInvisible");
+        Assert.False(animated.GetComponent<Animator>().enabled);
+    }
+
+    GameObject cat, stranger;
+
+    /// <summary>A trigger zone, and the cat and a stranger that the host says entered it.</summary>
+    GameObject Zone(Type[] components, Action<GameObject> inspector = null)
+    {
+        GameObject zone = One(components, inspector, () =>
         {
             cat = Scenes.Make("Player", typeof(Rigidbody2D), typeof(BoxCollider2D));
             cat.tag = "Player";
             cat.GetComponent<Rigidbody2D>().gravityScale = 0;
+            stranger = Scenes.Make("stranger", typeof(BoxCollider2D));
         });
-        GameObject wind = One(Of(typeof(WindZoneScript)), go => go.GetComponent<WindZoneScript>().force = new Vector2(50, 0));
-        GameObject sound = One(Of(typeof(AudioSource), typeof(OnCollisionSoundHandler)));
-        GameObject stranger = Scenes.Make("stranger", typeof(BoxCollider2D));
-        foreach (GameObject zone in new[] { explosion, wind, sound })
-        {
-            zone.SendMessage("OnTriggerEnter2D", stranger.GetComponent<Collider2D>());
-            zone.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
-        }
+        zone.SendMessage("OnTriggerEnter2D", stranger.GetComponent<Collider2D>());
+        zone.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
+        return zone;
+    }
+
+    [Fact]
+    public void AnExplosionFiresOnTheCatAndParksItselfAfterThreeSeconds()
+    {
+        GameObject explosion = Zone(Of(typeof(Animator), typeof(ExplosionHandler)), go => go.transform.position = new Vector3(3, 3, 7));
+        Assert.Single(explosion.GetComponent<Animator>().triggers);
+        Host.Seconds(2.9f);
+        Assert.Equal(new Vector3(3, 3, 7), explosion.transform.position);
+        Host.Seconds(0.2f);
+        Assert.Equal(new Vector3(-20, -60, 7), explosion.transform.position);
+    }
+
+    [Fact]
+    public void TheWindPushesTheCatOnce()
+    {
+        Zone(Of(typeof(WindZoneScript)), go => go.GetComponent<WindZoneScript>().force = new Vector2(50, 0));
         Host.Frames(1);
         Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
         Host.Frames(5);
         Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
-        Assert.Single(explosion.GetComponent<Animator>().triggers);
-        Host.Seconds(2.8f);
-        Assert.Equal(new Vector3(3, 3, 7), explosion.transform.position);
-        Host.Seconds(0.2f);
-        Assert.Equal(new Vector3(-20, -60, 7), explosion.transform.position);
+    }
+
+    [Fact]
+    public void ATriggerSoundPlaysOncePerEntryOfTheCat()
+    {
+        GameObject sound = Zone(Of(typeof(AudioSource), typeof(OnCollisionSoundHandler)));
         AudioSource audio = sound.GetComponent<AudioSource>();
         Assert.Equal(1, audio.plays);
         sound.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
