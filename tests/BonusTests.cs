@@ -12,13 +12,7 @@ public class BonusTests : EngineTest
     /// <summary>The City scene with the cat held still and the tutorial gone.</summary>
     void Level(Action extra = null)
     {
-        Host.Build(() =>
-        {
-            Scenes.City();
-            extra?.Invoke();
-        });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
+        PlayCity(extra);
         player = GameObject.Find("Player");
         scores = player.GetComponent<ScoreHandler>();
         handler = player.GetComponent<PlayerHandler>();

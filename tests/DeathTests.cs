@@ -14,13 +14,7 @@ public class DeathTests : EngineTest
     /// <summary>The City scene with the cat held still at x, energy to spend and the tutorial gone.</summary>
     void Level(float x, int energy, Action extra = null)
     {
-        Host.Build(() =>
-        {
-            Scenes.City();
-            extra?.Invoke();
-        });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
+        PlayCity(extra);
         player = GameObject.Find("Player");
         scores = player.GetComponent<ScoreHandler>();
         handler = player.GetComponent<PlayerHandler>();

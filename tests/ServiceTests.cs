@@ -71,9 +71,8 @@ public class ServiceTests : EngineTest
     public void AVideoRewardCanFlyInOnTheCarrierAndARetryVideoReloadsTheLevel()
     {
         GameObject carrier = null;
-        Host.Build(() =>
+        PlayCity(() =>
         {
-            Scenes.City();
             carrier = Scenes.Make("reward", typeof(PrizeCarrier));
             Scenes.Under(carrier, "cost", typeof(Text));
             carrier.GetComponent<PrizeCarrier>().prizeType = PrizeType.Coins;
@@ -81,8 +80,6 @@ public class ServiceTests : EngineTest
             carrier.GetComponent<PrizeCarrier>().lerp = false;
             Camera.main.gameObject.AddComponent<ADHandler>().rewardCarrier = carrier;
         });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
         ADHandler ads = Camera.main.GetComponent<ADHandler>();
         scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
         GameObject.Find("coinsImage").transform.position = new Vector3(0, 40, 0);
@@ -223,15 +220,12 @@ public class ServiceTests : EngineTest
 
     GameObject Photo()
     {
-        Host.Build(() =>
+        PlayCity(() =>
         {
-            Scenes.City();
             GameObject.Find("gameLayer").AddComponent<ShareScript>();
             GameObject.Find("scoreText").GetComponent<Text>().text = "42";
             PlayerPrefs.SetString("catsname", "Tom");
         });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
         return GameObject.Find("gameLayer");
     }
 

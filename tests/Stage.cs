@@ -16,6 +16,18 @@ public abstract class EngineTest : IDisposable
         Host.PrefabMaker = Scenes.Prefab;
     }
 
+    /// <summary>Builds the City scene and what extra adds, and lets the tutorial overlay go.</summary>
+    protected static void PlayCity(Action extra = null)
+    {
+        Host.Build(() =>
+        {
+            Scenes.City();
+            extra?.Invoke();
+        });
+        Host.Touch(TouchPhase.Ended, Vector2.zero);
+        Host.Frames(1);
+    }
+
     /// <summary>
     /// A later scene's banner copy never requested its banner, so its OnDestroy throws, as
     /// written; that one error is expected.
