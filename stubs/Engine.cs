@@ -465,6 +465,13 @@ namespace UnityEngine
 
         public static bool DebugBuild { set { Debug.isDebugBuild = value; } }
 
+        /// <summary>Makes the store answer the next purchase paid; only a test calls this.</summary>
+        public static void AnswerNextPurchasePaid() { Purchasing.UnityPurchasing.payNext = true; }
+
+        /// <summary>Whether a rewarded video is ready, and how the next one ends (Finished unless told otherwise).</summary>
+        public static bool AdReady { set { Advertisements.Advertisement.ready = value; } }
+        public static Advertisements.ShowResult AdResult { set { Advertisements.Advertisement.result = value; } }
+
         /// <summary>Whether the game asked to quit.</summary>
         public static bool Quitted { get { return Application.quitting; } }
 

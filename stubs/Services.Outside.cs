@@ -312,15 +312,13 @@ namespace UnityEngine.Purchasing
 
     /// <summary>
     /// The store: it hands the listener a controller with the builder's products. A purchase is
-    /// answered unpaid, unless a test has called AnswerNextPurchasePaid.
+    /// answered unpaid, unless a test has called Host.AnswerNextPurchasePaid.
     /// </summary>
     public static class UnityPurchasing
     {
         internal static bool payNext;
         /// <summary>The products of the last set-up, for the host to read.</summary>
         public static ProductCollection products;
-
-        public static void AnswerNextPurchasePaid() { payNext = true; }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
@@ -363,8 +361,8 @@ namespace UnityEngine.Advertisements
     /// <summary>A video is always ready unless the host says not; it ends with the result the host chose.</summary>
     public static class Advertisement
     {
-        public static bool ready = true;
-        public static ShowResult result = ShowResult.Finished;
+        internal static bool ready = true;
+        internal static ShowResult result = ShowResult.Finished;
 
         public static bool IsReady(string placementId) { return ready; }
 

@@ -48,21 +48,21 @@ public class ServiceTests : EngineTest
         ads.ShowRewardedAd();
         Assert.Equal(20, scores.Coins);
         Assert.Equal(20, PlayerPrefs.GetInt("coins"));
-        Advertisement.result = ShowResult.Skipped;
+        Host.AdResult = ShowResult.Skipped;
         ads.ShowRewardedAd();
-        Advertisement.result = ShowResult.Failed;
+        Host.AdResult = ShowResult.Failed;
         ads.ShowRewardedAd();
-        Advertisement.ready = false;
-        Advertisement.result = ShowResult.Finished;
+        Host.AdReady = false;
+        Host.AdResult = ShowResult.Finished;
         ads.ShowRewardedAd();
         Assert.Equal(20, scores.Coins);
         Assert.Contains("The ad was skipped before reaching the end.", Host.Log);
         Assert.Contains("Error: The ad failed to be shown.", Host.Log);
 
-        Advertisement.ready = true;
+        Host.AdReady = true;
         GoogleAnalyticsV4 analytics = Analytics();
         ads = Build(typeof(ADHandler)).GetComponent<ADHandler>();
-        Advertisement.result = ShowResult.Skipped;
+        Host.AdResult = ShowResult.Skipped;
         ads.ShowRewardedAd();
         Assert.Equal(new[] { "event ADHandler/Called/Rewarded Video/1", "event ADHandler/Result/Skipped/1" }, analytics.hits);
     }

@@ -162,10 +162,10 @@ public class ShopTests : EngineTest
     {
         Menu();
         Purchaser purchaser = GameObject.FindGameObjectWithTag("Purchaser").GetComponent<Purchaser>();
-        UnityPurchasing.AnswerNextPurchasePaid();
+        Host.AnswerNextPurchasePaid();
         purchaser.BuyLevel(LevelType.Train);
         Assert.True(Locker(LevelType.Train).LevelOpened);
-        UnityPurchasing.AnswerNextPurchasePaid();
+        Host.AnswerNextPurchasePaid();
         purchaser.BuyCat(Purchaser.kProductIDCatWitch);
         Host.Frames(1);
         Assert.Equal(6, CostumeSelector.getCurrentCostumeIndex());
