@@ -398,7 +398,8 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Length of one frame, in unscaled seconds.</summary>
         public static float FrameTime = 0.02f;
-        public static bool Quiet = true;
+        /// <summary>When set, Debug writes to Log only, not to the console.</summary>
+        public static bool Quiet;
 
         /// <summary>Clears objects, time, input, services and prefs; prefs then live in dataPath (a fresh folder if null).</summary>
         public static void Reset(string dataPath = null)

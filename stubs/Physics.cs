@@ -44,8 +44,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public float distance;
+        internal float distance;
     }
 
     public class Joint2D : Behaviour { }
@@ -55,7 +54,6 @@ namespace UnityEngine
     public struct JointMotor2D
     {
         public float motorSpeed;
-        public float maxMotorTorque;
     }
 
     /// <summary>Its motor turns the object by -motorSpeed degrees a second at each physics step.</summary>
@@ -104,10 +102,8 @@ namespace UnityEngine
                 if (!Slab(origin.x, dir.x, min.x, max.x, ref enter, ref exit) || !Slab(origin.y, dir.y, min.y, max.y, ref enter, ref exit))
                     continue;
                 if (enter < best.distance)
-                    best = new RaycastHit2D { collider = box, distance = enter, point = origin + dir * enter };
+                    best = new RaycastHit2D { collider = box, distance = enter };
             }
-            if (best.collider == null)
-                best.distance = 0;
             return best;
         }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
     /// <summary>Keeps the points of the drawn line.</summary>
@@ -44,8 +43,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     /// <summary>Pixels start blank (transparent black); ReadPixels copies blank pixels, as nothing is drawn.</summary>
@@ -122,13 +119,10 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState { public Color textColor; }
 

@@ -151,7 +151,7 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+    public enum DataSource { ReadCacheOrNetwork }
 
     public class PlayGamesClientConfiguration
     {
@@ -168,9 +168,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
     using System;
     using System.Collections.Generic;
 
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+    public enum SavedGameRequestStatus { Success = 1 }
 
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
+    public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
     public interface ISavedGameMetadata
     {
@@ -227,10 +227,10 @@ namespace UnityEngine.Purchasing
 {
     using Extension;
 
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { NonConsumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -252,7 +252,6 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; internal set; }
         public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class Product
@@ -305,7 +304,7 @@ namespace UnityEngine.Purchasing
             string specific = id;
             foreach (KeyValuePair<string, string> pair in storeIDs)
                 specific = pair.Value;
-            products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = specific, type = type } });
+            products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = specific } });
             return this;
         }
     }
@@ -378,7 +377,7 @@ namespace GoogleMobileAds.Api
 {
     using System.Collections.Generic;
 
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Top, Bottom }
 
     public class AdSize
     {
