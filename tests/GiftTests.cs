@@ -19,11 +19,6 @@ public class GiftTests : EngineTest
         scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
     }
 
-    static void NextGiftIn(int minutes)
-    {
-        ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
-    }
-
     [Fact]
     public void AnOpenedGiftIsRecordedSchedulesTheNextAndPaysOnArrival()
     {

@@ -12,13 +12,11 @@ public class LevelTests : EngineTest
     /// <summary>Builds the level scene, lets the tutorial overlay go and returns the creator.</summary>
     static LevelCreatorBase Play(Type creator, Type loader, LevelType level, Action extra = null)
     {
-        Host.Build(() =>
+        StartLevel(() =>
         {
             Scenes.Level(creator, loader, level, Start);
             extra?.Invoke();
         });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
         return Camera.main.GetComponent<LevelCreatorBase>();
     }
 

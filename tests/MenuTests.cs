@@ -24,11 +24,6 @@ public class MenuTests : EngineTest
         Host.Frames(1);
     }
 
-    static void NextGiftIn(int minutes)
-    {
-        ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
-    }
-
     [Fact]
     public void TheMenuSkyMovesAndTheGiftButtonFollowsTheGiftEveryThirtySeconds()
     {

@@ -60,11 +60,6 @@ public class OfferTests : EngineTest
         return seen;
     }
 
-    static void NextGiftIn(int minutes)
-    {
-        ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
-    }
-
     [Fact]
     public void TheDeathMenuShowsOneOfferByItsRules()
     {

@@ -16,16 +16,28 @@ public abstract class EngineTest : IDisposable
         Host.PrefabMaker = Scenes.Prefab;
     }
 
+    /// <summary>Builds a level scene and lets the tutorial overlay go.</summary>
+    protected static void StartLevel(Action scene)
+    {
+        Host.Build(scene);
+        Host.Touch(TouchPhase.Ended, Vector2.zero);
+        Host.Frames(1);
+    }
+
     /// <summary>Builds the City scene and what extra adds, and lets the tutorial overlay go.</summary>
     protected static void PlayCity(Action extra = null)
     {
-        Host.Build(() =>
+        StartLevel(() =>
         {
             Scenes.City();
             extra?.Invoke();
         });
-        Host.Touch(TouchPhase.Ended, Vector2.zero);
-        Host.Frames(1);
+    }
+
+    /// <summary>Saves the time of the next gift, minutes from now.</summary>
+    protected static void NextGiftIn(int minutes)
+    {
+        ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
     }
 
     /// <summary>
