@@ -42,18 +42,22 @@ public static class Program
         return Host.Errors.Count == 0 ? 0 : 1;
     }
 
-    /// <summary>About 20 seconds of game time with a tap every 1.5 seconds, then the cat falls into the killzone.</summary>
+    /// <summary>Up to 20 seconds of game time with a tap held 0.4 s every 1.5 seconds, until the cat dies by itself.</summary>
     static void PlayCity()
     {
         GameObject player = GameObject.Find("Player");
         ScoreHandler score = player.GetComponent<ScoreHandler>();
+        PlayerHandler handler = player.GetComponent<PlayerHandler>();
         int frames = 0;
-        while (Time.time < 20f)
+        while (Time.time < 20f && !handler.IsDead)
         {
             if (frames % 75 == 0)
                 Host.Touch(TouchPhase.Began, new Vector2(100, 100));
-            if (frames % 75 == 1)
+            if (frames % 75 == 20)
                 Host.Touch(TouchPhase.Ended, new Vector2(100, 100));
+            if (frames % 25 == 0)
+                Console.WriteLine(string.Format("{0,5:0.0} s: the cat at x {1:0.00}, y {2:0.00}, speed {3:0.00}",
+                    Time.time, player.transform.position.x, player.transform.position.y, player.GetComponent<Rigidbody2D>().velocity.x));
             Host.Frames(1);
             frames++;
         }
@@ -63,8 +67,8 @@ public static class Program
             types++;
         Console.WriteLine("Building types loaded: " + types);
         Console.WriteLine("Objects in gameLayer: " + GameObject.Find("gameLayer").transform.childCount);
+        Console.WriteLine(handler.IsDead ? "The cat fell into the killzone" : "20 seconds passed");
         Console.WriteLine("Distance: " + score.Points + " m, coins: " + score.Coins + ", energy: " + score.Energy);
-        GameObject.Find("killzone").SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
         Host.Frames(2);
         Console.WriteLine("Best distance saved for the City: " + ScoreHandler.getHighScoreFromDB(LevelType.City) + " m");
     }

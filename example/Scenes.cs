@@ -10,6 +10,8 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const int GroundLayer = 8;
+    /// <summary>Puts the top of a building's 2-high box on the roof, half a 1.28 tile above the tile's centre.</summary>
+    static readonly Vector2 RoofOffset = new Vector2(0, -0.36f);
 
     public static GameObject Make(string name, params Type[] components)
     {
@@ -54,6 +56,7 @@ public static class Scenes
     {
         GameObject player = Make("Player", handler, typeof(ScoreHandler), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(CostumeSelector));
         player.tag = "Player";
+        player.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         Under(player, "costume", typeof(Animator));
         return player;
     }
@@ -70,6 +73,7 @@ public static class Scenes
         startTile.layer = GroundLayer;
         startTile.GetComponent<buildingColliderScript>().height = 2;
         startTile.GetComponent<buildingColliderScript>().includeBaseTile = true;
+        startTile.GetComponent<buildingColliderScript>().offset = RoofOffset;
 
         GameObject player = Player(typeof(PlayerHandler));
         player.transform.position = start + new Vector3(-0.2f, 0.9f, 0);
@@ -79,6 +83,8 @@ public static class Scenes
         gameLayer.AddComponent<AudioSource>();
         GameObject crate = Under(gameLayer, "crate", typeof(CrateScript));
         crate.tag = "Crate";
+        crate.AddComponent<BoxCollider2D>().isTrigger = true;
+        crate.AddComponent<SpriteRenderer>();
         crate.GetComponent<CrateScript>().bonusCoins = 3;
         crate.GetComponent<CrateScript>().bonusEnergy = 2;
         Make("energyImage");
@@ -86,6 +92,7 @@ public static class Scenes
 
         GameObject camera = Make("Main Camera", typeof(Camera), typeof(Camera2DFollow), loader, creator);
         camera.tag = "MainCamera";
+        camera.GetComponent<Camera>().orthographicSize = 3;
         camera.transform.position = new Vector3(0, 0, -11);
         camera.GetComponent<Camera2DFollow>().target = player.transform;
         var levelCreator = (LevelCreatorBase)camera.GetComponent(creator);
@@ -119,6 +126,8 @@ public static class Scenes
         respawn.respawnEnergyText = Under(respawn.questionPanel, "energy", typeof(Text)).GetComponent<Text>();
         respawn.progressBar = Under(respawn.questionPanel, "progress", typeof(Slider)).GetComponent<Slider>();
         GameObject killzone = Make("killzone", typeof(KillzoneScript), typeof(KillzoneFollow), typeof(BoxCollider2D));
+        killzone.GetComponent<BoxCollider2D>().isTrigger = true;
+        killzone.GetComponent<BoxCollider2D>().size = new Vector2(40, 2);
         killzone.GetComponent<KillzoneFollow>().target = player.transform;
         killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
 
@@ -133,6 +142,7 @@ public static class Scenes
         {
             GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(BoxCollider2D), typeof(BalloonScript));
             balloon.tag = "Ballons";
+            balloon.transform.position = new Vector3(-50, 50, 0);
             balloon.GetComponent<Rigidbody2D>().isKinematic = true;
         }
         Make("learning", typeof(LearningHandler)).GetComponent<LearningHandler>().pauseButton = Make("pauseButton");
@@ -254,9 +264,12 @@ public static class Scenes
         {
             tile.tag = name.StartsWith("ground_left") ? "GroundLeft" : name.StartsWith("ground_right") ? "GroundRight" : "GroundMiddle";
             tile.layer = GroundLayer;
-            tile.AddComponent<BoxCollider2D>();
+            tile.AddComponent<BoxCollider2D>().size = new Vector2(1.28f, 1.28f);
             if (name.StartsWith("ground_left"))
+            {
                 tile.AddComponent<buildingColliderScript>().height = 2;
+                tile.GetComponent<buildingColliderScript>().offset = RoofOffset;
+            }
         }
         else
             return null;

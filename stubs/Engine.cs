@@ -414,8 +414,10 @@ namespace UnityEngine
             building = 0; frame = 0; FrameTime = 0.02f;
             Time.Reset();
             Input.Reset();
-            Random.InitState(1);
+            Random.InitState(Environment.TickCount);
             Application.Reset(dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N")));
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            Physics2D.Reset();
             Screen.width = 1920; Screen.height = 1080;
             Debug.isDebugBuild = false;
             PlayerPrefs.Reset();
@@ -545,6 +547,7 @@ namespace UnityEngine
                 if (!(co.waitingOn is WaitForEndOfFrame))
                     Step(co);
             Each("LateUpdate");
+            Physics2D.Visibility();
             GUI.BeginPass();
             Each("OnGUI");
             foreach (var co in coroutines.ToArray())

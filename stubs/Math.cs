@@ -181,7 +181,7 @@ namespace UnityEngine
 
     public enum KeyCode { None, Escape }
 
-    /// <summary>Seedable by the host: Host.Reset seeds it with 1.</summary>
+    /// <summary>Host.Reset seeds it from the clock, as each launch is; a test that needs one sequence seeds it itself.</summary>
     public static class Random
     {
         static System.Random rng = new System.Random(1);

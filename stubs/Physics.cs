@@ -1,6 +1,6 @@
-// Stand-in for Unity's plain physics: bodies that fall and move by their velocity, box colliders
-// for ray and circle queries, joints, and the orthographic camera's screen maths. No collision
-// response and no trigger detection: the host says when a trigger is entered.
+// Stand-in for Unity's plain physics: bodies that fall and move by their velocity, land on boxes
+// and stop at their sides, trigger entry, visibility to the main camera, box colliders for ray and
+// circle queries, joints, and the orthographic camera's screen maths. No friction, bounce or rotation.
 using System;
 using System.Collections.Generic;
 
@@ -37,6 +37,12 @@ namespace UnityEngine
 
         internal Vector2 Min { get { return (Vector2)transform.position + offset - size / 2; } }
         internal Vector2 Max { get { return (Vector2)transform.position + offset + size / 2; } }
+
+        internal bool Overlaps(BoxCollider2D other)
+        {
+            Vector2 min = Min, max = Max, oMin = other.Min, oMax = other.Max;
+            return min.x < oMax.x && oMin.x < max.x && min.y < oMax.y && oMin.y < max.y;
+        }
     }
 
     public class EdgeCollider2D : Collider2D { }
@@ -66,6 +72,15 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
 
+        static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+        static HashSet<GameObject> visible = new HashSet<GameObject>();
+
+        internal static void Reset()
+        {
+            touching.Clear();
+            visible.Clear();
+        }
+
         internal static void Step(float dt)
         {
             foreach (var go in Host.objects.ToArray())
@@ -74,10 +89,106 @@ namespace UnityEngine
                     continue;
                 var body = go.GetComponent<Rigidbody2D>();
                 if (body != null)
+                {
+                    BoxCollider2D box = Solid(go);
+                    Vector2 oldMin = box != null ? box.Min : Vector2.zero, oldMax = box != null ? box.Max : Vector2.zero;
                     body.Step(dt);
+                    if (box != null && !body.isKinematic)
+                        Collide(body, box, oldMin, oldMax);
+                }
                 var wheel = go.GetComponent<WheelJoint2D>();
                 if (wheel != null && wheel.enabled)
                     go.transform.eulerAngles = new Vector3(0, 0, go.transform.eulerAngles.z - wheel.motor.motorSpeed * dt);
+            }
+            Triggers();
+        }
+
+        /// <summary>The object's enabled non-trigger box, if any.</summary>
+        static BoxCollider2D Solid(GameObject go)
+        {
+            foreach (var box in go.GetComponents<BoxCollider2D>())
+                if (box.enabled && !box.isTrigger)
+                    return box;
+            return null;
+        }
+
+        /// <summary>Puts a moved body on top of a box it came down on, or against the side it came from.</summary>
+        static void Collide(Rigidbody2D body, BoxCollider2D box, Vector2 oldMin, Vector2 oldMax)
+        {
+            foreach (var other in Boxes(~0))
+            {
+                if (other.isTrigger || other.gameObject == body.gameObject || !box.Overlaps(other))
+                    continue;
+                var otherBody = other.GetComponent<Rigidbody2D>();
+                if (otherBody != null && !otherBody.isKinematic)
+                    continue;
+                Vector2 min = box.Min, max = box.Max, oMin = other.Min, oMax = other.Max;
+                if (oldMin.y >= oMax.y - 0.001f)
+                {
+                    body.transform.position += new Vector3(0, oMax.y - min.y, 0);
+                    body.velocity = new Vector2(body.velocity.x, 0);
+                }
+                else if (oldMax.x <= oMin.x)
+                {
+                    body.transform.position += new Vector3(oMin.x - max.x, 0, 0);
+                    body.velocity = new Vector2(0, body.velocity.y);
+                }
+                else if (oldMin.x >= oMax.x)
+                {
+                    body.transform.position += new Vector3(oMax.x - min.x, 0, 0);
+                    body.velocity = new Vector2(0, body.velocity.y);
+                }
+            }
+        }
+
+        /// <summary>Sends OnTriggerEnter2D to both objects of each pair that overlaps now and did not after the step before.</summary>
+        static void Triggers()
+        {
+            var boxes = new List<BoxCollider2D>(Boxes(~0));
+            var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+            var entered = new List<(BoxCollider2D, BoxCollider2D)>();
+            for (int i = 0; i < boxes.Count; i++)
+            {
+                BoxCollider2D a = boxes[i];
+                bool aBody = a.GetComponent<Rigidbody2D>() != null;
+                for (int j = i + 1; j < boxes.Count; j++)
+                {
+                    BoxCollider2D b = boxes[j];
+                    if (!(a.isTrigger || b.isTrigger) || !(aBody || b.GetComponent<Rigidbody2D>() != null) || !a.Overlaps(b))
+                        continue;
+                    now.Add((a, b));
+                    if (!touching.Contains((a, b)) && !touching.Contains((b, a)))
+                        entered.Add((a, b));
+                }
+            }
+            touching = now;
+            foreach (var (a, b) in entered)
+            {
+                if (a.gameObject.activeInHierarchy)
+                    a.gameObject.SendMessage("OnTriggerEnter2D", b);
+                if (b.gameObject.activeInHierarchy)
+                    b.gameObject.SendMessage("OnTriggerEnter2D", a);
+            }
+        }
+
+        /// <summary>Sends OnBecameVisible and OnBecameInvisible as renderers come into and leave the main camera's view.</summary>
+        internal static void Visibility()
+        {
+            Camera cam = Camera.main;
+            if (cam == null)
+                return;
+            Vector3 c = cam.transform.position;
+            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+            foreach (var go in Host.objects.ToArray())
+            {
+                if (!go.inScene || !go.activeInHierarchy || go.GetComponent<Renderer>() == null)
+                    continue;
+                Vector3 p = go.transform.position;
+                bool inView = Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
+                if (inView && visible.Add(go))
+                    go.SendMessage("OnBecameVisible");
+                else if (!inView && visible.Remove(go))
+                    go.SendMessage("OnBecameInvisible");
             }
         }
 

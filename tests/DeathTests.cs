@@ -53,10 +53,15 @@ public class DeathTests : EngineTest
         GameObject enemy = null;
         Level(10, 200, () =>
         {
-            enemy = Scenes.Make("enemy", typeof(Rigidbody2D), typeof(Animator), typeof(EnemyHandler));
+            enemy = Scenes.Make("enemy", typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer), typeof(EnemyHandler));
             enemy.tag = "Enemy";
             enemy.transform.position = new Vector3(12, 2.5f, 0);
+            enemy.GetComponent<Rigidbody2D>().isKinematic = true;
         });
+        Assert.Equal(12f, enemy.transform.position.x);
+        Host.Seconds(2);
+        float x = enemy.transform.position.x;
+        Assert.NotEqual(12f, x);
         Enter("enemy");
         Assert.Equal(3, enemy.GetComponent<Animator>().GetInteger("animState"));
         Assert.True(handler.isCatotonic);
@@ -74,7 +79,7 @@ public class DeathTests : EngineTest
         Vector3 nloAt = GameObject.Find("NLO").transform.position;
         respawn.positiveAnswer();
         Assert.Equal(150, scores.Energy);
-        Assert.Equal(-8f, enemy.transform.position.x, 3);
+        Assert.Equal(x - 20, enemy.transform.position.x, 3);
         Assert.Equal(nloAt.x - 10, GameObject.Find("NLO").transform.position.x, 3);
         Host.Seconds(1);
         Assert.False(Offered);

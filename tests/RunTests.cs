@@ -6,7 +6,7 @@ public class RunTests : EngineTest
     GameObject player, camera, killzone;
     Rigidbody2D body;
 
-    /// <summary>A long ground box, the cat on it (held up: the stand-in has no collision response) and the controls.</summary>
+    /// <summary>A long ground box, the cat dropped onto it and the controls.</summary>
     void Scene()
     {
         Host.Build(() =>
@@ -16,9 +16,8 @@ public class RunTests : EngineTest
             ground.layer = Scenes.GroundLayer;
             ground.GetComponent<BoxCollider2D>().size = new Vector2(1000, 2);
             player = Scenes.Player(typeof(PlayerHandler));
-            player.transform.position = new Vector3(0, 1.2f, 0);
+            player.transform.position = new Vector3(0, 1.5f, 0);
             player.GetComponent<PlayerHandler>().groundLayer = 1 << Scenes.GroundLayer;
-            player.GetComponent<Rigidbody2D>().gravityScale = 0;
             Scenes.Make("gameLayer");
             Scenes.Controls();
             camera = Scenes.Make("Main Camera", typeof(Camera), typeof(Camera2DFollow));
@@ -58,17 +57,20 @@ public class RunTests : EngineTest
         Assert.Equal(Mathf.RoundToInt(player.transform.position.x), player.GetComponent<ScoreHandler>().Points);
 
         Tap(TouchPhase.Began);
-        Host.Seconds(1);
-        Assert.Equal(5f, body.velocity.y, 3);
-        Host.Seconds(0.2f);
-        Assert.Equal(5f, body.velocity.y, 3);
+        Host.Seconds(0.3f);
+        Assert.True(player.transform.position.y > 1.3f);
+        Assert.True(body.velocity.y > 1f);
         Tap(TouchPhase.Ended);
+        float vy = body.velocity.y, g = 9.81f * 0.02f;
         Tap(TouchPhase.Began);
         Host.Frames(1);
-        Assert.Equal(5.2f, body.velocity.y, 3);
+        Assert.Equal(vy + 0.2f - 2 * g, body.velocity.y, 3);
         Tap(TouchPhase.Began);
         Host.Frames(1);
-        Assert.Equal(5.2f, body.velocity.y, 3);
+        Assert.Equal(vy + 0.2f - 4 * g, body.velocity.y, 3);
+        Host.Seconds(2);
+        Assert.Equal(1.25f, player.transform.position.y, 3);
+        Assert.Equal(0f, body.velocity.y);
         foreach (GameObject balloon in GameObject.FindGameObjectsWithTag("Ballons"))
             Assert.False(balloon.GetComponent<BoxCollider2D>().enabled);
     }

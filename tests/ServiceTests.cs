@@ -258,14 +258,13 @@ public class ServiceTests : EngineTest
         ShareScript share = gameLayer.GetComponent<ShareScript>();
         share.share();
         Host.Frames(1);
-        Assert.Empty(Directory.Exists(Application.persistentDataPath) ? Directory.GetFiles(Application.persistentDataPath, "*.png") : new string[0]);
+        Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*.png"));
         Assert.Empty(AndroidJavaObject.calls);
 
         GameObject zone = Scenes.Make("zone", typeof(ScreenshotZoneScript));
         Host.Frames(1);
         zone.SendMessage("OnTriggerEnter2D", GameObject.Find("Player").GetComponent<Collider2D>());
         Host.Frames(1);
-        Directory.CreateDirectory(Application.persistentDataPath);
         share.share();
         Host.Frames(1);
         string png = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.png"));

@@ -5,14 +5,15 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts from a reset engine with the example's prefabs, and fails if a script threw
-/// inside the loop.
+/// Each test starts from a reset engine with the example's prefabs and one sequence of random
+/// numbers, and fails if a script threw inside the loop.
 /// </summary>
 public abstract class EngineTest : IDisposable
 {
     protected EngineTest()
     {
         Host.Reset();
+        UnityEngine.Random.InitState(1);
         Host.PrefabMaker = Scenes.Prefab;
     }
 
