@@ -163,6 +163,7 @@ public class AfterLiveBonusSelector : MonoBehaviour {
         case 1:
             if (giftIsReady) {
                 this.giftButton.SetActive (true);
+                this.nextGiftAfterText.SetActive (false);
             }
             this.prizeButton.SetActive (false);
             this.coinsButton.SetActive (false);

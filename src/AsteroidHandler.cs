@@ -44,10 +44,10 @@ public class AsteroidHandler: MonoBehaviour {
 		
 		transform.position = new Vector3(transform.position.x, transform.position.y + direction * asteroidSpeed, transform.position.z);
 		
-		// Outside the band only the direction flips, so the next steps carry the asteroid back in.
+		// Outside the band the asteroid heads back towards it: up when below, down when above.
 		if (transform.position.y < curMinY || transform.position.y > curMaxY)
 		{
-			direction = direction * -1;
+			direction = transform.position.y < curMinY ? Mathf.Abs(direction) : -Mathf.Abs(direction);
 			Debug.Log("Change " + name + " direction by border");
 		}else
 		{

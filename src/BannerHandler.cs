@@ -17,25 +17,25 @@ public class BannerHandler : MonoBehaviour
 
     void Awake() {
         if (instance != null) {
-            // A later scene's copy goes, so the first instance keeps its banner.
-            Destroy(this);
+            // A later scene's copy goes whole, so the first instance keeps its banner.
+            Destroy(gameObject);
         } else {
             instance = this;
+            DontDestroyOnLoad(this);
         }
-
-        // Runs for both branches, so the new object is kept across scenes too.
-        DontDestroyOnLoad(this);
     }
 
 
     /// <summary>
-    /// bannerView exists only after RequestBanner, so destroying earlier throws.
+    /// bannerView exists only after RequestBanner; a copy that never requested one has none.
     /// </summary>
     void OnDestroy ()
     {
         // Destroy the banner view.
-        this.bannerView.Hide();
-        this.bannerView.Destroy();
+        if (this.bannerView != null) {
+            this.bannerView.Hide();
+            this.bannerView.Destroy();
+        }
     }
 
     public void Show()

@@ -32,6 +32,7 @@ public class MenuPlayerHandler : MonoBehaviour {
 		_animator.SetInteger(_animState, 3);
 		changeDirection = isChangeDirection;
 		_playerRB.isKinematic = true;
+		_playerRB.velocity = Vector2.zero;
 		isRunPaused = true;
 		Invoke("startRun", Mathf.Round(Random.Range(1, 4)));
 	}

@@ -26,6 +26,8 @@ public class RespawnHandler : MonoBehaviour {
 	
 	public Slider progressBar;
 	
+	public GameObject deathMenu;
+	
 	private int neededRespawnEnergy;
 	
 	public LayerMask groundLayer; 
@@ -100,6 +102,7 @@ public class RespawnHandler : MonoBehaviour {
 		scHandle.sendToHighScore(levelType);
 		plHandle.die();
 		player.SetActive(true);
+		deathMenu.SetActive(true);
 	}
 	
 	/// <summary>

@@ -93,7 +93,7 @@ public class ScreenshotManager : MonoBehaviour {
 	public void MakeScreenshot(){
 		initBorders();
 		string name = PlayerPrefs.GetString (SettingsConsts.CATS_NAME_CODE);
-    resultText.text =name + " runned " + score.text + " m";
+    resultText.text =name + " runned " + player.GetComponent<ScoreHandler>().Points + " m";
     screenshotNeeded=true;
   }
  

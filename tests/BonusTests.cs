@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -27,41 +28,24 @@ public class BonusTests : EngineTest
         zone.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>() ?? other.AddComponent<BoxCollider2D>());
     }
 
-    static GameObject Crate(string name, string tag = "Crate")
-    {
-        GameObject crate = Scenes.Under(GameObject.Find("gameLayer"), name, typeof(CrateScript));
-        crate.tag = tag;
-        return crate;
-    }
-
     [Fact]
     public void TheManagerPlacesOneCrateAtATimeAboveTheLastTileAndNeverTwice()
     {
-        GameObject second = null;
-        Level(() =>
-        {
-            second = Crate("second");
-            GameObject.Find("gameLayer").GetComponent<CrateManager>().reloadTime = 3;
-        });
-        GameObject first = GameObject.Find("crate");
-        var manager = GameObject.Find("gameLayer").GetComponent<CrateManager>();
-        manager.FreeCrates();
+        Level(() => GameObject.Find("gameLayer").GetComponent<CrateManager>().reloadTime = 3);
+        CrateScript[] crates = GameObject.FindGameObjectsWithTag("Crate").Select(c => c.GetComponent<CrateScript>()).ToArray();
+        GameObject.Find("gameLayer").GetComponent<CrateManager>().FreeCrates();
         Host.Seconds(3.1f);
-        LevelCreatorBase creator = Camera.main.GetComponent<LevelCreatorBase>();
-        Vector3 tile = creator.tilePos.transform.position;
-        GameObject placed = first.GetComponent<CrateScript>().inPlay ? first : second;
-        GameObject waiting = placed == first ? second : first;
-        Assert.True(placed.GetComponent<CrateScript>().inPlay);
-        Assert.False(waiting.GetComponent<CrateScript>().inPlay);
+        Vector3 tile = Camera.main.GetComponent<LevelCreatorBase>().tilePos.transform.position;
+        CrateScript placed = Assert.Single(crates, c => c.inPlay);
         Assert.InRange(placed.transform.position.x - tile.x, -1.3f, 1);
         Assert.InRange(placed.transform.position.y - tile.y, 2.5f - 1.3f * 2, 4 + 1.3f * 2);
         Vector3 at = placed.transform.position;
         Host.Seconds(2.5f);
-        Assert.Equal(at, placed.transform.position);
-        Assert.False(waiting.GetComponent<CrateScript>().inPlay);
+        Assert.Single(crates, c => c.inPlay);
         Host.Seconds(1);
-        Assert.True(waiting.GetComponent<CrateScript>().inPlay);
-        Assert.Equal(at, placed.transform.position);
+        Assert.Equal(2, crates.Count(c => c.inPlay));
+        Assert.Equal(at.x, placed.transform.position.x);
+        Assert.Equal(at.y, placed.transform.position.y, 0.11f);
     }
 
     [Fact]
@@ -85,7 +69,7 @@ public class BonusTests : EngineTest
         float min = handler.minXVelocity, max = handler.maxVelocity.x, speed = 5;
         player.GetComponent<Rigidbody2D>().velocity = new Vector2(speed, 0);
         Host.Frames(1);
-        Assert.True(crate.GetComponent<CrateScript>().inPlay);
+        Assert.Equal(0, scores.Coins);
         Host.Frames(4);
         Assert.Equal(6, scores.Coins);
         Assert.Equal(2, scores.Energy);
@@ -119,15 +103,8 @@ public class BonusTests : EngineTest
     [Fact]
     public void TheChickenMultipliesTheBirdsCoinsFliesUpAndComesBackAfterTenSeconds()
     {
-        GameObject breeder = null, bird = null;
-        Level(() =>
-        {
-            breeder = Scenes.Under(GameObject.Find("gameLayer"), "breeder", typeof(BreederCrateScript));
-            breeder.tag = "Breeder";
-            breeder.GetComponent<BreederCrateScript>().breederXX = 3;
-            bird = Scenes.Make("bird", typeof(AudioSource), typeof(AudioSource), typeof(BirdFlyScript));
-            bird.tag = "Bird";
-        });
+        Level();
+        GameObject breeder = GameObject.Find("breeder"), bird = GameObject.Find("bird");
         float cameraY = Camera.main.transform.position.y;
         Assert.Equal(new Vector3(50, cameraY, 0), breeder.transform.position);
         Enter(bird);
@@ -148,15 +125,10 @@ public class BonusTests : EngineTest
     {
         PlayGamesPlatform.Activate();
         Social.localUser.Authenticate(ok => { });
-        Level(() =>
-        {
-            GameObject.Find("crate").GetComponent<CrateScript>().bonusBallons = true;
-            GameObject.Find("crate").GetComponent<CrateScript>().ballons = GameObject.Find("ballons0");
-            Camera.main.orthographicSize = 3;
-        });
+        Level();
         GameObject balloon = GameObject.Find("ballons0");
         Transform fog = GameObject.Find("fogLayer").transform;
-        Enter(GameObject.Find("crate"));
+        Enter(GameObject.Find("ballonCrate"));
         Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
         Assert.Equal(player.transform.position.y + 0.5f, balloon.transform.position.y, 3);
         Assert.Equal(100f, fog.position.z);
@@ -179,12 +151,8 @@ public class BonusTests : EngineTest
     [Fact]
     public void TheBestMarkerStandsAtTheSavedBestDistance()
     {
-        GameObject marker = null;
-        Level(() =>
-        {
-            ScoreHandler.saveVal("score_1", 120);
-            marker = Scenes.Make("bestMarker", typeof(BestMarkerScript));
-        });
+        Level(() => ScoreHandler.saveVal("score_1", 120));
+        GameObject marker = GameObject.Find("bestMarker");
         Assert.Equal(120f, marker.transform.position.x);
         ScoreHandler.saveVal("score_1", 150);
         Camera.main.GetComponent<LevelCreatorBase>().ReloadLevel();

@@ -27,9 +27,11 @@ public class DeathTests : EngineTest
         Host.Frames(2);
     }
 
+    /// <summary>Puts the zone on the cat: the next physics step finds them overlapping.</summary>
     void Enter(string zone)
     {
-        GameObject.Find(zone).SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
+        GameObject.Find(zone).transform.position = player.transform.position;
+        Host.Frames(1);
     }
 
     bool Offered { get { return respawn.questionPanel.activeSelf; } }
@@ -44,24 +46,20 @@ public class DeathTests : EngineTest
         Assert.True(handler.IsDead);
         Assert.Equal(-60f, player.transform.position.y);
         Assert.True(handler.GamePaused);
+        Assert.True(respawn.deathMenu.activeSelf);
         Assert.Equal(30, ScoreHandler.getHighScoreFromDB(LevelType.City));
     }
 
     [Fact]
     public void AnEnemyKillLeadsToTheOfferWhichYesPaysForThenEscapeRefusesTheDoubledOne()
     {
-        GameObject enemy = null;
-        Level(10, 200, () =>
-        {
-            enemy = Scenes.Make("enemy", typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer), typeof(EnemyHandler));
-            enemy.tag = "Enemy";
-            enemy.transform.position = new Vector3(12, 2.5f, 0);
-            enemy.GetComponent<Rigidbody2D>().isKinematic = true;
-        });
+        Level(10, 200);
+        GameObject enemy = GameObject.Find("enemy");
+        enemy.transform.position = new Vector3(12, 2.5f, 0);
+        Host.Frames(1);
         Assert.Equal(12f, enemy.transform.position.x);
         Host.Seconds(2);
-        float x = enemy.transform.position.x;
-        Assert.NotEqual(12f, x);
+        Assert.NotEqual(12f, enemy.transform.position.x);
         Enter("enemy");
         Assert.Equal(3, enemy.GetComponent<Animator>().GetInteger("animState"));
         Assert.True(handler.isCatotonic);
@@ -77,6 +75,7 @@ public class DeathTests : EngineTest
         Assert.InRange(respawn.progressBar.value, 2.9f, 3.1f);
 
         Vector3 nloAt = GameObject.Find("NLO").transform.position;
+        float x = enemy.transform.position.x;
         respawn.positiveAnswer();
         Assert.Equal(150, scores.Energy);
         Assert.Equal(x - 20, enemy.transform.position.x, 3);
@@ -100,19 +99,11 @@ public class DeathTests : EngineTest
     [Fact]
     public void TheSmokeHidesTheCatAndAnUnansweredOfferEndsTheRunAfterSevenSeconds()
     {
-        GameObject zone = null, smokes = null;
-        Level(10, 100, () =>
-        {
-            zone = Scenes.Make("smokeZone", typeof(SmokeKillZoneScript));
-            smokes = Scenes.Make("smokes");
-            smokes.SetActive(false);
-            zone.GetComponent<SmokeKillZoneScript>().smokes = smokes;
-            zone.GetComponent<SmokeKillZoneScript>().offset = new Vector3(0, 1, 0);
-            zone.transform.position = new Vector3(11, 2, 0);
-        });
+        Level(10, 100);
+        GameObject zone = GameObject.Find("smokeZone"), smokes = zone.GetComponent<SmokeKillZoneScript>().smokes;
         Enter("smokeZone");
         Assert.True(smokes.activeSelf);
-        Assert.Equal(new Vector3(11, 3, 0), smokes.transform.position);
+        Assert.Equal(zone.transform.position + new Vector3(0, 0.5f, 0), smokes.transform.position);
         Assert.False(player.activeSelf);
         Host.Seconds(0.7f);
         Assert.False(Offered);

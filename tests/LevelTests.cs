@@ -9,14 +9,10 @@ public class LevelTests : EngineTest
 {
     static readonly Vector3 Start = new Vector3(-1.28f, 1.4f, 0);
 
-    /// <summary>Builds the level scene, lets the tutorial overlay go and returns the creator.</summary>
-    static LevelCreatorBase Play(Type creator, Type loader, LevelType level, Action extra = null)
+    /// <summary>Loads the level scene, lets the tutorial overlay go and returns the creator.</summary>
+    static LevelCreatorBase Play(string scene, Action extra = null)
     {
-        StartLevel(() =>
-        {
-            Scenes.Level(creator, loader, level, Start);
-            extra?.Invoke();
-        });
+        StartLevel(scene, extra);
         return Camera.main.GetComponent<LevelCreatorBase>();
     }
 
@@ -24,9 +20,10 @@ public class LevelTests : EngineTest
 
     static Transform Tiles { get { return GameObject.Find("tiles").transform; } }
 
-    /// <summary>The cat runs at a steady speed, untouched by gravity.</summary>
+    /// <summary>The cat runs at a steady speed, untouched by gravity and by what it passes.</summary>
     static void Sprint(float speed)
     {
+        Player.GetComponent<BoxCollider2D>().enabled = false;
         var body = Player.GetComponent<Rigidbody2D>();
         body.isKinematic = true;
         body.velocity = new Vector2(speed, 0);
@@ -89,7 +86,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void CityBuildsAheadSendsPassedTilesBackWidensGapsAndReloads()
     {
-        LevelCreatorBase creator = Play(typeof(LevelCreatorCity), typeof(LevelLoaderCity), LevelType.City);
+        LevelCreatorBase creator = Play("CityScene");
         Assert.NotNull(Tiles.FindChild("Type6"));
         Assert.Null(Tiles.FindChild("Type7"));
         Assert.Equal(0f, Chain()[0].position.x, 3);
@@ -124,7 +121,7 @@ public class LevelTests : EngineTest
     public void WinterCityLoadsItsSixTypesAndReportsTheOpenLevel()
     {
         PlayGamesPlatform.Activate();
-        Play(typeof(LevelCreatorCity), typeof(LevelLoaderWinterCity), LevelType.Winter, () =>
+        Play("WinterCityScene", () =>
         {
             for (int piece = 5; piece <= 8; piece++)
                 LevelLocker.openPice(piece);
@@ -143,7 +140,7 @@ public class LevelTests : EngineTest
     {
         PlayGamesPlatform.Activate();
         Social.localUser.Authenticate(ok => { });
-        LevelCreatorBase creator = Play(typeof(LevelCreatorHalloween), typeof(LevelLoaderHalloween), LevelType.Halloween);
+        LevelCreatorBase creator = Play("HalloweenScene");
         Sprint(15);
         Host.Seconds(6);
         List<Transform> patterns = InPlay("CommonRoofElement");
@@ -166,7 +163,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void TrainKeepsOneTrackHeightAndAFixedCameraFloor()
     {
-        LevelCreatorBase creator = Play(typeof(LevelCreatorTrain), typeof(LevelLoaderTrain), LevelType.Train, () => Camera.main.GetComponent<LevelCreatorBase>().blankWidth = 3.41f);
+        LevelCreatorBase creator = Play("TrainScene");
         Sprint(20);
         Host.Seconds(8);
         AssertChain(3.41f, 3.41f);
@@ -177,7 +174,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void AsteroidsPlacesNoGapPatternsAndDropsTheCameraFloorHalfAFloor()
     {
-        LevelCreatorBase creator = Play(typeof(LevelCreatorAsteroids), typeof(LevelLoaderAsteroids), LevelType.Asteroids);
+        LevelCreatorBase creator = Play("SpaceAsteroidsScene");
         Sprint(20);
         Host.Seconds(8);
         AssertChain(1.28f, 1.28f);
@@ -188,7 +185,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void GapPatternsEndingInLOrRAreSkippedBesideThatEdge()
     {
-        Play(typeof(LevelCreatorCity), typeof(LevelLoaderCity), LevelType.City);
+        Play("CityScene");
         Sprint(20);
         int checkedPatterns = 0;
         for (int round = 0; round < 20; round++)
@@ -213,7 +210,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void EachBuildingGetsOneEnemyAndOneRoofElementAtMost()
     {
-        Play(typeof(LevelCreatorCity), typeof(LevelLoaderCity), LevelType.City, () =>
+        Play("CityScene", () =>
         {
             for (int i = 0; i < 30; i++)
                 Scenes.Under(GameObject.Find("gEnemies"), "enemy").tag = "Enemy";
@@ -242,7 +239,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void TheRecyclerDestroysUntaggedObjectsAndFreesCrates()
     {
-        Play(typeof(LevelCreatorCity), typeof(LevelLoaderCity), LevelType.City);
+        Play("CityScene");
         GameObject stray = Scenes.Under(GameObject.Find("gameLayer"), "stray");
         stray.transform.position = new Vector3(-50, 0, 0);
         CrateScript crate = GameObject.Find("crate").GetComponent<CrateScript>();

@@ -6,22 +6,26 @@ using SelveRio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using GoogleMobileAds.Api;
 using Xunit;
 
 public class MenuTests : EngineTest
 {
     readonly List<string> visited = new List<string>();
 
-    void Menu()
+    /// <summary>Loads the menu; the loading screen and the credits note that they were visited.</summary>
+    void Menu(Action extra = null)
     {
-        Scenes.Register();
+        Load("MainMenuScene", extra);
         foreach (string scene in new[] { "LoadingScene", "CreditsScene" })
         {
             string name = scene;
-            Host.Scene(name, () => visited.Add(name));
+            Host.Scene(name, () =>
+            {
+                visited.Add(name);
+                Scenes.List[name]();
+            });
         }
-        SceneManager.LoadScene("MainMenuScene");
-        Host.Frames(1);
     }
 
     [Fact]
@@ -80,7 +84,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void TheMenuSoundsTheCatAndTheTipOfTheDay()
+    public void TheMenuSoundsPlayInTurn()
     {
         Menu();
         AudioSource[] sounds = GameObject.Find("menuSounds").GetComponents<AudioSource>();
@@ -89,26 +93,51 @@ public class MenuTests : EngineTest
         Host.Seconds(5.1f);
         Assert.Equal(2, sounds.Sum(s => s.plays));
         Assert.Equal(1, sounds[1].plays);
+    }
 
-        int shown = 0;
-        foreach (Transform tip in GameObject.Find("tips").transform)
-            shown += tip.gameObject.activeSelf ? 1 : 0;
-        Assert.Equal(1, shown);
-
+    [Fact]
+    public void TheMenuCatStandsStillAtAStopThenTurnsOrWalksOn()
+    {
+        Menu();
         GameObject cat = GameObject.Find("Player");
         MenuPlayerHandler walker = cat.GetComponent<MenuPlayerHandler>();
-        Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x);
-        GameObject stop = Scenes.Make("stop", typeof(MainMenuColliderHandler));
+        Rigidbody2D body = cat.GetComponent<Rigidbody2D>();
+        Animator animator = cat.transform.GetChild(0).GetComponent<Animator>();
+        Assert.Equal(1f, body.velocity.x);
+        // The right stop turns the cat, the left one lets it walk on: either way it then walks left.
+        for (int stop = 0; stop < 2; stop++)
+        {
+            for (int i = 0; i < 500 && !walker.isRunPaused; i++)
+                Host.Frames(1);
+            Assert.True(walker.isRunPaused);
+            Assert.Equal(3, animator.GetInteger("animState"));
+            float x = cat.transform.position.x, stopped = Time.time;
+            while (body.velocity.x == 0)
+            {
+                Host.Frames(1);
+                Assert.Equal(x, cat.transform.position.x);
+            }
+            Assert.InRange(Time.time - stopped, 1, 3.05f);
+            Assert.Equal(-1f, body.velocity.x);
+            Assert.Equal(-1f, cat.transform.localScale.x);
+            Assert.Equal(0, animator.GetInteger("animState"));
+            Host.Seconds(1.1f);
+            Assert.False(walker.isRunPaused);
+        }
+    }
+
+    [Fact]
+    public void TheLoadingScreenShowsOneTipOfTheDayAndHidesTheBanner()
+    {
+        Menu();
+        MainMenuHandler menu = GameObject.Find("menu").GetComponent<MainMenuHandler>();
+        BannerView view = Assert.Single(BannerView.all);
+        Assert.True(view.shown);
+        menu.LoadCreditsLevel();
         Host.Frames(1);
-        stop.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
-        Assert.True(walker.isRunPaused);
-        Assert.Equal(3, cat.transform.GetChild(0).GetComponent<Animator>().GetInteger("animState"));
-        Host.Seconds(3.1f);
-        Assert.Equal(-1f, cat.GetComponent<Rigidbody2D>().velocity.x);
-        Assert.Equal(-1f, cat.transform.localScale.x);
-        Assert.Equal(0, cat.transform.GetChild(0).GetComponent<Animator>().GetInteger("animState"));
-        Host.Seconds(1.1f);
-        Assert.False(walker.isRunPaused);
+        Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, GameObject.Find("tips").transform.Cast<Transform>().Count(tip => tip.gameObject.activeSelf));
+        Assert.False(view.shown);
     }
 
     [Fact]

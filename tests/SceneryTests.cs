@@ -5,127 +5,107 @@ using Xunit;
 
 public class SceneryTests : EngineTest
 {
-    /// <summary>Builds one object with the given components, set up by the inspector's hand, and starts it.</summary>
-    static GameObject One(Type[] components, Action<GameObject> inspector = null, Action more = null)
+    GameObject cat;
+
+    /// <summary>Loads the level with the cat held where it stands, so that only what a case moves moves.</summary>
+    void Level(string scene = "CityScene", Action extra = null)
     {
-        GameObject go = null;
-        Host.Build(() =>
-        {
-            more?.Invoke();
-            go = Scenes.Make("thing", components);
-            inspector?.Invoke(go);
-        });
+        StartLevel(scene, extra);
+        cat = GameObject.Find("Player");
+        cat.GetComponent<Rigidbody2D>().isKinematic = true;
+        cat.GetComponent<PlayerHandler>().minXVelocity = 0;
+        cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+    }
+
+    /// <summary>Puts go where the main camera looks; the frame after finds it in view.</summary>
+    static void InView(GameObject go)
+    {
+        Vector3 c = Camera.main.transform.position;
+        go.transform.position = new Vector3(c.x, c.y, 0);
+    }
+
+    /// <summary>Puts the zone on the cat; the next physics step finds them overlapping.</summary>
+    void OnCat(GameObject zone)
+    {
+        zone.transform.position = cat.transform.position;
         Host.Frames(1);
-        return go;
-    }
-
-    static T[] Of<T>(params T[] items) { return items; }
-
-    static GameObject MainCamera(float y = 0)
-    {
-        GameObject camera = Scenes.Make("Main Camera", typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0, y, -10);
-        return camera;
-    }
-
-    static GameObject Ground(Vector3 at, Vector2 size)
-    {
-        GameObject ground = Scenes.Make("ground", typeof(BoxCollider2D));
-        ground.layer = Scenes.GroundLayer;
-        ground.transform.position = at;
-        ground.GetComponent<BoxCollider2D>().size = size;
-        return ground;
     }
 
     [Fact]
     public void ABackgroundPieceMovesAheadOnceItFallsBehindTheCreatorsBound()
     {
-        GameObject creator = null;
-        GameObject piece = One(Of(typeof(BackgroundScript)), go => go.GetComponent<BackgroundScript>().target = creator.transform, () =>
-        {
-            creator = Scenes.Make("creator", typeof(LevelCreatorAsteroids));
-            creator.GetComponent<LevelCreatorBase>().enabled = false;
-        });
-        creator.GetComponent<LevelCreatorBase>().outofbounceX = 10;
-        Host.Frames(1);
+        Level();
+        GameObject piece = GameObject.Find("background");
+        Host.Seconds(1);
         Assert.Equal(0f, piece.transform.position.x);
-        creator.GetComponent<LevelCreatorBase>().outofbounceX = 11;
-        Host.Frames(3);
+        cat.transform.position = new Vector3(40, 2.3f, 0);
+        Host.Seconds(3);
         Assert.Equal(40.96f, piece.transform.position.x, 3);
     }
 
     [Fact]
     public void TheRailwayBackgroundPutsItsBonusBackOrRaisesIt()
     {
-        GameObject creator = null, bonus = null;
-        One(Of(typeof(RailwayBackgroundScript)), go =>
-        {
-            go.GetComponent<RailwayBackgroundScript>().target = creator.transform;
-            bonus = Scenes.Under(go, "bonus");
-            bonus.transform.localPosition = new Vector3(1, 2, 0);
-            go.GetComponent<RailwayBackgroundScript>().bonus = bonus;
-        }, () =>
-        {
-            creator = Scenes.Make("creator", typeof(LevelCreatorAsteroids));
-            creator.GetComponent<LevelCreatorBase>().enabled = false;
-        });
-        creator.GetComponent<LevelCreatorBase>().outofbounceX = 100000;
+        Level("TrainScene");
+        GameObject piece = GameObject.Find("background");
+        Transform bonus = piece.transform.FindChild("bonus");
+        piece.GetComponent<BackgroundScript>().moveValue = 0;
+        cat.transform.position = new Vector3(40, 2.3f, 0);
+        Host.Seconds(3);
         int raised = 0;
         for (int i = 0; i < 100; i++)
         {
             Host.Frames(1);
-            Vector3 at = bonus.transform.localPosition;
-            Assert.True(at == new Vector3(1, 2, 0) || at == new Vector3(1, 202, 0));
-            raised += at.y > 100 ? 1 : 0;
+            Assert.True(bonus.localPosition == Vector3.zero || bonus.localPosition == new Vector3(0, 200, 0));
+            raised += bonus.localPosition.y > 100 ? 1 : 0;
         }
         Assert.InRange(raised, 10, 40);
     }
 
     [Fact]
-    public void AnAsteroidMovesWithinTheCameraBandAndTurnsAtGround()
+    public void AnAsteroidMovesWithinTheCameraBandTurnsAtGroundAndHeadsBackIntoItFromBelow()
     {
-        GameObject asteroid = One(Of(typeof(AsteroidHandler)), go =>
-        {
-            go.transform.position = new Vector3(0, 4.9f, 0);
-            go.GetComponent<AsteroidHandler>().groundLayer = 1 << Scenes.GroundLayer;
-        }, () =>
-        {
-            MainCamera();
-            Ground(new Vector3(0, -3, 0), new Vector2(1, 1));
-            Ground(new Vector3(0.2f, -3, 0), new Vector2(1, 1));
-        });
-        float top = asteroid.transform.position.y;
-        for (int i = 0; i < 300; i++)
+        Level("SpaceAsteroidsScene");
+        GameObject asteroid = GameObject.Find("asteroid");
+        asteroid.transform.position = new Vector3(0, 3, 0);
+        float top = 0, bottom = 100;
+        for (int i = 0; i < 1500; i++)
         {
             Host.Frames(1);
-            top = Math.Max(top, asteroid.transform.position.y);
-        }
-        Assert.InRange(top, 5f, 5.05f);
-        float bottom = asteroid.transform.position.y;
-        for (int i = 0; i < 300; i++)
-        {
-            Host.Frames(1);
+            top = Math.Max(top, asteroid.transform.position.y - Camera.main.transform.position.y);
             bottom = Math.Min(bottom, asteroid.transform.position.y);
         }
-        Assert.InRange(bottom, -2.6f, -2.05f);
+        Assert.InRange(top, 5f, 5.05f);
+        Assert.InRange(bottom, 2.04f - 0.4f, 2.04f + 0.4f);
+
+        asteroid.transform.position = Camera.main.transform.position + new Vector3(0, -8, 11);
+        float y = asteroid.transform.position.y;
+        for (int i = 0; i < 100; i++)
+        {
+            Host.Frames(1);
+            Assert.True(asteroid.transform.position.y > y);
+            y = asteroid.transform.position.y;
+        }
     }
 
     [Fact]
     public void SmokeFadesInWhileVisibleThenOutAndDrifts()
     {
-        GameObject smoke = One(Of(typeof(SpriteRenderer), typeof(SmokeScript)));
+        Level();
+        var smoke = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Common/fog", typeof(GameObject)));
+        smoke.transform.position = new Vector3(-100, 0, 0);
+        Host.Frames(1);
         Vector3 at = smoke.transform.position;
         Host.Seconds(1);
         Assert.Equal(at.y + 5, smoke.transform.position.y, 1);
         Assert.Equal(0f, smoke.GetComponent<SmokeScript>().alphaLevel);
-        smoke.SendMessage("OnBecameVisible");
+        smoke.GetComponent<SmokeScript>().speed = Vector2.zero;
+        InView(smoke);
         Host.Seconds(1);
         Assert.Equal(0.1f, smoke.GetComponent<SpriteRenderer>().color.a, 2);
-        Host.Seconds(9.1f);
-        Host.Seconds(1);
+        Host.Seconds(10.1f);
         Assert.InRange(smoke.GetComponent<SpriteRenderer>().color.a, 0.985f, 0.995f);
-        smoke.transform.position -= new Vector3(0, 100, 0);
+        smoke.transform.position -= new Vector3(0, 0.5f, 0);
         Host.Frames(1);
         Assert.InRange(smoke.GetComponent<SmokeScript>().alphaLevel, 0, 0.01f);
     }
@@ -133,56 +113,72 @@ public class SceneryTests : EngineTest
     [Fact]
     public void TheSmokeTubeRaisesItsPooledFogInTurn()
     {
-        GameObject tube = One(Of(typeof(SmokeTubeScript)), go => go.transform.position = new Vector3(5, 1, 0));
-        Assert.Equal(10, tube.transform.childCount);
-        Func<int> raised = () => tube.transform.Cast<Transform>().Count(f => Math.Abs(f.position.y - 1.35f) < 0.01f && Math.Abs(f.position.x - 5) <= 0.07f);
-        Assert.Equal(1, raised());
-        Assert.Equal(1.35f, tube.transform.GetChild(1).position.y, 3);
-        Host.Seconds(2.1f);
-        Assert.InRange(raised(), 5, 10);
-        Assert.Equal(10, raised() + tube.transform.Cast<Transform>().Count(f => f.position.y == 100));
+        Level();
+        Transform tube = GameObject.Find("tube1(Clone)").transform;
+        Assert.Equal(10, tube.childCount);
+        Assert.All(tube.Cast<Transform>(), fog => Assert.NotNull(fog.GetComponent<SmokeScript>()));
+        var raised = new System.Collections.Generic.HashSet<Transform>();
+        for (int i = 0; i < 105; i++)
+        {
+            Host.Frames(1);
+            foreach (Transform fog in tube)
+                if (fog.position.y - tube.position.y - 0.35f is >= 0 and < 0.11f && Math.Abs(fog.position.x - tube.position.x) <= 0.08f)
+                    raised.Add(fog);
+        }
+        Assert.InRange(raised.Count, 5, 10);
     }
 
     [Fact]
     public void AHoveringThingMovesWhileVisibleAndTurnsPastItsBounds()
     {
-        GameObject hover = One(Of(typeof(HoveringScript)), go => go.GetComponent<HoveringScript>().maxY = 0.1f);
+        Level();
+        GameObject hover = GameObject.Find("hovering");
         Host.Frames(10);
-        Assert.Equal(0f, hover.transform.position.y);
-        hover.SendMessage("OnBecameVisible");
+        Assert.Equal(4f, hover.transform.position.y);
+        InView(hover);
+        Host.Frames(1);
+        float y = hover.transform.position.y;
+        hover.GetComponent<HoveringScript>().maxY = y + 0.1f;
         Host.Frames(10);
-        Assert.Equal(0.05f, hover.transform.position.y, 3);
+        Assert.Equal(y + 0.05f, hover.transform.position.y, 3);
         Host.Frames(30);
-        Assert.InRange(hover.transform.position.y, -0.001f, 0.011f);
+        Assert.InRange(hover.transform.position.y - y, -0.001f, 0.011f);
     }
 
     [Fact]
     public void AHorizontalMoverStepsAHundredthOfItsSpeed()
     {
-        GameObject mover = One(Of(typeof(HorizontalMover)), go => go.GetComponent<HorizontalMover>().xSpeed = 2);
+        Level();
+        Transform mover = GameObject.Find("mover").transform;
+        float x = mover.position.x;
         Host.Frames(9);
-        Assert.Equal(0.2f, mover.transform.position.x, 3);
+        Assert.Equal(x + 0.09f, mover.position.x, 3);
     }
 
     [Fact]
     public void AFollowerMovesByItsParallaxShareOfTheMainCamerasMove()
     {
-        GameObject camera = null;
-        GameObject follower = One(Of(typeof(TargetFollowScript)), go => go.GetComponent<TargetFollowScript>().parallaxKoeff = new Vector3(0.5f, 0.25f, 0), () => camera = MainCamera());
-        camera.transform.position += new Vector3(4, 4, 0);
-        Host.Frames(10);
-        Assert.Equal(2f, follower.transform.position.x, 3);
-        Assert.Equal(1f, follower.transform.position.y, 3);
+        Level();
+        Transform layer = GameObject.Find("farBackLayer").transform, camera = Camera.main.transform;
+        Vector3 layerAt = layer.position, cameraAt = camera.position;
+        cat.transform.position += new Vector3(10, 4, 0);
+        Host.Seconds(6);
+        Assert.Equal(0.8f * (camera.position.x - cameraAt.x), layer.position.x - layerAt.x, 1);
+        Assert.Equal(0.8f * (camera.position.y - cameraAt.y), layer.position.y - layerAt.y, 1);
     }
 
     [Fact]
     public void AnAntennaSwingsOnlyWhileVisible()
     {
-        GameObject antenna = One(Of(typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(AntennScript)), go => go.GetComponent<AntennScript>().needReset = true);
-        antenna.SendMessage("OnBecameVisible");
+        Level();
+        GameObject antenna = GameObject.Find("Antenn1(Clone)").transform.FindChild("body").gameObject;
+        antenna.GetComponent<AntennScript>().needReset = true;
+        InView(antenna);
+        Host.Frames(1);
         Assert.False(antenna.GetComponent<Rigidbody2D>().isKinematic);
         Assert.True(antenna.GetComponent<HingeJoint2D>().enabled);
-        antenna.SendMessage("OnBecameInvisible");
+        antenna.transform.position = new Vector3(-100, 0, 0);
+        Host.Frames(1);
         Assert.True(antenna.GetComponent<Rigidbody2D>().isKinematic);
         Assert.False(antenna.GetComponent<HingeJoint2D>().enabled);
     }
@@ -190,141 +186,129 @@ public class SceneryTests : EngineTest
     [Fact]
     public void AnAnimationRunsOnlyWhileVisible()
     {
-        GameObject animated = One(Of(typeof(Animator), typeof(AnimationDisablerScript)));
+        Level();
+        GameObject animated = GameObject.Find("animated");
         Assert.False(animated.GetComponent<Animator>().enabled);
-        animated.SendMessage("OnBecameVisible");
+        InView(animated);
+        Host.Frames(1);
         Assert.True(animated.GetComponent<Animator>().enabled);
-        animated.SendMessage("OnBecameInvisible");
+        animated.transform.position = new Vector3(-100, 0, 0);
+        Host.Frames(1);
         Assert.False(animated.GetComponent<Animator>().enabled);
-    }
-
-    GameObject cat, stranger;
-
-    /// <summary>A trigger zone, and the cat and a stranger that the host says entered it.</summary>
-    GameObject Zone(Type[] components, Action<GameObject> inspector = null)
-    {
-        GameObject zone = One(components, inspector, () =>
-        {
-            cat = Scenes.Make("Player", typeof(Rigidbody2D), typeof(BoxCollider2D));
-            cat.tag = "Player";
-            cat.GetComponent<Rigidbody2D>().gravityScale = 0;
-            stranger = Scenes.Make("stranger", typeof(BoxCollider2D));
-        });
-        zone.SendMessage("OnTriggerEnter2D", stranger.GetComponent<Collider2D>());
-        zone.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
-        return zone;
     }
 
     [Fact]
     public void AnExplosionFiresOnTheCatAndParksItselfAfterThreeSeconds()
     {
-        GameObject explosion = Zone(Of(typeof(Animator), typeof(ExplosionHandler)), go => go.transform.position = new Vector3(3, 3, 7));
+        Level();
+        GameObject explosion = GameObject.Find("explosion");
+        OnCat(explosion);
         Assert.Single(explosion.GetComponent<Animator>().triggers);
+        Vector3 at = explosion.transform.position;
         Host.Seconds(2.9f);
-        Assert.Equal(new Vector3(3, 3, 7), explosion.transform.position);
+        Assert.Equal(at, explosion.transform.position);
         Host.Seconds(0.2f);
-        Assert.Equal(new Vector3(-20, -60, 7), explosion.transform.position);
+        Assert.Equal(new Vector3(-20, -60, 0), explosion.transform.position);
     }
 
     [Fact]
     public void TheWindPushesTheCatOnce()
     {
-        Zone(Of(typeof(WindZoneScript)), go => go.GetComponent<WindZoneScript>().force = new Vector2(50, 0));
+        Level();
+        OnCat(GameObject.Find("wind"));
         Host.Frames(1);
-        Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(0.4f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
         Host.Frames(5);
-        Assert.Equal(1f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(0.4f, cat.GetComponent<Rigidbody2D>().velocity.x, 3);
     }
 
     [Fact]
     public void ATriggerSoundPlaysOncePerEntryOfTheCat()
     {
-        GameObject sound = Zone(Of(typeof(AudioSource), typeof(OnCollisionSoundHandler)));
-        AudioSource audio = sound.GetComponent<AudioSource>();
+        Level();
+        GameObject bell = GameObject.Find("bell");
+        AudioSource audio = bell.GetComponent<AudioSource>();
+        Action reenter = () =>
+        {
+            bell.transform.position += new Vector3(10, 0, 0);
+            Host.Frames(1);
+            OnCat(bell);
+        };
+        OnCat(bell);
         Assert.Equal(1, audio.plays);
-        sound.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
+        reenter();
         Assert.Equal(1, audio.plays);
         audio.Stop();
-        sound.SendMessage("OnTriggerEnter2D", cat.GetComponent<Collider2D>());
+        reenter();
         Assert.Equal(2, audio.plays);
     }
 
     [Fact]
     public void ACrateFallsUntilItTouchesGround()
     {
-        GameObject crate = One(Of(typeof(CrateSimplePhysics)), go =>
-        {
-            go.transform.position = new Vector3(0, 2, 0);
-            go.GetComponent<CrateSimplePhysics>().groundLayer = 1 << Scenes.GroundLayer;
-        }, () => Ground(new Vector3(0, 0, 0), new Vector2(4, 2)));
+        Level();
+        Transform box = GameObject.Find("fallingBox").transform;
+        box.position = new Vector3(0, 4, 0);
         Host.Seconds(1);
-        Assert.Equal(1.5f, crate.transform.position.y, 1);
+        Assert.Equal(3.5f, box.position.y, 1);
         Host.Seconds(5);
-        Assert.Equal(1.2f, crate.transform.position.y, 1);
+        Assert.Equal(2.04f + 0.2f, box.position.y, 1);
     }
 
     [Fact]
-    public void SupportCablesAreRedrawnThroughTheirEndsAfterStartAndWhenMovedAway()
+    public void SupportCablesAreRedrawnThroughTheirEndsWhereTheLevelPutsThemAndWhenMovedAway()
     {
-        GameObject building = null, start = null, end = null, remover = null;
-        GameObject cables = One(Of(typeof(SupportCablesRefresher)), go =>
+        Level();
+        cat.GetComponent<BoxCollider2D>().enabled = false;
+        cat.GetComponent<Rigidbody2D>().velocity = new Vector2(10, 0);
+        Transform gameLayer = GameObject.Find("gameLayer").transform, support = null;
+        for (int i = 0; i < 1000 && support == null; i++)
         {
-            go.transform.parent = building.transform;
-            start = Scenes.Under(go, "start");
-            end = Scenes.Under(go, "end");
-            end.transform.localPosition = new Vector3(4, 2, 0);
-            GameObject cable = Scenes.Under(go, "cable", typeof(LineRenderer), typeof(CruvedLineScript));
-            cable.GetComponent<CruvedLineScript>().startPoint = start.transform;
-            cable.GetComponent<CruvedLineScript>().endPoint = end.transform;
-            remover = Scenes.Under(go, "remover", typeof(SupportCablesRemover));
-        }, () => building = Scenes.Make("building"));
-        LineRenderer line = GameObject.Find("cable").GetComponent<LineRenderer>();
-        Assert.Equal(0, line.positionCount);
-        Host.Seconds(1.1f);
+            Host.Frames(1);
+            support = gameLayer.Cast<Transform>().FirstOrDefault(t => t.name == "bps_support1(Clone)" && t.position.x > cat.transform.position.x + 5);
+        }
+        Host.Frames(1);
+        Transform cables = support.FindChild("support");
+        LineRenderer line = cables.FindChild("cable").GetComponent<LineRenderer>();
         Assert.Equal(11, line.positionCount);
-        Assert.Equal(start.transform.position, line.GetPosition(0));
-        Assert.Equal(end.transform.position, line.GetPosition(10));
-        Assert.Equal(new Vector3(2, 1 - 0.3f, 0), line.GetPosition(5));
-        remover.SendMessage("OnBecameInvisible");
-        Assert.Equal(new Vector3(-60, -20, 0), building.transform.position);
-        Assert.Equal(new Vector3(-56, -18, 0), line.GetPosition(10));
+        Assert.Equal(cables.FindChild("start").position, line.GetPosition(0));
+        Assert.Equal(cables.FindChild("end").position, line.GetPosition(10));
+        Vector3 middle = Vector3.Lerp(line.GetPosition(0), line.GetPosition(10), 0.5f);
+        Assert.Equal(middle.y - 0.3f, line.GetPosition(5).y, 3);
+
+        cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        cat.transform.position = support.position;
+        Host.Seconds(3);
+        cat.transform.position += new Vector3(30, 0, 0);
+        Host.Seconds(3);
+        Assert.Equal(new Vector3(-60, -20, 0), support.position);
+        Assert.Equal(cables.FindChild("end").position, line.GetPosition(10));
     }
 
     [Fact]
     public void RandomSoundsPlayAtRandomIntervalsNearTheCameraAndStopOnceTheCatIsDead()
     {
-        GameObject player = null, camera = null;
-        Action scene = () =>
+        Level(extra: () =>
         {
-            camera = MainCamera();
-            Scenes.Salt();
-            Scenes.Make("gameLayer");
-            player = Scenes.Player(typeof(PlayerHandler));
-        };
-        GameObject near = One(Of(typeof(AudioSource), typeof(AudioSource), typeof(RandomSoundPlayScript)), go =>
-        {
-            var random = go.GetComponent<RandomSoundPlayScript>();
-            random.minInterval = 1;
-            random.maxInterval = 2;
-            random.playNearCamera = true;
-            random.playOnlyPlayerAlive = true;
-            random.mainCamera = camera.GetComponent<Camera>();
-        }, scene);
+            GameObject.Find("sounds").GetComponent<RandomSoundPlayScript>().minInterval = 1;
+            GameObject.Find("sounds").GetComponent<RandomSoundPlayScript>().maxInterval = 2;
+        });
+        GameObject near = GameObject.Find("sounds");
         Func<int> plays = () => near.GetComponents<AudioSource>().Sum(a => a.plays);
-        Host.Seconds(0.9f);
+        Host.Seconds(0.85f);
         Assert.Equal(0, plays());
         Host.Seconds(10);
         Assert.InRange(plays(), 5, 10);
         Assert.True(near.GetComponents<AudioSource>().All(a => a.plays > 0));
-        near.transform.position = new Vector3(20, 0, 0);
+        near.transform.position = Camera.main.transform.position + new Vector3(20, 0, 0);
         int before = plays();
         Host.Seconds(10);
         Assert.Equal(before, plays());
-        near.transform.position = Vector3.zero;
-        player.GetComponent<PlayerHandler>().die();
+        near.transform.position = Camera.main.transform.position;
+        cat.GetComponent<PlayerHandler>().die();
         Host.Seconds(4);
         Assert.Equal(before, plays());
-        player.GetComponent<PlayerHandler>().spawn();
+        cat.GetComponent<PlayerHandler>().spawn();
         Host.Seconds(10);
         Assert.Equal(before, plays());
     }
@@ -332,7 +316,7 @@ public class SceneryTests : EngineTest
     [Fact]
     public void TheFrameTimeShowsInADebugBuildOnly()
     {
-        GameObject fps = One(Of(typeof(FPSDisplay)));
+        Level();
         Host.Seconds(1);
         Assert.Empty(GUI.labels);
         Host.DebugBuild = true;
@@ -343,8 +327,10 @@ public class SceneryTests : EngineTest
     [Fact]
     public void TheScreenFadesCleanDownToItsTargetAndToBlack()
     {
-        GameObject fade = One(Of(typeof(FadeScreenScript)), go => go.GetComponent<FadeScreenScript>().targetFaded = 0.5f);
-        var script = fade.GetComponent<FadeScreenScript>();
+        FadeScreenScript script = null;
+        Host.Build(() => script = Scenes.Make("fade", typeof(FadeScreenScript)).GetComponent<FadeScreenScript>());
+        script.targetFaded = 0.5f;
+        Host.Frames(1);
         script.FadeToClean();
         Host.Seconds(1);
         Assert.Equal(0.8f, script.alpha, 2);

@@ -218,14 +218,16 @@ public class ServiceTests : EngineTest
         Assert.Equal(2, analytics.hits.Count(h => h == "session stop"));
     }
 
+    /// <summary>The City after a 20 m run by Tom, the cat held still there.</summary>
     GameObject Photo()
     {
-        PlayCity(() =>
-        {
-            GameObject.Find("gameLayer").AddComponent<ShareScript>();
-            GameObject.Find("scoreText").GetComponent<Text>().text = "42";
-            PlayerPrefs.SetString("catsname", "Tom");
-        });
+        PlayCity(() => PlayerPrefs.SetString("catsname", "Tom"));
+        GameObject player = GameObject.Find("Player");
+        player.GetComponent<Rigidbody2D>().isKinematic = true;
+        player.GetComponent<PlayerHandler>().minXVelocity = 0;
+        player.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        player.transform.position = new Vector3(20, 2.3f, 0);
+        Host.Frames(1);
         return GameObject.Find("gameLayer");
     }
 
@@ -235,7 +237,7 @@ public class ServiceTests : EngineTest
         ScreenshotManager photos = Photo().GetComponent<ScreenshotManager>();
         GameObject.Find("CatRunnerText").GetComponent<RectTransform>().sizeDelta = new Vector2(300, 0);
         photos.MakeScreenshot();
-        Assert.Equal("Tom runned 42 m", GameObject.Find("PhotoResultsText").GetComponent<Text>().text);
+        Assert.Equal("Tom runned 20 m", GameObject.Find("PhotoResultsText").GetComponent<Text>().text);
         Assert.Equal(new Vector2(237, 0), GameObject.Find("LeftPanel").GetComponent<RectTransform>().anchoredPosition);
         Assert.Equal(new Vector2(474, 0), GameObject.Find("RightPanel").GetComponent<RectTransform>().sizeDelta);
         Assert.Equal(new Vector2(0, 108), GameObject.Find("TopPanel").GetComponent<RectTransform>().sizeDelta);
@@ -261,10 +263,8 @@ public class ServiceTests : EngineTest
         Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*.png"));
         Assert.Empty(AndroidJavaObject.calls);
 
-        GameObject zone = Scenes.Make("zone", typeof(ScreenshotZoneScript));
-        Host.Frames(1);
-        zone.SendMessage("OnTriggerEnter2D", GameObject.Find("Player").GetComponent<Collider2D>());
-        Host.Frames(1);
+        GameObject.Find("photoZone").transform.position = GameObject.Find("Player").transform.position;
+        Host.Frames(2);
         share.share();
         Host.Frames(1);
         string png = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.png"));

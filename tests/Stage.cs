@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,22 +18,30 @@ public abstract class EngineTest : IDisposable
         Host.PrefabMaker = Scenes.Prefab;
     }
 
-    /// <summary>Builds a level scene and lets the tutorial overlay go.</summary>
-    protected static void StartLevel(Action scene)
+    /// <summary>Loads a scene of the example's scene list, with what extra adds to it, and runs its first frame.</summary>
+    protected static void Load(string scene, Action extra = null)
     {
-        Host.Build(scene);
+        Scenes.Register();
+        Host.Scene(scene, () =>
+        {
+            Scenes.List[scene]();
+            extra?.Invoke();
+        });
+        SceneManager.LoadScene(scene);
+        Host.Frames(1);
+    }
+
+    /// <summary>Loads a level scene and lets the tutorial overlay go.</summary>
+    protected static void StartLevel(string scene, Action extra = null)
+    {
+        Load(scene, extra);
         Host.Touch(TouchPhase.Ended, Vector2.zero);
         Host.Frames(1);
     }
 
-    /// <summary>Builds the City scene and what extra adds, and lets the tutorial overlay go.</summary>
     protected static void PlayCity(Action extra = null)
     {
-        StartLevel(() =>
-        {
-            Scenes.City();
-            extra?.Invoke();
-        });
+        StartLevel("CityScene", extra);
     }
 
     /// <summary>Saves the time of the next gift, minutes from now.</summary>
@@ -41,12 +50,8 @@ public abstract class EngineTest : IDisposable
         ScoreHandler.saveVal("ngt", DateTime.Now.AddMinutes(minutes).ToBinary().ToString());
     }
 
-    /// <summary>
-    /// A later scene's banner copy never requested its banner, so its OnDestroy throws, as
-    /// written; that one error is expected.
-    /// </summary>
     public virtual void Dispose()
     {
-        Assert.DoesNotContain(Host.Errors, e => !(e is NullReferenceException && e.StackTrace.Contains("BannerHandler.OnDestroy")));
+        Assert.Empty(Host.Errors);
     }
 }
