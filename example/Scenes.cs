@@ -255,7 +255,6 @@ public static class Scenes
         offers.nextGiftAfterText = Label(menu, "nextGiftAfter").gameObject;
         Translated(menu, "nextGiftAfterPre", "nextgiftafter");
         offers.nextGiftAfterPreText = menu.transform.FindChild("nextGiftAfterPre").gameObject;
-        offers.nextGiftAfterPreText.SetActive(false);
         menu.SetActive(false);
         return menu;
     }

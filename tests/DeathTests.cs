@@ -12,16 +12,13 @@ public class DeathTests : EngineTest
     RespawnHandler respawn;
 
     /// <summary>The City scene with the cat held still at x, energy to spend and the tutorial gone.</summary>
-    void Level(float x, int energy, Action extra = null)
+    void Level(float x, int energy)
     {
-        PlayCity(extra);
-        player = GameObject.Find("Player");
+        PlayCity();
+        player = HoldCat();
         scores = player.GetComponent<ScoreHandler>();
         handler = player.GetComponent<PlayerHandler>();
         respawn = GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>();
-        player.GetComponent<Rigidbody2D>().isKinematic = true;
-        player.GetComponent<Rigidbody2D>().gravityScale = 0;
-        handler.minXVelocity = 0;
         player.transform.position = new Vector3(x, 2.3f, 0);
         scores.Energy = energy;
         Host.Frames(2);

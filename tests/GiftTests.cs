@@ -9,12 +9,9 @@ public class GiftTests : EngineTest
     GiftHandler gifts;
     ScoreHandler scores;
 
-    void GiftScene()
+    void GiftScene(Action extra = null)
     {
-        Scenes.Register();
-        Host.Scene("MainMenuScene", Scenes.Salt);
-        SceneManager.LoadScene("GiftScene");
-        Host.Frames(1);
+        Load("GiftScene", extra);
         gifts = GameObject.Find("gameLayer").GetComponent<GiftHandler>();
         scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
     }
@@ -82,9 +79,7 @@ public class GiftTests : EngineTest
     [Fact]
     public void TheRefresherShowsTheCountdownThenGoesBackToTheMenu()
     {
-        Host.Build(Scenes.Salt);
-        NextGiftIn(90);
-        GiftScene();
+        GiftScene(() => NextGiftIn(90));
         Assert.False(gifts.giftButton.gameObject.activeSelf);
         Assert.True(gifts.nextGiftButton.activeSelf);
         Host.Seconds(30.1f);
@@ -94,9 +89,8 @@ public class GiftTests : EngineTest
     [Fact]
     public void TheTestReminderIsScheduledInFiveMinutes()
     {
-        GameObject handler = null;
-        Host.Build(() => handler = Scenes.Make("notifications", typeof(NotificationHandler)));
-        handler.GetComponent<NotificationHandler>().sendTestRemindNotification();
+        GiftScene();
+        GameObject.Find("gameLayer").GetComponent<NotificationHandler>().sendTestRemindNotification();
         Assert.EndsWith("after 300s: Cat Runner: This is test remind", Assert.Single(LocalNotification.sent));
     }
 }

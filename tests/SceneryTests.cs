@@ -11,10 +11,7 @@ public class SceneryTests : EngineTest
     void Level(string scene = "CityScene", Action extra = null)
     {
         StartLevel(scene, extra);
-        cat = GameObject.Find("Player");
-        cat.GetComponent<Rigidbody2D>().isKinematic = true;
-        cat.GetComponent<PlayerHandler>().minXVelocity = 0;
-        cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        cat = HoldCat();
     }
 
     /// <summary>Puts go where the main camera looks; the frame after finds it in view.</summary>

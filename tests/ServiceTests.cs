@@ -222,11 +222,7 @@ public class ServiceTests : EngineTest
     GameObject Photo()
     {
         PlayCity(() => PlayerPrefs.SetString("catsname", "Tom"));
-        GameObject player = GameObject.Find("Player");
-        player.GetComponent<Rigidbody2D>().isKinematic = true;
-        player.GetComponent<PlayerHandler>().minXVelocity = 0;
-        player.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        player.transform.position = new Vector3(20, 2.3f, 0);
+        HoldCat().transform.position = new Vector3(20, 2.3f, 0);
         Host.Frames(1);
         return GameObject.Find("gameLayer");
     }

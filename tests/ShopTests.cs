@@ -10,25 +10,19 @@ public class ShopTests : EngineTest
 {
     readonly List<string> visited = new List<string>();
 
+    /// <summary>Loads the menu; the scenes its buttons lead to note that they were visited.</summary>
     void Menu(Action extra = null)
     {
-        Scenes.Register();
+        Load("MainMenuScene", extra);
         foreach (string scene in new[] { "LoadingScene", "CityScene", "HalloweenScene", "WinterCityScene", "TrainScene", "SpaceAsteroidsScene", "WheelOfFourtune", "GiftScene" })
         {
             string name = scene;
             Host.Scene(name, () =>
             {
                 visited.Add(name);
-                Scenes.Salt();
+                Scenes.List[name]();
             });
         }
-        Host.Scene("MainMenuScene", () =>
-        {
-            Scenes.MainMenu();
-            extra?.Invoke();
-        });
-        SceneManager.LoadScene("MainMenuScene");
-        Host.Frames(1);
     }
 
     static LevelLocker Locker(LevelType level)
@@ -67,16 +61,13 @@ public class ShopTests : EngineTest
     [Fact]
     public void ALockedLevelOpensItsGiftOrThePurchasePanel()
     {
-        GameObject gift = null;
-        Menu(() =>
-        {
-            gift = Scenes.Under(GameObject.Find("WinterButton"), "gift", typeof(GiftLevel));
-            gift.GetComponent<GiftLevel>().levelType = LevelType.Winter;
-        });
-        Locker(LevelType.Winter).loadLevel();
-        Assert.True(Locker(LevelType.Winter).LevelOpened);
+        Menu();
+        GameObject gift = GameObject.Find("HalloweenButton").transform.FindChild("gift").gameObject;
+        Assert.True(gift.activeSelf);
+        Locker(LevelType.Halloween).loadLevel();
+        Assert.True(Locker(LevelType.Halloween).LevelOpened);
         Assert.False(gift.activeSelf);
-        Assert.False(LockShown(LevelType.Winter, 2));
+        Assert.False(LockShown(LevelType.Halloween, 2));
         Assert.Empty(visited);
 
         Locker(LevelType.Train).loadLevel();

@@ -44,6 +44,27 @@ public abstract class EngineTest : IDisposable
         StartLevel("CityScene", extra);
     }
 
+    /// <summary>Holds the cat still where it stands: nothing but what a case moves moves it.</summary>
+    protected static GameObject HoldCat()
+    {
+        GameObject cat = GameObject.Find("Player");
+        cat.GetComponent<Rigidbody2D>().isKinematic = true;
+        cat.GetComponent<PlayerHandler>().minXVelocity = 0;
+        cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        return cat;
+    }
+
+    /// <summary>Ends the run in the killzone with the cat held at x, and returns the death menu that this shows.</summary>
+    protected static GameObject EndRunAt(float x)
+    {
+        GameObject cat = HoldCat();
+        cat.transform.position = new Vector3(x, 2.3f, 0);
+        Host.Frames(1);
+        GameObject.Find("killzone").transform.position = cat.transform.position;
+        Host.Frames(1);
+        return GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>().deathMenu;
+    }
+
     /// <summary>Saves the time of the next gift, minutes from now.</summary>
     protected static void NextGiftIn(int minutes)
     {

@@ -8,49 +8,14 @@ public class WheelTests : EngineTest
     TrackWheel track;
     ScoreHandler scores;
 
-    /// <summary>The prize wheel scene: the wheel under the pointer ray, its buttons, the four carriers and twelve sectors.</summary>
+    /// <summary>The prize wheel scene, loaded with some coins.</summary>
     void Scene(int coins)
     {
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            scores = Scenes.Make("Player", typeof(ScoreHandler)).GetComponent<ScoreHandler>();
-            Scenes.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
-            Camera.main.transform.position = new Vector3(0, 0, -10);
-            GameObject counter = Scenes.Make("coinsImage");
-            wheel = Scenes.Make("wheel", typeof(WheelJoint2D), typeof(BoxCollider), typeof(ADHandler), typeof(TrackWheel));
-            wheel.GetComponent<BoxCollider>().size = new Vector3(6, 6, 1);
-            track = wheel.GetComponent<TrackWheel>();
-            track.friction = 400;
-            foreach (string button in new[] { "prizeCase", "prizeButton", "settingsButton", "wheelShadow", "retryButton", "retry4videoButton", "notEnoughCoinsButton" })
-            {
-                typeof(TrackWheel).GetField(button).SetValue(track, Scenes.Make(button));
-                GameObject.Find(button).SetActive(false);
-            }
-            track.retryCostText = Scenes.Make("retryCost", typeof(Text));
-            track.costingText = Scenes.Make("costing", typeof(Text), typeof(AudioSource));
-            track.carriers = new GameObject[4];
-            foreach (PrizeType type in new[] { PrizeType.Energy, PrizeType.Coins, PrizeType.Character, PrizeType.Puzzle })
-            {
-                GameObject carrier = Scenes.Make(type + "Carrier", typeof(PrizeCarrier));
-                Scenes.Under(carrier, "cost", typeof(Text));
-                var prize = carrier.GetComponent<PrizeCarrier>();
-                prize.prizeType = type;
-                prize.bonusTarget = counter;
-                prize.lerp = false;
-                carrier.transform.position = new Vector3(0, -3, 0);
-                track.carriers[(int)type] = carrier;
-            }
-            for (int id = 1; id <= 12; id++)
-            {
-                var sector = Scenes.Make("sector" + id, typeof(SectorHandler)).GetComponent<SectorHandler>();
-                sector.wheel = wheel;
-                sector.SectorId = id;
-            }
-            pointer = Scenes.Make("pointer", typeof(BoxCollider2D));
-            pointer.tag = "Player";
-        });
-        Host.Frames(1);
+        Load("WheelOfFourtune");
+        scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
+        wheel = GameObject.Find("wheel");
+        track = wheel.GetComponent<TrackWheel>();
+        pointer = GameObject.Find("pointer");
         scores.Coins = coins;
         Host.Frames(1);
     }
