@@ -1,4 +1,3 @@
-using System;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;

@@ -15,36 +15,15 @@ public class ServiceTests : EngineTest
 {
     ScoreHandler scores;
 
-    GameObject Build(params Type[] components)
-    {
-        GameObject go = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            scores = Scenes.Make("Player", typeof(ScoreHandler)).GetComponent<ScoreHandler>();
-            go = Scenes.Make("service", components);
-        });
-        Host.Frames(1);
-        return go;
-    }
-
-    static GoogleAnalyticsV4 Analytics()
-    {
-        GameObject ga = null;
-        Host.Build(() => ga = Scenes.Make("GAv4", typeof(GoogleAnalyticsV4)));
-        return ga.GetComponent<GoogleAnalyticsV4>();
-    }
-
-    static void SignIn()
-    {
-        PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
-    }
+    static GoogleAnalyticsV4 Analytics { get { return GameObject.Find("GAv4").GetComponent<GoogleAnalyticsV4>(); } }
 
     [Fact]
-    public void AFinishedVideoPaysAndSavesCoinsASkippedOrFailedOneIsLogged()
+    public void TheDeathMenusVideoPaysAndSavesCoinsASkippedOrFailedOneIsLogged()
     {
-        ADHandler ads = Build(typeof(ADHandler)).GetComponent<ADHandler>();
+        PlayCity();
+        ADHandler ads = EndRunAt(10).GetComponent<ADHandler>();
+        scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
+        Analytics.hits.Clear();
         ads.ShowRewardedAd();
         Assert.Equal(20, scores.Coins);
         Assert.Equal(20, PlayerPrefs.GetInt("coins"));
@@ -56,15 +35,8 @@ public class ServiceTests : EngineTest
         Host.AdResult = ShowResult.Finished;
         ads.ShowRewardedAd();
         Assert.Equal(20, scores.Coins);
-        Assert.Contains("The ad was skipped before reaching the end.", Host.Log);
-        Assert.Contains("Error: The ad failed to be shown.", Host.Log);
-
-        Host.AdReady = true;
-        GoogleAnalyticsV4 analytics = Analytics();
-        ads = Build(typeof(ADHandler)).GetComponent<ADHandler>();
-        Host.AdResult = ShowResult.Skipped;
-        ads.ShowRewardedAd();
-        Assert.Equal(new[] { "event ADHandler/Called/Rewarded Video/1", "event ADHandler/Result/Skipped/1" }, analytics.hits);
+        Assert.Equal(new[] { "Success shown", "Skipped", "Failed to show" }, Analytics.hits.Where(h => h.StartsWith("event ADHandler/Result/")).Select(h => h.Split('/')[2]));
+        Assert.Equal(3, Analytics.hits.Count(h => h == "event ADHandler/Called/Rewarded Video/1"));
     }
 
     [Fact]
@@ -78,9 +50,9 @@ public class ServiceTests : EngineTest
             carrier.GetComponent<PrizeCarrier>().prizeType = PrizeType.Coins;
             carrier.GetComponent<PrizeCarrier>().bonusTarget = GameObject.Find("coinsImage");
             carrier.GetComponent<PrizeCarrier>().lerp = false;
-            Camera.main.gameObject.AddComponent<ADHandler>().rewardCarrier = carrier;
+            GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>().deathMenu.GetComponent<ADHandler>().rewardCarrier = carrier;
         });
-        ADHandler ads = Camera.main.GetComponent<ADHandler>();
+        ADHandler ads = EndRunAt(30).GetComponent<ADHandler>();
         scores = GameObject.Find("Player").GetComponent<ScoreHandler>();
         GameObject.Find("coinsImage").transform.position = new Vector3(0, 40, 0);
         ads.ShowRewardedAd();
@@ -89,46 +61,57 @@ public class ServiceTests : EngineTest
         Host.Seconds(5);
         Assert.Equal(20, scores.Coins);
 
-        GameObject.Find("Player").transform.position = new Vector3(30, 5, 0);
         ads.RetryLockedLevel();
         Assert.Equal(new Vector3(-1.5f, 2.3f, 0), GameObject.Find("Player").transform.position);
-        Assert.Equal(0f, Time.timeScale);
+        Assert.False(GameObject.Find("Player").GetComponent<PlayerHandler>().IsDead);
     }
 
     [Fact]
-    public void OneBannerIsKeptAcrossScenesRequestedShownAndHidden()
+    public void TheMenuBannerLivesThroughTheLevelsItsButtonsLoadAndBack()
     {
-        GoogleAnalyticsV4 analytics = Analytics();
-        Host.Build(() => Scenes.Make("banner", typeof(BannerHandler)));
-        BannerHandler banner = BannerHandler.instance;
-        banner.RequestBanner(AdPosition.Bottom);
+        Load("MainMenuScene", () =>
+        {
+            for (int piece = 5; piece <= 8; piece++)
+                LevelLocker.openPice(piece);
+        });
         BannerView view = Assert.Single(BannerView.all);
         Assert.Equal(AdPosition.Bottom, view.position);
-        Assert.False(view.shown);
-        banner.Show();
         Assert.True(view.shown);
-        banner.Hide();
-        Assert.False(view.shown);
-        Assert.Equal(2, view.loads);
-        Assert.Equal(2, analytics.hits.Count(h => h == "event ADHandler/Banner/Requested/1"));
+        foreach (LevelType level in new[] { LevelType.City, LevelType.Winter, LevelType.City })
+        {
+            GameObject.Find(level + "Button").GetComponent<LevelLocker>().loadLevel();
+            Host.Frames(3);
+            Assert.NotNull(GameObject.Find("tiles").transform.FindChild("Type6"));
+            Assert.True(GameObject.Find("gameLayer").transform.childCount > 20);
+            view = BannerView.all.Last();
+            Assert.Equal(AdPosition.Top, view.position);
+            Assert.False(view.shown);
+            Host.Touch(TouchPhase.Ended, Vector2.zero);
+            Host.Frames(1);
+            GameObject deathMenu = EndRunAt(10);
+            Assert.True(view.shown);
 
-        Host.Scene("Next", () => Scenes.Make("banner", typeof(BannerHandler)));
-        SceneManager.LoadScene("Next");
-        Host.Frames(1);
-        Assert.Same(banner, BannerHandler.instance);
-        BannerHandler.instance.Show();
-        Assert.True(view.shown);
-        Assert.Single(BannerView.all);
+            deathMenu.GetComponent<TransitionManager>().doExit2MainMenu();
+            Host.Frames(3);
+            Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
+            view = BannerView.all.Last();
+            Assert.Equal(AdPosition.Bottom, view.position);
+            Assert.True(view.shown);
+            BannerHandler.instance.name = "kept";
+            Assert.Null(GameObject.Find("banner"));
+            BannerHandler.instance.name = "banner";
+        }
+        Assert.Contains("event ADHandler/Banner/Requested/1", Analytics.hits);
     }
 
     [Fact]
-    public void PlayGamesSignsInOnceLoadsTheCloudSaveAndPostsScoresAndAchievements()
+    public void PlayGamesSignsInAtTheMenuOnceLoadsTheCloudSaveAndPostsScoresAndAchievements()
     {
-        Build(typeof(PlayGamesActivator));
+        Load("MainMenuScene");
         Assert.True(Social.localUser.authenticated);
         Assert.Contains("No data saved to the cloud yet...", Host.Log);
         PlayGamesPlatform platform = PlayGamesPlatform.Instance;
-        Build(typeof(PlayGamesActivator));
+        Load("MainMenuScene");
         Assert.Same(platform, Social.Active);
 
         PlayGamesActivator.postDistanceScore(1000, LevelType.Train);
@@ -140,7 +123,7 @@ public class ServiceTests : EngineTest
             platform.scores.Select(s => s.Key + ":" + s.Value));
         Assert.Equal(new[] { "50", "100", "250", "500", "1000", "50" }, platform.achievements.Where(a => a.StartsWith("ACHIEVEMENT_DISTANCE")).Select(a => a.Split('_')[2]));
         Assert.Single(platform.achievements, "ACHIEVEMENT_RICH_MAN_ID");
-        var activator = GameObject.Find("service").GetComponent<PlayGamesActivator>();
+        var activator = GameObject.Find("playGames").GetComponent<PlayGamesActivator>();
         activator.showLeaderboard();
         activator.showAchivements();
         Assert.Equal(2, platform.screensShown);
@@ -161,8 +144,7 @@ public class ServiceTests : EngineTest
     [Fact]
     public void TheCloudSaveCarriesUnlocksAndBestsAndALoadOnlyAddsAndRaises()
     {
-        SignIn();
-        Build();
+        Load("MainMenuScene");
         Opener.openAccessLevel(1);
         Opener.openAccessLevel(51);
         ScoreHandler.saveVal("score_1", 1234);
@@ -177,8 +159,7 @@ public class ServiceTests : EngineTest
         Assert.Equal("001234000000000000000000000007", save.Substring(100));
 
         Host.Reset();
-        SignIn();
-        Build();
+        Load("MainMenuScene");
         ScoreHandler.saveVal("score_1", 2000);
         var client = (SavedGameClient)PlayGamesPlatform.Instance.SavedGame;
         PlayGamesCloudSaver.Instance.LoadFromCloud();
@@ -199,23 +180,15 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void AnalyticsStartsASessionWhenAskedLogsTheScreenAndStopsOnQuit()
+    public void AnalyticsStartsASessionAtTheMenuLogsEachScreenAndStopsOnQuit()
     {
-        GoogleAnalyticsV4 analytics = Analytics();
-        Host.Build(() =>
-        {
-            foreach (bool session in new[] { true, false })
-            {
-                var activator = Scenes.Make("activator", typeof(GoogleAnalyticsActivator)).GetComponent<GoogleAnalyticsActivator>();
-                activator.googleAnalytics = analytics;
-                activator.message = session ? "Main Menu" : "Level";
-                activator.needStartSession = session;
-            }
-        });
-        Host.Frames(1);
-        Assert.Equal(new[] { "session start", "screen Main Menu", "screen Level" }, analytics.hits);
+        Load("MainMenuScene");
+        Assert.Equal(new[] { "session start", "screen Main Menu" }, Analytics.hits.Take(2));
+        Load("CityScene");
+        Assert.Equal("screen City Level", Analytics.hits[0]);
+        Assert.DoesNotContain("session start", Analytics.hits);
         Application.Quit();
-        Assert.Equal(2, analytics.hits.Count(h => h == "session stop"));
+        Assert.Contains("session stop", Analytics.hits);
     }
 
     /// <summary>The City after a 20 m run by Tom, the cat held still there.</summary>
