@@ -203,7 +203,7 @@ public static class Scenes
         Trigger(killzone, 40, 2);
         killzone.GetComponent<KillzoneFollow>().target = player.transform;
         killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
-        Make("pauseMenu", typeof(TransitionManager)).SetActive(false);
+        Under(Make("Canvas"), "pauseMenu", typeof(TransitionManager)).SetActive(false);
         Scenery(camera, levelType);
     }
 
@@ -389,8 +389,9 @@ public static class Scenes
         Under(GameObject.Find("HalloweenButton"), "gift", typeof(GiftLevel)).GetComponent<GiftLevel>().levelType = LevelType.Halloween;
         GameObject.Find("WinterButton").GetComponent<LevelLocker>().coinsCost = 1000;
         Pages();
-        Settings(mainPanel);
-        GameObject opener = Make("opener", typeof(OpenerHandler));
+        GameObject canvas = Make("Canvas");
+        Settings(canvas, mainPanel);
+        GameObject opener = Under(canvas, "opener", typeof(OpenerHandler));
         Label(opener, "ResultText");
         Under(opener, "InputField", typeof(InputField));
         opener.SetActive(false);
@@ -414,9 +415,9 @@ public static class Scenes
     }
 
     /// <summary>The settings panel, inactive until opened: the cat's name and the costume carousel, one item per costume.</summary>
-    static void Settings(GameObject parent)
+    static void Settings(GameObject canvas, GameObject parent)
     {
-        GameObject settings = Make("settings", typeof(SettingsMenuHandler));
+        GameObject settings = Under(canvas, "settings", typeof(SettingsMenuHandler));
         settings.GetComponent<SettingsMenuHandler>().parentPanel = parent;
         Under(settings, "CatsName", typeof(InputField));
         GameObject list = Under(Under(settings, "costumes", typeof(ScrollRect)), "costumeList");

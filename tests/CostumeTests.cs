@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -7,15 +6,14 @@ public class CostumeTests : EngineTest
 {
     GameObject player, broom, balloon, antenna;
 
-    void Scene()
+    void Level(string scene)
     {
-        Scenes.Salt();
-        GameObject gameLayer = Scenes.Make("gameLayer");
-        broom = Scenes.Under(gameLayer, "broomCrate");
-        balloon = Scenes.Under(gameLayer, "ballonCrate");
-        antenna = Scenes.Make("antenna", typeof(EdgeCollider2D));
-        antenna.tag = "AntennBody";
-        player = Scenes.Player(typeof(PlayerHandler));
+        Load(scene);
+        player = GameObject.Find("Player");
+        Transform gameLayer = GameObject.Find("gameLayer").transform;
+        broom = gameLayer.FindChild("broomCrate").gameObject;
+        balloon = gameLayer.FindChild("ballonCrate").gameObject;
+        antenna = GameObject.FindGameObjectWithTag("AntennBody");
     }
 
     void Wear(int index, bool open = true)
@@ -29,11 +27,19 @@ public class CostumeTests : EngineTest
 
     string Costume { get { return player.transform.GetChild(0).name; } }
 
+    /// <summary>The menu with its settings panel opened: the costume carousel.</summary>
+    static Transform Carousel()
+    {
+        Load("MainMenuScene");
+        GameObject.Find("Canvas").transform.FindChild("settings").GetComponent<SettingsMenuHandler>().showSettings();
+        Host.Frames(1);
+        return GameObject.Find("costumeList").transform;
+    }
+
     [Fact]
     public void TheSavedCostumeIsPutOnWithItsPerks()
     {
-        Host.Build(Scene);
-        Host.Frames(1);
+        Level("CityScene");
         ScoreHandler scores = player.GetComponent<ScoreHandler>();
         Assert.Equal("Standard(Clone)", Costume);
         Assert.Equal(1, player.transform.childCount);
@@ -54,50 +60,26 @@ public class CostumeTests : EngineTest
         Assert.Equal("Standard(Clone)", Costume);
         Assert.Equal(1, CostumeSelector.getCurrentCostumeIndex());
 
-        Host.Scene("WinterCityScene", Scene);
-        SceneManager.LoadScene("WinterCityScene");
-        Host.Frames(1);
+        Level("WinterCityScene");
         Assert.Equal("Santa(Clone)", Costume);
         Assert.True(antenna.GetComponent<EdgeCollider2D>().enabled);
-        Host.Scene("CityScene", Scene);
-        SceneManager.LoadScene("CityScene");
-        Host.Frames(1);
+        Level("CityScene");
         Assert.Equal("Standard(Clone)", Costume);
-    }
-
-    static GameObject Carousel(System.Type handler, string[] items)
-    {
-        Scenes.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
-        GameObject list = Scenes.Under(Scenes.Make("scroll", typeof(ScrollRect)), "list", handler);
-        for (int i = 0; i < items.Length; i++)
-        {
-            GameObject item = Scenes.Under(list, items[i], typeof(Button), typeof(ElementHandler));
-            item.transform.localPosition = new Vector3(2 * i, 0, 0);
-            item.GetComponent<ElementHandler>().costumeIndex = i + 1;
-            Scenes.Under(item, "Lock");
-        }
-        return list;
     }
 
     [Fact]
     public void TheCarouselEnlargesTheNearestSnapsItToTheCentreAndSavesAnOpenCostumeOnly()
     {
-        GameObject list = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            list = Carousel(typeof(CostumeSelectorHandler), new[] { "a", "b", "c", "d" });
-        });
+        Transform list = Carousel();
+        Transform pinkBow = list.GetChild(2);
+        list.position = new Vector3(-3.6f, list.position.y, 0);
         Host.Frames(1);
-        Transform c = list.transform.GetChild(2);
-        list.transform.position = new Vector3(-3.6f, 0, 0);
-        Host.Frames(1);
-        Assert.Equal(0.6f + 0.4f * (1 - 0.4f / 1.5f), c.localScale.x, 3);
-        Assert.Equal(0.6f, list.transform.GetChild(0).localScale.x, 3);
+        Assert.Equal(0.6f + 0.4f * (1 - 0.4f / 1.75f), pinkBow.localScale.x, 3);
+        Assert.Equal(0.6f, list.GetChild(0).localScale.x, 3);
         list.GetComponent<SelectorHandler>().OnDragOver();
         Host.Frames(300);
-        Assert.Equal(0f, c.position.x, 2);
-        Assert.Equal(1f, c.localScale.x, 3);
+        Assert.Equal(0f, pinkBow.position.x, 2);
+        Assert.Equal(1f, pinkBow.localScale.x, 3);
 
         list.GetComponent<SelectorHandler>().saveSelection();
         Assert.Equal(1, CostumeSelector.getCurrentCostumeIndex());
@@ -109,57 +91,38 @@ public class CostumeTests : EngineTest
     [Fact]
     public void TheSnapNavigationMovesItsDotsAndArrowsAndSteps()
     {
-        GameObject list = null, prev = null, next = null, dots = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            list = Carousel(typeof(SnapNavSelectorHandler), new[] { "a", "b", "c" });
-            dots = Scenes.Make("dots");
-            for (int i = 0; i < 3; i++)
-                Scenes.Under(Scenes.Under(dots, "dot" + i), "Full");
-            var nav = list.GetComponent<SnapNavSelectorHandler>();
-            nav.snapNavPanel = dots;
-            nav.prevButton = prev = Scenes.Make("prev");
-            nav.nextButton = next = Scenes.Make("next");
-        });
-        var snap = list.GetComponent<SnapNavSelectorHandler>();
-        Host.Frames(2);
-        Assert.Equal("a", PlayerPrefs.GetString("snapSelection"));
+        Load("MainMenuScene");
+        var snap = GameObject.Find("pageList").GetComponent<SnapNavSelectorHandler>();
+        GameObject prev = snap.prevButton, next = snap.nextButton;
+        Transform dots = snap.snapNavPanel.transform;
+        Host.Frames(1);
+        Assert.Equal("page0", PlayerPrefs.GetString("snapSelection"));
         Assert.False(prev.activeSelf);
         Assert.True(next.activeSelf);
         snap.moveNext();
         Host.Frames(2);
-        Assert.Equal("b", PlayerPrefs.GetString("snapSelection"));
+        Assert.Equal("page1", PlayerPrefs.GetString("snapSelection"));
         Assert.True(prev.activeSelf && next.activeSelf);
-        Assert.True(dots.transform.GetChild(1).FindChild("Full").gameObject.activeSelf);
-        Assert.False(dots.transform.GetChild(0).FindChild("Full").gameObject.activeSelf);
+        Assert.True(dots.GetChild(1).FindChild("Full").gameObject.activeSelf);
+        Assert.False(dots.GetChild(0).FindChild("Full").gameObject.activeSelf);
         snap.moveNext();
         Host.Frames(2);
         Assert.True(prev.activeSelf && !next.activeSelf);
         snap.movePrevious();
         Host.Frames(2);
-        Assert.Equal("b", PlayerPrefs.GetString("snapSelection"));
+        Assert.Equal("page1", PlayerPrefs.GetString("snapSelection"));
     }
 
     [Fact]
     public void ALockedCostumeShowsItsLockUntilUnlocked()
     {
-        GameObject item = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            item = Scenes.Make("item", typeof(Button), typeof(ElementHandler));
-            item.GetComponent<ElementHandler>().costumeIndex = 5;
-            Scenes.Under(item, "Lock");
-            Scenes.Under(item, "UnlockButton");
-        });
-        Host.Frames(1);
-        Assert.True(item.transform.FindChild("Lock").gameObject.activeSelf);
+        Transform item = Carousel().FindChild("Vampire");
+        Assert.True(item.FindChild("Lock").gameObject.activeSelf);
         Assert.False(item.GetComponent<Button>().enabled);
         item.GetComponent<ElementHandler>().unlockThis();
         Assert.True(Opener.isOpened(5));
-        Assert.False(item.transform.FindChild("Lock").gameObject.activeSelf);
-        Assert.False(item.transform.FindChild("UnlockButton").gameObject.activeSelf);
+        Assert.False(item.FindChild("Lock").gameObject.activeSelf);
+        Assert.False(item.FindChild("UnlockButton").gameObject.activeSelf);
         Assert.True(item.GetComponent<Button>().enabled);
     }
 }

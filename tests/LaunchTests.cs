@@ -10,15 +10,19 @@ public class LaunchTests : EngineTest
     static string Launch(string dir, bool notified = false)
     {
         Host.Reset(dir);
+        Scenes.Register();
         var visited = new List<string>();
         foreach (string scene in new[] { "LoadingScene", "CityScene", "MainMenuScene", "GiftScene" })
         {
             string name = scene;
-            Host.Scene(name, () => visited.Add(name));
+            Host.Scene(name, () =>
+            {
+                visited.Add(name);
+                Scenes.List[name]();
+            });
         }
         if (notified)
             PlayerPrefs.SetString("giftnotificationactivated", "NOTIFIED");
-        Host.Scene("SplashScene", Scenes.Splash);
         SceneManager.LoadScene("SplashScene");
         Host.Frames(5);
         Assert.Null(GameObject.Find("splash"));

@@ -71,15 +71,11 @@ public class MenuTests : EngineTest
     [Fact]
     public void AllCostumesOpenUnlockTheAchievement()
     {
-        PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
-        Host.Build(() =>
+        Menu(() =>
         {
-            Scenes.Salt();
             for (int i = 1; i <= 8; i++)
                 Opener.openAccessLevel(i);
         });
-        Menu();
         Assert.Contains("ACHIEVEMENT_ALL_STAFF_ID", PlayGamesPlatform.Instance.achievements);
     }
 
@@ -160,19 +156,8 @@ public class MenuTests : EngineTest
     [Fact]
     public void TheCatsNameIsShownAndSavedOnReturnOrEscapeAndTheCostumeReselected()
     {
-        GameObject settings = null, parent = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            Scenes.Player(typeof(PlayerHandler)).GetComponent<PlayerHandler>().enabled = false;
-            parent = Scenes.Make("menuPanel");
-            settings = Scenes.Make("settings", typeof(SettingsMenuHandler));
-            settings.GetComponent<SettingsMenuHandler>().parentPanel = parent;
-            Scenes.Under(settings, "CatsName", typeof(InputField));
-            settings.SetActive(false);
-            PlayerPrefs.SetString("catsname", "Tom");
-        });
-        Host.Frames(1);
+        Menu(() => PlayerPrefs.SetString("catsname", "Tom"));
+        GameObject settings = GameObject.Find("Canvas").transform.FindChild("settings").gameObject, parent = GameObject.Find("MainPanel");
         var handler = settings.GetComponent<SettingsMenuHandler>();
         handler.showSettings();
         InputField field = GameObject.Find("CatsName").GetComponent<InputField>();
@@ -196,27 +181,26 @@ public class MenuTests : EngineTest
         Assert.False(settings.activeSelf);
     }
 
-    static string Label(string key)
+    static string MenuLabel()
     {
-        GameObject label = null;
-        Host.Build(() =>
-        {
-            label = Scenes.Make("label", typeof(Text), typeof(SYLARIATextLocalization));
-            label.GetComponent<SYLARIATextLocalization>().fileName = "gift";
-            label.GetComponent<SYLARIATextLocalization>().phraseKey = key;
-        });
-        Host.Frames(1);
-        return label.GetComponent<Text>().text;
+        Load("MainMenuScene");
+        return GameObject.Find("label").GetComponent<Text>().text;
     }
 
     [Fact]
     public void LabelsAreTranslatedForTheSystemLanguage()
     {
-        Assert.Equal("Next Gift after", Label("nextgiftafter"));
+        Assert.Equal("Gift already here!", MenuLabel());
         Host.Language = SystemLanguage.Russian;
-        Assert.Equal("Подарок уже здесь!", Label("giftalreadyhere"));
+        Assert.Equal("Подарок уже здесь!", MenuLabel());
         Host.Language = SystemLanguage.German;
-        Assert.Equal("Gift already here!", Label("giftalreadyhere"));
-        Assert.Equal("", Label("nosuchkey"));
+        Assert.Equal("Gift already here!", MenuLabel());
+        Host.Language = SystemLanguage.English;
+        PlayCity();
+        Transform label = EndRunAt(10).transform.FindChild("nextGiftAfterPre");
+        Assert.Equal("Next Gift after", label.GetComponent<Text>().text);
+        label.GetComponent<SYLARIATextLocalization>().phraseKey = "nosuchkey";
+        label.GetComponent<SYLARIATextLocalization>().UpdateTranslation();
+        Assert.Equal("", label.GetComponent<Text>().text);
     }
 }

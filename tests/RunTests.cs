@@ -6,29 +6,13 @@ public class RunTests : EngineTest
     GameObject player, camera, killzone;
     Rigidbody2D body;
 
-    /// <summary>A long ground box, the cat dropped onto it and the controls.</summary>
+    /// <summary>The City with the cat dropped onto its start building, waiting for the first tap.</summary>
     void Scene()
     {
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            GameObject ground = Scenes.Make("ground", typeof(BoxCollider2D));
-            ground.layer = Scenes.GroundLayer;
-            ground.GetComponent<BoxCollider2D>().size = new Vector2(1000, 2);
-            player = Scenes.Player(typeof(PlayerHandler));
-            player.transform.position = new Vector3(0, 1.5f, 0);
-            player.GetComponent<PlayerHandler>().groundLayer = 1 << Scenes.GroundLayer;
-            Scenes.Make("gameLayer");
-            Scenes.Controls();
-            camera = Scenes.Make("Main Camera", typeof(Camera), typeof(Camera2DFollow));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0, 2, -10);
-            camera.GetComponent<Camera2DFollow>().target = player.transform;
-            camera.GetComponent<Camera2DFollow>().minY = 2;
-            killzone = Scenes.Make("killzone", typeof(KillzoneFollow));
-            killzone.GetComponent<KillzoneFollow>().target = player.transform;
-            killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
-        });
+        Load("CityScene");
+        player = GameObject.Find("Player");
+        camera = Camera.main.gameObject;
+        killzone = GameObject.Find("killzone");
         body = player.GetComponent<Rigidbody2D>();
     }
 
@@ -68,8 +52,9 @@ public class RunTests : EngineTest
         Tap(TouchPhase.Began);
         Host.Frames(1);
         Assert.Equal(vy + 0.2f - 4 * g, body.velocity.y, 3);
-        Host.Seconds(2);
-        Assert.Equal(1.25f, player.transform.position.y, 3);
+        for (int i = 0; i < 100 && body.velocity.y != 0; i++)
+            Host.Frames(1);
+        Assert.Equal(2.04f + 0.25f, player.transform.position.y, 3);
         Assert.Equal(0f, body.velocity.y);
         foreach (GameObject balloon in GameObject.FindGameObjectsWithTag("Ballons"))
             Assert.False(balloon.GetComponent<BoxCollider2D>().enabled);
@@ -106,16 +91,19 @@ public class RunTests : EngineTest
         Scene();
         Tap(TouchPhase.Ended);
         body.isKinematic = true;
-        Host.Frames(1);
+        body.velocity = Vector2.zero;
+        player.GetComponent<PlayerHandler>().minXVelocity = 0;
+        Host.Seconds(5);
         player.transform.position = new Vector3(1, -5, 0);
+        float floor = camera.GetComponent<Camera2DFollow>().minY;
         for (int i = 0; i < 100; i++)
         {
             Host.Frames(1);
-            Assert.True(camera.transform.position.y >= 2 - 0.001f);
-            Assert.True(killzone.transform.position.y >= -4 - 0.001f);
+            Assert.True(camera.transform.position.y >= floor - 0.001f);
+            Assert.True(killzone.transform.position.y >= floor - 6 - 0.001f);
         }
         Assert.True(camera.transform.position.x > player.transform.position.x + 1);
         Assert.True(killzone.transform.position.x > player.transform.position.x + 1);
-        Assert.Equal(-10f, camera.transform.position.z, 3);
+        Assert.Equal(-11f, camera.transform.position.z, 3);
     }
 }

@@ -8,22 +8,16 @@ public class ScoreTests : EngineTest
 {
     static ScoreHandler Scores()
     {
-        GameObject player = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            player = Scenes.Make("Player", typeof(ScoreHandler));
-        });
-        Host.Frames(1);
-        return player.GetComponent<ScoreHandler>();
+        Load("CityScene");
+        return GameObject.Find("Player").GetComponent<ScoreHandler>();
     }
 
     [Fact]
     public void ABestIsSavedAndPostedOnlyWhenBeatenAndCoinsAndEnergyAreReadBack()
     {
+        ScoreHandler scores = Scores();
         PlayGamesPlatform.Activate();
         Social.localUser.Authenticate(ok => { });
-        ScoreHandler scores = Scores();
         scores.Points = 120;
         scores.Coins = 7;
         scores.Energy = 3;
@@ -80,15 +74,11 @@ public class ScoreTests : EngineTest
     [Fact]
     public void TheUnlockScreenUnlocksChecksCleansAndWipes()
     {
-        OpenerHandler screen = null;
-        Host.Build(() =>
-        {
-            Scenes.Salt();
-            Scenes.Make("ResultText", typeof(Text));
-            Scenes.Make("InputField", typeof(InputField));
-            screen = Scenes.Make("screen", typeof(OpenerHandler)).GetComponent<OpenerHandler>();
-        });
+        Load("MainMenuScene");
+        GameObject opener = GameObject.Find("Canvas").transform.FindChild("opener").gameObject;
+        opener.SetActive(true);
         Host.Frames(1);
+        OpenerHandler screen = opener.GetComponent<OpenerHandler>();
         var field = GameObject.Find("InputField").GetComponent<InputField>();
         var result = GameObject.Find("ResultText").GetComponent<Text>();
         field.text = "12";
