@@ -147,7 +147,10 @@ public static class Scenes
         GameObject player = Player(typeof(PlayerHandler));
         player.transform.position = start + new Vector3(-0.2f, 0.9f, 0);
         player.GetComponent<PlayerHandler>().groundLayer = 1 << GroundLayer;
+        // Half gravity: a held jump then climbs on its 0.2 a step and reaches the roof bonuses.
+        player.GetComponent<Rigidbody2D>().gravityScale = 0.5f;
         GameObject gameLayer = Make("gameLayer", typeof(CrateManager), typeof(ScreenshotManager), typeof(ShareScript));
+        gameLayer.GetComponent<CrateManager>().reloadTime = 3;
         gameLayer.AddComponent<AudioSource>();
         gameLayer.AddComponent<AudioSource>();
         Make("energyImage");
@@ -284,9 +287,9 @@ public static class Scenes
         box.GetComponent<CrateSimplePhysics>().groundLayer = 1 << GroundLayer;
         if (levelType == LevelType.City || levelType == LevelType.Winter)
         {
-            // Smoke over the start building, high enough that only a jump reaches it.
+            // Smoke over the roofs, high enough that only a jump reaches it.
             GameObject zone = Trigger(Make("smokeZone", typeof(SmokeKillZoneScript)), 1, 1);
-            zone.transform.position = new Vector3(4, 3.5f, 0);
+            zone.transform.position = new Vector3(30, 4.5f, 0);
             zone.GetComponent<SmokeKillZoneScript>().smokes = Make("smokes");
             zone.GetComponent<SmokeKillZoneScript>().smokes.SetActive(false);
             zone.GetComponent<SmokeKillZoneScript>().offset = new Vector3(0, 0.5f, 0);
@@ -328,11 +331,13 @@ public static class Scenes
         Level(typeof(LevelCreatorCity), typeof(LevelLoaderWinterCity), LevelType.Winter, new Vector3(-1.28f, 1.4f, 0));
     }
 
-    /// <summary>The train: its carriages are 3.41 wide, and so are the gaps between them.</summary>
+    /// <summary>The train: its carriages are 3.41 wide, the start one too, and so are the gaps between them.</summary>
     public static void Train()
     {
         Level(typeof(LevelCreatorTrain), typeof(LevelLoaderTrain), LevelType.Train, new Vector3(-1.28f, 1.4f, 0));
         Camera.main.GetComponent<LevelCreatorBase>().blankWidth = 3.41f;
+        GameObject.Find("startTilePosition").GetComponent<BoxCollider2D>().size = new Vector2(3.41f, 2);
+        GameObject.Find("startTilePosition").GetComponent<BoxCollider2D>().offset = RoofOffset;
     }
 
     public static void SpaceAsteroids()
@@ -545,7 +550,8 @@ public static class Scenes
         if (name.StartsWith("ground_"))
         {
             tile.layer = GroundLayer;
-            tile.AddComponent<BoxCollider2D>().size = new Vector2(1.28f, 1.28f);
+            // The train's carriages (Type20 to Type24) are 3.41 wide, the buildings' tiles 1.28.
+            tile.AddComponent<BoxCollider2D>().size = new Vector2(path.StartsWith("Buildings/Type2") && path[15] != '/' ? 3.41f : 1.28f, 1.28f);
             if (tag == "GroundLeft")
             {
                 tile.AddComponent<buildingColliderScript>().height = 2;
@@ -574,6 +580,6 @@ public static class Scenes
         var cable = Under(support, "cable", typeof(LineRenderer), typeof(CruvedLineScript)).GetComponent<CruvedLineScript>();
         cable.startPoint = start.transform;
         cable.endPoint = end.transform;
-        Under(support, "remover", typeof(SpriteRenderer), typeof(SupportCablesRemover)).transform.localPosition = new Vector3(0, 4, 0);
+        Under(support, "remover", typeof(SpriteRenderer), typeof(SupportCablesRemover)).transform.localPosition = new Vector3(0, 6, 0);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
@@ -151,5 +152,48 @@ public class DeathTests : EngineTest
         float y = player.transform.position.y;
         Host.Frames(10);
         Assert.Equal(y + 0.7f, player.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void EachLevelFromTheMenuRunsOnItsRoofsUntilDeathOffersAContinueThenItsDeathMenuAndRestarts()
+    {
+        string[] offers = { "giftButton", "prizeButton", "coinsButton", "tryButton", "nextGiftAfter" };
+        foreach (LevelType level in new[] { LevelType.City, LevelType.Halloween, LevelType.Winter, LevelType.Train, LevelType.Asteroids })
+        {
+            Load("MainMenuScene", () =>
+            {
+                for (int piece = 1; piece <= 16; piece++)
+                    LevelLocker.openPice(piece);
+            });
+            GameObject.Find(level + "Button").GetComponent<LevelLocker>().loadLevel();
+            Host.Frames(3);
+            Assert.NotNull(GameObject.Find("tiles").transform.FindChild("Type1"));
+            player = GameObject.Find("Player");
+            scores = player.GetComponent<ScoreHandler>();
+            respawn = GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>();
+            scores.Energy = 100;
+            Host.Touch(TouchPhase.Ended, Vector2.zero);
+            Host.Seconds(0.5f);
+            Assert.True(Math.Abs(player.transform.position.y - 2.29f) < 0.01f, level + " " + player.transform.position);
+            for (int frame = 0; frame < 3000 && !Offered; frame++)
+            {
+                if (frame % 75 == 0 || frame % 75 == 10)
+                    Host.Touch(frame % 75 == 0 ? TouchPhase.Began : TouchPhase.Ended, Vector2.zero);
+                Host.Frames(1);
+            }
+            Assert.True(Offered);
+            Host.Seconds(7.1f);
+            Assert.True(player.GetComponent<PlayerHandler>().IsDead);
+            Assert.True(respawn.deathMenu.activeSelf);
+            Assert.Equal(scores.Points + " m", respawn.deathMenu.transform.FindChild("result").GetComponent<Text>().text);
+            Assert.Single(offers, o => respawn.deathMenu.transform.FindChild(o).gameObject.activeSelf);
+
+            respawn.deathMenu.SetActive(false);
+            Camera.main.GetComponent<LevelCreatorBase>().ReloadLevel();
+            Host.Frames(1);
+            Assert.False(player.GetComponent<PlayerHandler>().IsDead);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(player.transform.position.x < 0);
+        }
     }
 }

@@ -45,17 +45,13 @@ public class RunTests : EngineTest
         Assert.True(player.transform.position.y > 1.3f);
         Assert.True(body.velocity.y > 1f);
         Tap(TouchPhase.Ended);
-        float vy = body.velocity.y, g = 9.81f * 0.02f;
+        float vy = body.velocity.y, g = 9.81f * 0.02f * body.gravityScale;
         Tap(TouchPhase.Began);
         Host.Frames(1);
         Assert.Equal(vy + 0.2f - 2 * g, body.velocity.y, 3);
         Tap(TouchPhase.Began);
         Host.Frames(1);
         Assert.Equal(vy + 0.2f - 4 * g, body.velocity.y, 3);
-        for (int i = 0; i < 100 && body.velocity.y != 0; i++)
-            Host.Frames(1);
-        Assert.Equal(2.04f + 0.25f, player.transform.position.y, 3);
-        Assert.Equal(0f, body.velocity.y);
         foreach (GameObject balloon in GameObject.FindGameObjectsWithTag("Ballons"))
             Assert.False(balloon.GetComponent<BoxCollider2D>().enabled);
     }

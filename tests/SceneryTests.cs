@@ -255,14 +255,16 @@ public class SceneryTests : EngineTest
     [Fact]
     public void SupportCablesAreRedrawnThroughTheirEndsWhereTheLevelPutsThemAndWhenMovedAway()
     {
-        Level();
+        Level("HalloweenScene");
+        Host.Seconds(1.5f);
+        Transform gameLayer = GameObject.Find("gameLayer").transform, support = null;
+        var placedBefore = gameLayer.Cast<Transform>().ToList();
         cat.GetComponent<BoxCollider2D>().enabled = false;
         cat.GetComponent<Rigidbody2D>().velocity = new Vector2(10, 0);
-        Transform gameLayer = GameObject.Find("gameLayer").transform, support = null;
         for (int i = 0; i < 1000 && support == null; i++)
         {
             Host.Frames(1);
-            support = gameLayer.Cast<Transform>().FirstOrDefault(t => t.name == "bps_support1(Clone)" && t.position.x > cat.transform.position.x + 5);
+            support = gameLayer.Cast<Transform>().FirstOrDefault(t => t.name == "bps_support1(Clone)" && !placedBefore.Contains(t));
         }
         Host.Frames(1);
         Transform cables = support.FindChild("support");
@@ -274,10 +276,11 @@ public class SceneryTests : EngineTest
         Assert.Equal(middle.y - 0.3f, line.GetPosition(5).y, 3);
 
         cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        cat.transform.position = support.position;
+        cat.transform.position = new Vector3(support.position.x, 2.3f, 0);
         Host.Seconds(3);
         cat.transform.position += new Vector3(30, 0, 0);
-        Host.Seconds(3);
+        for (int i = 0; i < 150 && support.position != new Vector3(-60, -20, 0); i++)
+            Host.Frames(1);
         Assert.Equal(new Vector3(-60, -20, 0), support.position);
         Assert.Equal(cables.FindChild("end").position, line.GetPosition(10));
     }
