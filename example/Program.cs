@@ -71,5 +71,10 @@ public static class Program
         Console.WriteLine("Distance: " + score.Points + " m, coins: " + score.Coins + ", energy: " + score.Energy);
         Host.Frames(2);
         Console.WriteLine("Best distance saved for the City: " + ScoreHandler.getHighScoreFromDB(LevelType.City) + " m");
+        Transform deathMenu = GameObject.Find("continuePanel").GetComponent<RespawnHandler>().deathMenu.transform;
+        if (deathMenu.gameObject.activeSelf)
+            foreach (string offer in new[] { "giftButton", "prizeButton", "coinsButton", "tryButton", "nextGiftAfter" })
+                if (deathMenu.FindChild(offer).gameObject.activeSelf)
+                    Console.WriteLine("The death menu shows " + deathMenu.FindChild("result").GetComponent<UnityEngine.UI.Text>().text + " and offers " + offer);
     }
 }

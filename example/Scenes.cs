@@ -258,6 +258,7 @@ public static class Scenes
         offers.nextGiftAfterText = Label(menu, "nextGiftAfter").gameObject;
         Translated(menu, "nextGiftAfterPre", "nextgiftafter");
         offers.nextGiftAfterPreText = menu.transform.FindChild("nextGiftAfterPre").gameObject;
+        offers.restart4VideoButton.SetActive(false);
         menu.SetActive(false);
         return menu;
     }

@@ -53,14 +53,20 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void CreditsBackAndExit()
+    public void CreditsThroughTheLoadingScreenWithItsTipBackAndExit()
     {
         Menu();
         MainMenuHandler menu = GameObject.Find("menu").GetComponent<MainMenuHandler>();
+        BannerView view = Assert.Single(BannerView.all);
+        Assert.True(view.shown);
         menu.LoadCreditsLevel();
-        Host.Frames(3);
+        Host.Frames(1);
+        Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, GameObject.Find("tips").transform.Cast<Transform>().Count(tip => tip.gameObject.activeSelf));
+        Assert.False(view.shown);
+        Host.Frames(2);
         Assert.Equal("CreditsScene", SceneManager.GetActiveScene().name);
-        menu.doExit2MainMenu();
+        GameObject.Find("credits").GetComponent<TransitionManager>().doExit2MainMenu();
         Host.Frames(3);
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { "LoadingScene", "CreditsScene", "LoadingScene" }, visited);
@@ -120,20 +126,6 @@ public class MenuTests : EngineTest
             Host.Seconds(1.1f);
             Assert.False(walker.isRunPaused);
         }
-    }
-
-    [Fact]
-    public void TheLoadingScreenShowsOneTipOfTheDayAndHidesTheBanner()
-    {
-        Menu();
-        MainMenuHandler menu = GameObject.Find("menu").GetComponent<MainMenuHandler>();
-        BannerView view = Assert.Single(BannerView.all);
-        Assert.True(view.shown);
-        menu.LoadCreditsLevel();
-        Host.Frames(1);
-        Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, GameObject.Find("tips").transform.Cast<Transform>().Count(tip => tip.gameObject.activeSelf));
-        Assert.False(view.shown);
     }
 
     [Fact]
