@@ -181,10 +181,10 @@ namespace UnityEngine
             float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
             foreach (var go in Host.objects.ToArray())
             {
-                if (!go.inScene || !go.activeInHierarchy || go.GetComponent<Renderer>() == null)
+                if (go.GetComponent<Renderer>() == null)
                     continue;
                 Vector3 p = go.transform.position;
-                bool inView = Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
+                bool inView = go.inScene && go.activeInHierarchy && Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
                 if (inView && visible.Add(go))
                     go.SendMessage("OnBecameVisible");
                 else if (!inView && visible.Remove(go))
