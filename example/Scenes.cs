@@ -309,7 +309,7 @@ public static class Scenes
         Make("input", typeof(InputController));
         for (int i = 0; i < 2; i++)
         {
-            GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(BoxCollider2D), typeof(BalloonScript));
+            GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(BalloonScript));
             balloon.tag = "Ballons";
             balloon.transform.position = new Vector3(-50, 50, 0);
             balloon.GetComponent<Rigidbody2D>().isKinematic = true;
