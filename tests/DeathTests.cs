@@ -24,13 +24,6 @@ public class DeathTests : EngineTest
         Host.Frames(2);
     }
 
-    /// <summary>Puts the zone on the cat: the next physics step finds them overlapping.</summary>
-    void Enter(string zone)
-    {
-        GameObject.Find(zone).transform.position = player.transform.position;
-        Host.Frames(1);
-    }
-
     bool Offered { get { return respawn.questionPanel.activeSelf; } }
 
     [Fact]
@@ -38,7 +31,7 @@ public class DeathTests : EngineTest
     {
         Level(30, 0);
         Assert.Equal(30, scores.Points);
-        Enter("killzone");
+        OnCat(GameObject.Find("killzone"));
         Assert.False(Offered);
         Assert.True(handler.IsDead);
         Assert.Equal(-60f, player.transform.position.y);
@@ -57,7 +50,7 @@ public class DeathTests : EngineTest
         Assert.Equal(12f, enemy.transform.position.x);
         Host.Seconds(2);
         Assert.NotEqual(12f, enemy.transform.position.x);
-        Enter("enemy");
+        OnCat(GameObject.Find("enemy"));
         Assert.Equal(3, enemy.GetComponent<Animator>().GetInteger("animState"));
         Assert.True(handler.isCatotonic);
         Host.Seconds(1.4f);
@@ -84,7 +77,7 @@ public class DeathTests : EngineTest
         Assert.False(handler.IsDead || handler.isCatotonic);
         Assert.NotNull(Physics2D.Raycast(player.transform.position, Vector2.down, 2, 1 << Scenes.GroundLayer).collider);
 
-        Enter("killzone");
+        OnCat(GameObject.Find("killzone"));
         Assert.Equal("100", respawn.respawnEnergyText.text);
         Host.Key(KeyCode.Escape);
         Host.Frames(1);
@@ -98,7 +91,7 @@ public class DeathTests : EngineTest
     {
         Level(10, 100);
         GameObject zone = GameObject.Find("smokeZone"), smokes = zone.GetComponent<SmokeKillZoneScript>().smokes;
-        Enter("smokeZone");
+        OnCat(GameObject.Find("smokeZone"));
         Assert.True(smokes.activeSelf);
         Assert.Equal(zone.transform.position + new Vector3(0, 0.5f, 0), smokes.transform.position);
         Assert.False(player.activeSelf);
@@ -121,7 +114,7 @@ public class DeathTests : EngineTest
     {
         Level(50, 1000);
         ScoreHandler.saveVal("score_1", 60);
-        Enter("killzone");
+        OnCat(GameObject.Find("killzone"));
         Assert.False(Offered);
         Assert.True(handler.IsDead);
         handler.spawn();
@@ -146,7 +139,7 @@ public class DeathTests : EngineTest
         Host.Seconds(0.2f);
         Assert.True(nlo.position.y > 1.5f + 0.15f);
 
-        Enter("NLO");
+        OnCat(GameObject.Find("NLO"));
         Assert.True(handler.isCatotonic);
         Assert.Contains("ACHIEVEMENT_GONE_WITH_UFO_ID", PlayGamesPlatform.Instance.achievements);
         float y = player.transform.position.y;

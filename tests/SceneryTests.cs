@@ -21,13 +21,6 @@ public class SceneryTests : EngineTest
         go.transform.position = new Vector3(c.x, c.y, 0);
     }
 
-    /// <summary>Puts the zone on the cat; the next physics step finds them overlapping.</summary>
-    void OnCat(GameObject zone)
-    {
-        zone.transform.position = cat.transform.position;
-        Host.Frames(1);
-    }
-
     [Fact]
     public void ABackgroundPieceMovesAheadOnceItFallsBehindTheCreatorsBound()
     {

@@ -54,14 +54,20 @@ public abstract class EngineTest : IDisposable
         return cat;
     }
 
+    /// <summary>Puts the zone on the cat; the next physics step finds them overlapping.</summary>
+    protected static void OnCat(GameObject zone)
+    {
+        zone.transform.position = GameObject.Find("Player").transform.position;
+        Host.Frames(1);
+    }
+
     /// <summary>Ends the run in the killzone with the cat held at x, and returns the death menu that this shows.</summary>
     protected static GameObject EndRunAt(float x)
     {
         GameObject cat = HoldCat();
         cat.transform.position = new Vector3(x, 2.3f, 0);
         Host.Frames(1);
-        GameObject.Find("killzone").transform.position = cat.transform.position;
-        Host.Frames(1);
+        OnCat(GameObject.Find("killzone"));
         return GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>().deathMenu;
     }
 
