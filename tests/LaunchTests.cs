@@ -12,15 +12,7 @@ public class LaunchTests : EngineTest
         Host.Reset(dir);
         Scenes.Register();
         var visited = new List<string>();
-        foreach (string scene in new[] { "LoadingScene", "CityScene", "MainMenuScene", "GiftScene" })
-        {
-            string name = scene;
-            Host.Scene(name, () =>
-            {
-                visited.Add(name);
-                Scenes.List[name]();
-            });
-        }
+        NoteVisits(visited, "LoadingScene", "CityScene", "MainMenuScene", "GiftScene");
         if (notified)
             PlayerPrefs.SetString("giftnotificationactivated", "NOTIFIED");
         SceneManager.LoadScene("SplashScene");

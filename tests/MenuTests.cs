@@ -17,15 +17,7 @@ public class MenuTests : EngineTest
     void Menu(Action extra = null)
     {
         Load("MainMenuScene", extra);
-        foreach (string scene in new[] { "LoadingScene", "CreditsScene" })
-        {
-            string name = scene;
-            Host.Scene(name, () =>
-            {
-                visited.Add(name);
-                Scenes.List[name]();
-            });
-        }
+        NoteVisits(visited, "LoadingScene", "CreditsScene");
     }
 
     [Fact]

@@ -14,15 +14,7 @@ public class ShopTests : EngineTest
     void Menu(Action extra = null)
     {
         Load("MainMenuScene", extra);
-        foreach (string scene in new[] { "LoadingScene", "CityScene", "HalloweenScene", "WinterCityScene", "TrainScene", "SpaceAsteroidsScene", "WheelOfFourtune", "GiftScene" })
-        {
-            string name = scene;
-            Host.Scene(name, () =>
-            {
-                visited.Add(name);
-                Scenes.List[name]();
-            });
-        }
+        NoteVisits(visited, "LoadingScene", "CityScene", "HalloweenScene", "WinterCityScene", "TrainScene", "SpaceAsteroidsScene", "WheelOfFourtune", "GiftScene");
     }
 
     static LevelLocker Locker(LevelType level)

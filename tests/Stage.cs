@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -29,6 +30,20 @@ public abstract class EngineTest : IDisposable
         });
         SceneManager.LoadScene(scene);
         Host.Frames(1);
+    }
+
+    /// <summary>Makes each of the registered scenes note its name in visited as it loads.</summary>
+    protected static void NoteVisits(List<string> visited, params string[] scenes)
+    {
+        foreach (string scene in scenes)
+        {
+            string name = scene;
+            Host.Scene(name, () =>
+            {
+                visited.Add(name);
+                Scenes.List[name]();
+            });
+        }
     }
 
     /// <summary>Loads a level scene and lets the tutorial overlay go.</summary>
