@@ -87,7 +87,6 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             var lines = new List<string>();
             foreach (var pair in Values)
             {
