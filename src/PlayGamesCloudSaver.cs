@@ -164,6 +164,7 @@ public class PlayGamesCloudSaver
 				Opener.openAccessLevel(i);
 			}
 		}
+		LevelLocker.RefreshLevelLockers();
 		//level open data parsed, now handle highscores
 		parseHighScores(100, LevelType.City);
 		parseHighScores(106, LevelType.Halloween);

@@ -37,10 +37,9 @@ public class SmokeKillZoneScript : MonoBehaviour
             _player.SetActive(false);
 
             sm.DelayedScreenshot(0.3f);
-        }
 
-        // Kill is scheduled for any collider entering the trigger, not just the player.
-        Invoke("Kill", 0.75f);
+            Invoke("Kill", 0.75f);
+        }
     }
 
     private void Kill()

@@ -87,10 +87,14 @@ public class DeathTests : EngineTest
     }
 
     [Fact]
-    public void TheSmokeHidesTheCatAndAnUnansweredOfferEndsTheRunAfterSevenSeconds()
+    public void TheSmokeLetsAnEnemyPassHidesTheCatAndAnUnansweredOfferEndsTheRunAfterSevenSeconds()
     {
         Level(10, 100);
         GameObject zone = GameObject.Find("smokeZone"), smokes = zone.GetComponent<SmokeKillZoneScript>().smokes;
+        GameObject.Find("enemy").transform.position = zone.transform.position;
+        Host.Seconds(1);
+        Assert.False(Offered || handler.IsDead || handler.isCatotonic);
+        Assert.True(player.activeSelf);
         OnCat(GameObject.Find("smokeZone"));
         Assert.True(smokes.activeSelf);
         Assert.Equal(zone.transform.position + new Vector3(0, 0.5f, 0), smokes.transform.position);

@@ -146,7 +146,8 @@ public class ServiceTests : EngineTest
     {
         Load("MainMenuScene");
         Opener.openAccessLevel(1);
-        Opener.openAccessLevel(51);
+        for (int piece = 9; piece <= 12; piece++)
+            LevelLocker.openPice(piece);
         ScoreHandler.saveVal("score_1", 1234);
         ScoreHandler.saveVal("score_5", 7);
         PlayGamesCloudSaver.Instance.SaveToCloud();
@@ -154,8 +155,8 @@ public class ServiceTests : EngineTest
         string save = Encoding.UTF8.GetString(data);
         Assert.Equal(130, save.Length);
         Assert.Equal("01", save.Substring(0, 2));
-        Assert.Equal('1', save[51]);
-        Assert.Equal(2, save.Substring(0, 100).Count(c => c == '1'));
+        Assert.Equal("1111", save.Substring(59, 4));
+        Assert.Equal(5, save.Substring(0, 100).Count(c => c == '1'));
         Assert.Equal("001234000000000000000000000007", save.Substring(100));
 
         Host.Reset();
@@ -164,11 +165,13 @@ public class ServiceTests : EngineTest
         var client = (SavedGameClient)PlayGamesPlatform.Instance.SavedGame;
         PlayGamesCloudSaver.Instance.LoadFromCloud();
         Assert.Contains("No data saved to the cloud yet...", Host.Log);
-        Assert.False(Opener.isOpened(51));
+        var train = GameObject.Find("TrainButton").GetComponent<LevelLocker>();
+        Assert.False(Opener.isOpened(59) || train.LevelOpened);
         client.saves["current_save_game"] = data;
         PlayGamesCloudSaver.Instance.LoadFromCloud();
-        Assert.True(Opener.isOpened(1) && Opener.isOpened(51));
+        Assert.True(Opener.isOpened(1) && train.LevelOpened);
         Assert.False(Opener.isOpened(2));
+        Assert.All(train.lockPices, piece => Assert.False(piece.activeSelf));
         Assert.Equal(2000, ScoreHandler.getHighScoreFromDB(LevelType.City));
         Assert.Equal(7, ScoreHandler.getHighScoreFromDB(LevelType.Asteroids));
 
@@ -177,6 +180,9 @@ public class ServiceTests : EngineTest
         Assert.Contains("Warning: Corrupted save data", Host.Log);
         Assert.Equal(2000, ScoreHandler.getHighScoreFromDB(LevelType.City));
         Assert.Equal(300, ScoreHandler.getHighScoreFromDB(LevelType.Halloween));
+        train.loadLevel();
+        Host.Frames(3);
+        Assert.Equal("TrainScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
