@@ -155,11 +155,13 @@ public static class Scenes
         gameLayer.AddComponent<AudioSource>();
         Make("energyImage");
         Make("coinsImage");
-        Controls();
+        Controls(player);
 
         GameObject camera = MainCamera(new Vector3(0, 0, -11));
         camera.AddComponent<Camera2DFollow>().target = player.transform;
         camera.AddComponent(loader);
+        // Just above the camera's view: a cat that the UFO carries out of sight ends its run there.
+        Trigger(Under(camera, "ceiling", typeof(KillzoneScript)), 40, 2).transform.localPosition = new Vector3(0, 4, 0);
         var levelCreator = (LevelCreatorBase)camera.AddComponent(creator);
         levelCreator.tilePos = startTile;
         if (levelCreator is LevelCreatorCity city)
@@ -303,16 +305,29 @@ public static class Scenes
         }
     }
 
-    /// <summary>The tap handler, the two balloons it drops and the tutorial overlay with its pause button.</summary>
-    public static void Controls()
+    /// <summary>
+    /// The tap handler, the two balloons it drops and the tutorial overlay with its pause button.
+    /// A balloon lifts (its gravity is below zero until its script raises it), its two joints,
+    /// off until it is activated, hang the cat half a unit below it (where the crate puts it), and
+    /// its trigger box is off until two seconds into the flight.
+    /// </summary>
+    public static void Controls(GameObject player)
     {
         Make("input", typeof(InputController));
         for (int i = 0; i < 2; i++)
         {
-            GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(BalloonScript));
+            GameObject balloon = Make("ballons" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(DistanceJoint2D), typeof(SpriteRenderer), typeof(BalloonScript));
             balloon.tag = "Ballons";
             balloon.transform.position = new Vector3(-50, 50, 0);
             balloon.GetComponent<Rigidbody2D>().isKinematic = true;
+            balloon.GetComponent<Rigidbody2D>().gravityScale = -0.03f;
+            foreach (DistanceJoint2D joint in balloon.GetComponents<DistanceJoint2D>())
+            {
+                joint.connectedBody = player.GetComponent<Rigidbody2D>();
+                joint.distance = 0.5f;
+                joint.enabled = false;
+            }
+            Trigger(balloon, 1, 1).GetComponent<BoxCollider2D>().enabled = false;
         }
         Make("learning", typeof(LearningHandler)).GetComponent<LearningHandler>().pauseButton = Make("pauseButton");
     }

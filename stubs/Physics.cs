@@ -1,6 +1,7 @@
-// Stand-in for Unity's plain physics: bodies that fall and move by their velocity, land on boxes
-// and stop at their sides, trigger entry, visibility to the main camera, box colliders for ray and
-// circle queries, joints, and the orthographic camera's screen maths. No friction, bounce or rotation.
+// Stand-in for Unity's plain physics: bodies that fall and move by their velocity, land on boxes,
+// slow there by the default friction and stop at their sides, hinges that hold and distance joints
+// that keep their connected body near, trigger entry, visibility to the main camera, box colliders
+// for ray and circle queries, and the orthographic camera's screen maths. No bounce or rotation.
 using System;
 using System.Collections.Generic;
 
@@ -20,6 +21,12 @@ namespace UnityEngine
         {
             velocity += force / mass * dt;
             force = Vector2.zero;
+            var hinge = GetComponent<HingeJoint2D>();
+            if (hinge != null && hinge.enabled)
+            {
+                velocity = Vector2.zero;
+                return;
+            }
             if (!isKinematic)
                 velocity += Physics2D.gravity * gravityScale * dt;
             transform.position += (Vector3)(velocity * dt);
@@ -53,8 +60,33 @@ namespace UnityEngine
         internal float distance;
     }
 
-    public class Joint2D : Behaviour { }
-    public class DistanceJoint2D : Joint2D { }
+    public class Joint2D : Behaviour
+    {
+        public Rigidbody2D connectedBody;
+    }
+
+    /// <summary>Keeps its non-kinematic connected body within distance of its own body after each step.</summary>
+    public class DistanceJoint2D : Joint2D
+    {
+        public float distance = 1f;
+
+        internal void Hold()
+        {
+            if (!enabled || connectedBody == null || connectedBody.isKinematic || !connectedBody.gameObject.activeInHierarchy)
+                return;
+            Vector2 at = transform.position, away = (Vector2)connectedBody.transform.position - at;
+            if (away.magnitude <= distance)
+                return;
+            Vector2 dir = away.normalized;
+            connectedBody.transform.position += (Vector3)(dir * (distance - away.magnitude));
+            var body = GetComponent<Rigidbody2D>();
+            Vector2 relative = connectedBody.velocity - (body != null ? body.velocity : Vector2.zero);
+            float apart = relative.x * dir.x + relative.y * dir.y;
+            if (apart > 0)
+                connectedBody.velocity -= dir * apart;
+        }
+    }
+
     public class HingeJoint2D : Joint2D { }
 
     public struct JointMotor2D
@@ -71,6 +103,8 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
+        /// <summary>The engine's default friction of a body resting on a box.</summary>
+        const float Friction = 0.4f;
 
         static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
         static HashSet<GameObject> visible = new HashSet<GameObject>();
@@ -94,12 +128,16 @@ namespace UnityEngine
                     Vector2 oldMin = box != null ? box.Min : Vector2.zero, oldMax = box != null ? box.Max : Vector2.zero;
                     body.Step(dt);
                     if (box != null && !body.isKinematic)
-                        Collide(body, box, oldMin, oldMax);
+                        Collide(body, box, oldMin, oldMax, dt);
                 }
                 var wheel = go.GetComponent<WheelJoint2D>();
                 if (wheel != null && wheel.enabled)
                     go.transform.eulerAngles = new Vector3(0, 0, go.transform.eulerAngles.z - wheel.motor.motorSpeed * dt);
             }
+            foreach (var go in Host.objects.ToArray())
+                if (go.inScene && go.activeInHierarchy)
+                    foreach (var joint in go.GetComponents<DistanceJoint2D>())
+                        joint.Hold();
             Triggers();
         }
 
@@ -112,9 +150,13 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Puts a moved body on top of a box it came down on, or against the side it came from.</summary>
-        static void Collide(Rigidbody2D body, BoxCollider2D box, Vector2 oldMin, Vector2 oldMax)
+        /// <summary>
+        /// Puts a moved body on top of a box it came down on, where friction slows it, or against
+        /// the side it came from.
+        /// </summary>
+        static void Collide(Rigidbody2D body, BoxCollider2D box, Vector2 oldMin, Vector2 oldMax, float dt)
         {
+            bool rests = false;
             foreach (var other in Boxes(~0))
             {
                 if (other.isTrigger || other.gameObject == body.gameObject || !box.Overlaps(other))
@@ -127,6 +169,7 @@ namespace UnityEngine
                 {
                     body.transform.position += new Vector3(0, oMax.y - min.y, 0);
                     body.velocity = new Vector2(body.velocity.x, 0);
+                    rests = true;
                 }
                 else if (oldMax.x <= oMin.x)
                 {
@@ -139,9 +182,14 @@ namespace UnityEngine
                     body.velocity = new Vector2(0, body.velocity.y);
                 }
             }
+            if (rests)
+            {
+                float slowing = Math.Max(0, Friction * -gravity.y * body.gravityScale * dt), speed = Math.Abs(body.velocity.x);
+                body.velocity = new Vector2(Math.Sign(body.velocity.x) * Math.Max(0, speed - slowing), body.velocity.y);
+            }
         }
 
-        /// <summary>Sends OnTriggerEnter2D to both objects of each pair that overlaps now and did not after the step before.</summary>
+        /// <summary>Sends OnTriggerEnter2D to both objects of each pair (of two objects) that overlaps now and did not after the step before.</summary>
         static void Triggers()
         {
             var boxes = new List<BoxCollider2D>(Boxes(~0));
@@ -154,7 +202,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider2D b = boxes[j];
-                    if (!(a.isTrigger || b.isTrigger) || !(aBody || b.GetComponent<Rigidbody2D>() != null) || !a.Overlaps(b))
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !(aBody || b.GetComponent<Rigidbody2D>() != null) || !a.Overlaps(b))
                         continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b)) && !touching.Contains((b, a)))

@@ -84,6 +84,14 @@ public class BonusTests : EngineTest
         Host.Frames(60);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Crates/coinCarrier"));
         Assert.Empty(GameObject.FindGameObjectsWithTag("Crates/energyCarrier"));
+
+        // Back on the start roof, friction takes the crate's speed off again.
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        body.isKinematic = false;
+        body.gravityScale = 0.5f;
+        player.transform.position = new Vector3(-1, 2.3f, 0);
+        Host.Frames(5);
+        Assert.InRange(speed + 20 - body.velocity.x, 0.1f, 0.25f);
     }
 
     [Fact]
@@ -121,31 +129,47 @@ public class BonusTests : EngineTest
     }
 
     [Fact]
-    public void TheBalloonLiftsZoomsOutHidesTheFogAndDropsOnAForeignTrigger()
+    public void TheBalloonCarriesTheCatUpAndForwardZoomsOutHidesTheFogUntilATapOrAForeignTrigger()
     {
         PlayGamesPlatform.Activate();
         Social.localUser.Authenticate(ok => { });
-        Level();
+        PlayCity();
+        player = GameObject.Find("Player");
         GameObject balloon = GameObject.Find("ballons0");
         Transform fog = GameObject.Find("fogLayer").transform;
-        Enter(GameObject.Find("ballonCrate"));
+        Host.Seconds(0.5f);
+        Vector3 from = player.transform.position;
+        OnCat(GameObject.Find("ballonCrate"));
         Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
-        Assert.Equal(player.transform.position.y + 0.5f, balloon.transform.position.y, 3);
         Assert.Equal(100f, fog.position.z);
         Assert.Contains("ACHIEVEMENT_FLEW_OVER_ID", PlayGamesPlatform.Instance.achievements);
         float x = balloon.transform.position.x;
         Host.Seconds(1);
         Assert.InRange(Camera.main.orthographicSize, 3.33f, 3.38f);
         Assert.Equal(x + 2, balloon.transform.position.x, 1);
+        Host.Seconds(2);
+        Assert.True(player.transform.position.y > from.y + 0.5f);
+        Assert.True(player.transform.position.x > from.x + 5);
+        Assert.InRange(Vector3.Distance(player.transform.position, balloon.transform.position), 0.4f, 0.51f);
         Enter(balloon, "Crate");
         Enter(balloon, "Bird");
         Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
-        Enter(balloon, "Untagged");
+
+        Host.Touch(TouchPhase.Began, Vector2.zero);
+        Host.Frames(1);
         Assert.False(balloon.GetComponent<BalloonScript>().isConnected);
         Assert.Equal(100f, fog.position.z);
+        float y = player.transform.position.y;
         Host.Seconds(1);
+        Assert.True(player.transform.position.y < y - 0.5f);
         Assert.InRange(Camera.main.orthographicSize, 2.9f, 3.0f);
         Assert.Equal(0f, fog.position.z);
+
+        OnCat(GameObject.Find("ballonCrate"));
+        Host.Seconds(2.1f);
+        Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
+        OnCat(GameObject.Find("bell"));
+        Assert.False(balloon.GetComponent<BalloonScript>().isConnected);
     }
 
     [Fact]

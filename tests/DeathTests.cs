@@ -128,11 +128,11 @@ public class DeathTests : EngineTest
     }
 
     [Fact]
-    public void TheUfoFollowsClimbsBeforeGroundAndCarriesACaughtCatUp()
+    public void TheUfoFollowsClimbsBeforeGroundCatchesACatAtItsLeastSpeedAndCarriesItOutOfSight()
     {
         PlayGamesPlatform.Activate();
         Social.localUser.Authenticate(ok => { });
-        Level(-1.5f, 0);
+        Level(-1.5f, 100);
         Transform nlo = GameObject.Find("NLO").transform;
         Vector3 from = nlo.position;
         Host.Seconds(1);
@@ -143,12 +143,21 @@ public class DeathTests : EngineTest
         Host.Seconds(0.2f);
         Assert.True(nlo.position.y > 1.5f + 0.15f);
 
-        OnCat(GameObject.Find("NLO"));
+        // Over the roofs, where the UFO sees no ground, the cat goes on at its least speed, 1.5.
+        nlo.GetComponent<NLOHandler>().spawn();
+        player.transform.position = new Vector3(-1.5f, 12, 0);
+        Camera.main.transform.position = new Vector3(-1.5f, 12, -11);
+        player.GetComponent<Rigidbody2D>().velocity = new Vector2(1.5f, 0);
+        for (int frame = 0; frame < 3000 && !handler.isCatotonic; frame++)
+            Host.Frames(1);
         Assert.True(handler.isCatotonic);
+        Assert.InRange(player.transform.position.x, 60, 90);
         Assert.Contains("ACHIEVEMENT_GONE_WITH_UFO_ID", PlayGamesPlatform.Instance.achievements);
         float y = player.transform.position.y;
         Host.Frames(10);
         Assert.Equal(y + 0.7f, player.transform.position.y, 2);
+        Host.Seconds(3);
+        Assert.True(Offered);
     }
 
     [Fact]

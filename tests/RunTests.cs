@@ -40,6 +40,15 @@ public class RunTests : EngineTest
         Assert.InRange(body.velocity.x, 1.5f, 1.5f + 4 * 0.02f);
         Assert.Equal(Mathf.RoundToInt(player.transform.position.x), player.GetComponent<ScoreHandler>().Points);
 
+        // A hop adds its 2 to the speed, and the roof's friction takes it back off.
+        Tap(TouchPhase.Began);
+        Tap(TouchPhase.Ended);
+        Assert.Equal(3.5f, body.velocity.x, 0.1f);
+        Host.Seconds(0.8f);
+        Assert.InRange(body.velocity.x, 2f, 3.3f);
+        Host.Seconds(0.7f);
+        Assert.InRange(body.velocity.x, 1.4f, 1.6f);
+
         Tap(TouchPhase.Began);
         Host.Seconds(0.3f);
         Assert.True(player.transform.position.y > 1.3f);

@@ -158,15 +158,18 @@ public class SceneryTests : EngineTest
     }
 
     [Fact]
-    public void AnAntennaSwingsOnlyWhileVisible()
+    public void AnAntennaSwingsOnlyWhileVisibleAndItsHingeHoldsItOnItsRoof()
     {
         Level();
         GameObject antenna = GameObject.Find("Antenn1(Clone)").transform.FindChild("body").gameObject;
         antenna.GetComponent<AntennScript>().needReset = true;
-        InView(antenna);
+        InView(antenna.transform.parent.gameObject);
         Host.Frames(1);
         Assert.False(antenna.GetComponent<Rigidbody2D>().isKinematic);
         Assert.True(antenna.GetComponent<HingeJoint2D>().enabled);
+        Vector3 at = antenna.transform.position;
+        Host.Seconds(1);
+        Assert.Equal(at, antenna.transform.position);
         antenna.transform.position = new Vector3(-100, 0, 0);
         Host.Frames(1);
         Assert.True(antenna.GetComponent<Rigidbody2D>().isKinematic);
