@@ -241,7 +241,8 @@ public static class Scenes
         CrateScript birdCrate = crate("birdCrate");
         birdCrate.bonusBird = true;
         birdCrate.flyingBird = bird;
-        GameObject breeder = Under(gameLayer, "breeder", typeof(SpriteRenderer), typeof(BreederCrateScript));
+        // The chicken, like the best marker, lives outside gameLayer, whose recycler destroys what it does not pool.
+        GameObject breeder = Make("breeder", typeof(SpriteRenderer), typeof(BreederCrateScript));
         breeder.tag = "Breeder";
         Trigger(breeder, 1, 1).GetComponent<BreederCrateScript>().breederXX = 3;
         Make("bestMarker", typeof(SpriteRenderer), typeof(BestMarkerScript)).GetComponent<BestMarkerScript>().levelType = levelType;
@@ -337,9 +338,11 @@ public static class Scenes
         Level(typeof(LevelCreatorCity), typeof(LevelLoaderCity), LevelType.City, new Vector3(-1.28f, 1.4f, 0));
     }
 
+    /// <summary>Halloween: its start building, cat and camera stand where its reload puts them.</summary>
     public static void Halloween()
     {
-        Level(typeof(LevelCreatorHalloween), typeof(LevelLoaderHalloween), LevelType.Halloween, new Vector3(-1.28f, 1.4f, 0));
+        Level(typeof(LevelCreatorHalloween), typeof(LevelLoaderHalloween), LevelType.Halloween, new Vector3(-2.3f, 6.7f, 0));
+        Camera.main.transform.position = new Vector3(0, 6, -11);
     }
 
     public static void WinterCity()
@@ -390,6 +393,8 @@ public static class Scenes
         Trigger(Make("rightStop", typeof(MainMenuColliderHandler)), 0.2f, 2).transform.position = new Vector3(3, -2, 0);
         Trigger(Make("leftStop", typeof(MainMenuColliderHandler)), 0.2f, 2).transform.position = new Vector3(-3, -2, 0);
         GameObject.Find("leftStop").GetComponent<MainMenuColliderHandler>().isChangeDirection = false;
+        // The walk-on stop has a turning one beyond it, still in view.
+        Trigger(Make("leftEnd", typeof(MainMenuColliderHandler)), 0.2f, 2).transform.position = new Vector3(-4.5f, -2, 0);
         Make("purchaser", typeof(Purchaser)).tag = "Purchaser";
         GameObject mainPanel = Make("MainPanel", typeof(IAPPanelHandler));
         var iap = mainPanel.GetComponent<IAPPanelHandler>();

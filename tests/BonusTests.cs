@@ -109,10 +109,14 @@ public class BonusTests : EngineTest
     }
 
     [Fact]
-    public void TheChickenMultipliesTheBirdsCoinsFliesUpAndComesBackAfterTenSeconds()
+    public void AfterARestartTheChickenMultipliesTheBirdsCoinsFliesUpAndComesBackAfterTenSeconds()
     {
         Level();
+        EndRunAt(10).SetActive(false);
+        Camera.main.GetComponent<LevelCreatorBase>().ReloadLevel();
+        Host.Frames(1);
         GameObject breeder = GameObject.Find("breeder"), bird = GameObject.Find("bird");
+        Assert.NotNull(breeder);
         float cameraY = Camera.main.transform.position.y;
         Assert.Equal(new Vector3(50, cameraY, 0), breeder.transform.position);
         Enter(bird);

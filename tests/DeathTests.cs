@@ -180,7 +180,8 @@ public class DeathTests : EngineTest
             scores.Energy = 100;
             Host.Touch(TouchPhase.Ended, Vector2.zero);
             Host.Seconds(0.5f);
-            Assert.True(Math.Abs(player.transform.position.y - 2.29f) < 0.01f, level + " " + player.transform.position);
+            float roof = GameObject.Find("startTilePosition").transform.position.y + 0.89f;
+            Assert.True(Math.Abs(player.transform.position.y - roof) < 0.01f, level + " " + player.transform.position);
             for (int frame = 0; frame < 3000 && !Offered; frame++)
             {
                 if (frame % 75 == 0 || frame % 75 == 10)

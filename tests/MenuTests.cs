@@ -98,8 +98,8 @@ public class MenuTests : EngineTest
         Rigidbody2D body = cat.GetComponent<Rigidbody2D>();
         Animator animator = cat.transform.GetChild(0).GetComponent<Animator>();
         Assert.Equal(1f, body.velocity.x);
-        // The right stop turns the cat, the left one lets it walk on: either way it then walks left.
-        for (int stop = 0; stop < 2; stop++)
+        // The right stop turns the cat, the left one lets it walk on, the left end turns it again.
+        foreach (float speed in new[] { -1f, -1f, 1f })
         {
             for (int i = 0; i < 500 && !walker.isRunPaused; i++)
                 Host.Frames(1);
@@ -112,12 +112,14 @@ public class MenuTests : EngineTest
                 Assert.Equal(x, cat.transform.position.x);
             }
             Assert.InRange(Time.time - stopped, 1, 3.05f);
-            Assert.Equal(-1f, body.velocity.x);
-            Assert.Equal(-1f, cat.transform.localScale.x);
+            Assert.Equal(speed, body.velocity.x);
+            Assert.Equal(speed, cat.transform.localScale.x);
             Assert.Equal(0, animator.GetInteger("animState"));
             Host.Seconds(1.1f);
             Assert.False(walker.isRunPaused);
         }
+        Host.Seconds(90);
+        Assert.InRange(cat.transform.position.x, -4.6f, 3.1f);
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class OfferTests : EngineTest
     }
 
     [Fact]
-    public void ALockedLevelOffersARestartForAVideoThreeTimesThenOnlyTheMenu()
+    public void ALockedLevelOffersARestartForAVideoThreeTimesThenOnlyTheMenuAndTheVideoRestartsOnTheStartRoof()
     {
         DeathMenu("HalloweenScene", 0);
         NextGiftIn(65);
@@ -72,6 +72,14 @@ public class OfferTests : EngineTest
             Assert.Equal(!restarts[i + 1], menu.transform.FindChild("returnMMButton").gameObject.activeSelf);
         }
         Assert.Equal(new[] { true, true, true, false }, restarts);
+
+        menu.GetComponent<ADHandler>().RetryLockedLevel();
+        GameObject cat = GameObject.Find("Player");
+        cat.GetComponent<Rigidbody2D>().isKinematic = false;
+        Host.Seconds(2);
+        Assert.False(cat.GetComponent<PlayerHandler>().IsDead);
+        Assert.Equal(7.59f, cat.transform.position.y, 0.02f);
+        Assert.True(cat.transform.position.x > -1.5f);
     }
 
     [Fact]

@@ -271,12 +271,12 @@ public class SceneryTests : EngineTest
         Vector3 middle = Vector3.Lerp(line.GetPosition(0), line.GetPosition(10), 0.5f);
         Assert.Equal(middle.y - 0.3f, line.GetPosition(5).y, 3);
 
-        cat.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        cat.transform.position = new Vector3(support.position.x, 2.3f, 0);
-        Host.Seconds(3);
-        cat.transform.position += new Vector3(30, 0, 0);
-        for (int i = 0; i < 150 && support.position != new Vector3(-60, -20, 0); i++)
-            Host.Frames(1);
+        // Halloween's gaps lie below its view: the remover is brought into view, then out of it.
+        Transform remover = cables.FindChild("remover");
+        InView(remover.gameObject);
+        Host.Frames(1);
+        remover.position += new Vector3(30, 0, 0);
+        Host.Frames(1);
         Assert.Equal(new Vector3(-60, -20, 0), support.position);
         Assert.Equal(cables.FindChild("end").position, line.GetPosition(10));
     }

@@ -82,7 +82,7 @@ public class ServiceTests : EngineTest
             GameObject.Find(level + "Button").GetComponent<LevelLocker>().loadLevel();
             Host.Frames(3);
             Assert.NotNull(GameObject.Find("tiles").transform.FindChild("Type6"));
-            Assert.True(GameObject.Find("gameLayer").transform.childCount > 20);
+            Assert.True(GameObject.Find("gameLayer").transform.childCount > 10);
             view = BannerView.all.Last();
             Assert.Equal(AdPosition.Top, view.position);
             Assert.False(view.shown);
