@@ -67,7 +67,12 @@ public static class Program
             types++;
         Console.WriteLine("Building types loaded: " + types);
         Console.WriteLine("Objects in gameLayer: " + GameObject.Find("gameLayer").transform.childCount);
-        Console.WriteLine(handler.IsDead ? "The cat fell into the killzone" : "20 seconds passed");
+        // How the run ended, as the game knows it: an enemy's kill leaves the cat in its death
+        // animation, the UFO and the smoke leave it catatonic, a fall leaves neither.
+        Console.WriteLine(!handler.IsDead ? "20 seconds passed"
+            : player.transform.GetChild(0).GetComponent<Animator>().GetInteger("animState") == 4 ? "An enemy caught the cat"
+            : !handler.isCatotonic ? "The cat fell into the killzone"
+            : GameObject.Find("smokes") != null ? "The cat ran into the smoke" : "The UFO carried the cat off");
         Console.WriteLine("Distance: " + score.Points + " m, coins: " + score.Coins + ", energy: " + score.Energy);
         Host.Frames(2);
         Console.WriteLine("Best distance saved for the City: " + ScoreHandler.getHighScoreFromDB(LevelType.City) + " m");

@@ -144,21 +144,9 @@ public static class Scenes
         startTile.GetComponent<buildingColliderScript>().includeBaseTile = true;
         startTile.GetComponent<buildingColliderScript>().offset = RoofOffset;
 
-        GameObject player = Player(typeof(PlayerHandler));
-        player.transform.position = start + new Vector3(-0.2f, 0.9f, 0);
-        player.GetComponent<PlayerHandler>().groundLayer = 1 << GroundLayer;
-        // Half gravity: a held jump then climbs on its 0.2 a step and reaches the roof bonuses.
-        player.GetComponent<Rigidbody2D>().gravityScale = 0.5f;
-        GameObject gameLayer = Make("gameLayer", typeof(CrateManager), typeof(ScreenshotManager), typeof(ShareScript));
-        gameLayer.GetComponent<CrateManager>().reloadTime = 3;
-        gameLayer.AddComponent<AudioSource>();
-        gameLayer.AddComponent<AudioSource>();
-        Make("energyImage");
-        Make("coinsImage");
-        Controls(player);
-
+        // The level's scripts start before the cat's, so that its costume finds what they build.
         GameObject camera = MainCamera(new Vector3(0, 0, -11));
-        camera.AddComponent<Camera2DFollow>().target = player.transform;
+        var follow = camera.AddComponent<Camera2DFollow>();
         camera.AddComponent(loader);
         // Just above the camera's view: a cat that the UFO carries out of sight ends its run there.
         Trigger(Under(camera, "ceiling", typeof(KillzoneScript)), 40, 2).transform.localPosition = new Vector3(0, 4, 0);
@@ -173,6 +161,20 @@ public static class Scenes
             city.farBackLayer.GetComponent<TargetFollowScript>().parallaxKoeff = new Vector3(0.8f, 0.8f, 0);
             city.nearBackLayer.GetComponent<TargetFollowScript>().parallaxKoeff = new Vector3(0.5f, 0.5f, 0);
         }
+
+        GameObject player = Player(typeof(PlayerHandler));
+        follow.target = player.transform;
+        player.transform.position = start + new Vector3(-0.2f, 0.9f, 0);
+        player.GetComponent<PlayerHandler>().groundLayer = 1 << GroundLayer;
+        // Half gravity: a held jump then climbs on its 0.2 a step and reaches the roof bonuses.
+        player.GetComponent<Rigidbody2D>().gravityScale = 0.5f;
+        GameObject gameLayer = Make("gameLayer", typeof(CrateManager), typeof(ScreenshotManager), typeof(ShareScript));
+        gameLayer.GetComponent<CrateManager>().reloadTime = 3;
+        gameLayer.AddComponent<AudioSource>();
+        gameLayer.AddComponent<AudioSource>();
+        Make("energyImage");
+        Make("coinsImage");
+        Controls(player);
         Crates(gameLayer, levelType);
         GameObject enemy = Under(tiles.transform.FindChild("gEnemies").gameObject, "enemy", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animator), typeof(SpriteRenderer), typeof(EnemyHandler));
         enemy.tag = "Enemy";
@@ -440,11 +442,18 @@ public static class Scenes
         snap.nextButton = Make("next", typeof(Button));
     }
 
-    /// <summary>The settings panel, inactive until opened: the cat's name and the costume carousel, one item per costume.</summary>
+    /// <summary>
+    /// The settings panel, inactive until opened: the cat's name, the costume carousel, one item
+    /// per costume, and the costumes' own purchase panel with its Buy button.
+    /// </summary>
     static void Settings(GameObject canvas, GameObject parent)
     {
-        GameObject settings = Under(canvas, "settings", typeof(SettingsMenuHandler));
+        GameObject settings = Under(canvas, "settings", typeof(SettingsMenuHandler), typeof(IAPPanelHandler));
         settings.GetComponent<SettingsMenuHandler>().parentPanel = parent;
+        var shop = settings.GetComponent<IAPPanelHandler>();
+        shop.IAPPanel = Under(settings, "IAPPanel");
+        shop.BuyButton = Under(shop.IAPPanel, "buy", typeof(Button)).GetComponent<Button>();
+        shop.IAPPanel.SetActive(false);
         Under(settings, "CatsName", typeof(InputField));
         GameObject list = Under(Under(settings, "costumes", typeof(ScrollRect)), "costumeList");
         foreach (var costume in CostumeSelector.costumeList)

@@ -65,6 +65,13 @@ public class CostumeTests : EngineTest
         Assert.True(antenna.GetComponent<EdgeCollider2D>().enabled);
         Level("CityScene");
         Assert.Equal("Standard(Clone)", Costume);
+
+        Opener.openAccessLevel(7);
+        CostumeSelector.setCurrentCostumeIndex(7);
+        Level("CityScene");
+        Assert.Equal("Ghost1(Clone)", Costume);
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("AntennBody"));
+        Assert.All(GameObject.FindGameObjectsWithTag("AntennBody"), a => Assert.False(a.GetComponent<EdgeCollider2D>().enabled));
     }
 
     [Fact]

@@ -141,15 +141,25 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void APaidAnswerOpensTheBoughtLevelOrCostume()
+    public void APaidAnswerOpensTheBoughtLevelOrCostumeEachFromItsOwnPanel()
     {
         Menu();
         Purchaser purchaser = GameObject.FindGameObjectWithTag("Purchaser").GetComponent<Purchaser>();
         Host.AnswerNextPurchasePaid();
         purchaser.BuyLevel(LevelType.Train);
         Assert.True(Locker(LevelType.Train).LevelOpened);
+
+        Locker(LevelType.Winter).loadLevel();
+        GameObject.Find("MainPanel").GetComponent<IAPPanelHandler>().hideIAPPanel();
+        GameObject settings = GameObject.Find("Canvas").transform.FindChild("settings").gameObject;
+        settings.GetComponent<SettingsMenuHandler>().showSettings();
+        Host.Frames(1);
+        IAPPanelHandler shop = settings.GetComponent<IAPPanelHandler>();
+        shop.showIAPPanel(Purchaser.kProductIDCatWitch);
+        Assert.True(shop.IAPPanel.activeSelf && shop.BuyButton.gameObject.activeInHierarchy);
         Host.AnswerNextPurchasePaid();
-        purchaser.BuyCat(Purchaser.kProductIDCatWitch);
+        shop.CallPurchasing();
+        Assert.True(Opener.isOpened(6));
         Host.Frames(1);
         Assert.Equal(6, CostumeSelector.getCurrentCostumeIndex());
         Assert.Equal("Witch(Clone)", GameObject.Find("Player").transform.GetChild(0).name);
