@@ -86,7 +86,7 @@ public class EnemyHandler : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.tag == "Player" && !plHandle.IsDead) {            
+        if (other.tag == "Player" && !plHandle.IsDead && !plHandle.isCatotonic) {            
             sm.DelayedScreenshot(0.9f);
             paused = true;
             _animator.SetInteger(_animState, 3);

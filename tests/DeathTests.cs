@@ -43,6 +43,8 @@ public class DeathTests : EngineTest
     [Fact]
     public void AnEnemyKillLeadsToTheOfferWhichYesPaysForThenEscapeRefusesTheDoubledOne()
     {
+        PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
         Level(10, 200);
         GameObject enemy = GameObject.Find("enemy");
         enemy.transform.position = new Vector3(12, 2.5f, 0);
@@ -53,7 +55,11 @@ public class DeathTests : EngineTest
         OnCat(GameObject.Find("enemy"));
         Assert.Equal(3, enemy.GetComponent<Animator>().GetInteger("animState"));
         Assert.True(handler.isCatotonic);
-        Host.Seconds(1.4f);
+        // The held cat leaves the enemy's trigger and enters it again: it is still killed once.
+        player.transform.position += Vector3.up * 2;
+        Host.Frames(1);
+        player.transform.position -= Vector3.up * 2;
+        Host.Seconds(1.38f);
         Assert.False(Offered);
         Host.Seconds(0.2f);
         Assert.True(Offered);
@@ -75,6 +81,7 @@ public class DeathTests : EngineTest
         Assert.True(respawn.gamePanel.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(handler.IsDead || handler.isCatotonic);
+        Assert.Single(PlayGamesPlatform.Instance.achievements, id => id == "ACHIEVEMENT_ENEMY_WINS_ID");
         Assert.NotNull(Physics2D.Raycast(player.transform.position, Vector2.down, 2, 1 << Scenes.GroundLayer).collider);
 
         OnCat(GameObject.Find("killzone"));
