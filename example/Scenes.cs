@@ -148,8 +148,6 @@ public static class Scenes
         GameObject camera = MainCamera(new Vector3(0, 0, -11));
         var follow = camera.AddComponent<Camera2DFollow>();
         camera.AddComponent(loader);
-        // Just above the camera's view: a cat that the UFO carries out of sight ends its run there.
-        Trigger(Under(camera, "ceiling", typeof(KillzoneScript)), 40, 2).transform.localPosition = new Vector3(0, 4, 0);
         var levelCreator = (LevelCreatorBase)camera.AddComponent(creator);
         levelCreator.tilePos = startTile;
         if (levelCreator is LevelCreatorCity city)
@@ -195,6 +193,9 @@ public static class Scenes
         GameObject nlo = Make("NLO", typeof(NLOHandler), typeof(AudioSource), typeof(SpriteRenderer));
         Trigger(nlo, 1, 1).transform.position = start + new Vector3(-12, 3, 0);
         nlo.GetComponent<NLOHandler>().groundLayer = 1 << GroundLayer;
+        // Rides a few units above the UFO, which stands still while it lifts the cat: a carried-off
+        // cat ends its run there within a second, a jumping one never reaches it.
+        Trigger(Under(nlo, "ceiling", typeof(KillzoneScript)), 2, 1).transform.localPosition = new Vector3(0, 3, 0);
 
         GameObject panel = Make("continuePanel", typeof(RespawnHandler));
         panel.tag = "ContinueRunQuestionPan";
@@ -207,7 +208,8 @@ public static class Scenes
         respawn.progressBar = Under(respawn.questionPanel, "progress", typeof(Slider)).GetComponent<Slider>();
         respawn.deathMenu = DeathMenu(levelType, analytics);
         GameObject killzone = Make("killzone", typeof(KillzoneScript), typeof(KillzoneFollow));
-        Trigger(killzone, 40, 2);
+        // Wider than twice the 22 units by which it trails a cat at the speed crate's speed.
+        Trigger(killzone, 60, 2);
         killzone.GetComponent<KillzoneFollow>().target = player.transform;
         killzone.GetComponent<KillzoneFollow>().shifting = new Vector3(0, -6, 0);
         Under(Make("Canvas"), "pauseMenu", typeof(TransitionManager)).SetActive(false);

@@ -41,6 +41,33 @@ public class DeathTests : EngineTest
     }
 
     [Fact]
+    public void ACatAtTheSpeedCratesSpeedThatFallsPastEveryRoofEndsItsRunInTheKillzone()
+    {
+        PlayCity();
+        player = GameObject.Find("Player");
+        respawn = GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>();
+        Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+        body.velocity = new Vector2(5, 0);
+        OnCat(GameObject.Find("speedUp"));
+        Assert.Equal(25, body.velocity.x, 0.5f);
+        // Held above the roofs at that speed, until the killzone trails the cat as far as it will.
+        body.isKinematic = true;
+        body.velocity = new Vector2(body.velocity.x, 0);
+        player.transform.position += Vector3.up * 10;
+        Host.Seconds(4);
+        body.isKinematic = false;
+        // No roof, wall or enemy stops the fall.
+        for (int frame = 0; frame < 500 && !respawn.deathMenu.activeSelf; frame++)
+        {
+            foreach (string holder in new[] { "gameLayer", "startTilePosition" })
+                foreach (BoxCollider2D box in GameObject.Find(holder).GetComponentsInChildren<BoxCollider2D>())
+                    box.enabled = false;
+            Host.Frames(1);
+        }
+        Assert.True(respawn.deathMenu.activeSelf);
+    }
+
+    [Fact]
     public void AnEnemyKillLeadsToTheOfferWhichYesPaysForThenEscapeRefusesTheDoubledOne()
     {
         PlayGamesPlatform.Activate();
@@ -163,7 +190,7 @@ public class DeathTests : EngineTest
         float y = player.transform.position.y;
         Host.Frames(10);
         Assert.Equal(y + 0.7f, player.transform.position.y, 2);
-        Host.Seconds(3);
+        Host.Seconds(0.8f);
         Assert.True(Offered);
     }
 

@@ -66,6 +66,22 @@ public class RunTests : EngineTest
     }
 
     [Fact]
+    public void AJumpHeldFromTheFirstTapLandsAndTheRunGoesOn()
+    {
+        Scene();
+        Tap(TouchPhase.Began);
+        Tap(TouchPhase.Ended);
+        Tap(TouchPhase.Began);
+        Host.Seconds(0.4f);
+        Tap(TouchPhase.Ended);
+        Assert.True(player.transform.position.y > 3);
+        Host.Seconds(2);
+        Assert.False(player.GetComponent<PlayerHandler>().IsDead);
+        Assert.Equal(2.29f, player.transform.position.y, 0.01f);
+        Assert.Equal(0f, body.velocity.y);
+    }
+
+    [Fact]
     public void ClicksDriveTheGameInTheEditorAndThePauseButtonStopsTime()
     {
         Host.Device(false, true);
