@@ -43,16 +43,12 @@ public class DeathTests : EngineTest
     [Fact]
     public void ACatAtTheSpeedCratesSpeedThatFallsPastEveryRoofEndsItsRunInTheKillzone()
     {
-        PlayCity();
-        player = GameObject.Find("Player");
-        respawn = GameObject.FindGameObjectWithTag("ContinueRunQuestionPan").GetComponent<RespawnHandler>();
+        Level(0, 0);
         Rigidbody2D body = player.GetComponent<Rigidbody2D>();
         body.velocity = new Vector2(5, 0);
         OnCat(GameObject.Find("speedUp"));
         Assert.Equal(25, body.velocity.x, 0.5f);
         // Held above the roofs at that speed, until the killzone trails the cat as far as it will.
-        body.isKinematic = true;
-        body.velocity = new Vector2(body.velocity.x, 0);
         player.transform.position += Vector3.up * 10;
         Host.Seconds(4);
         body.isKinematic = false;
