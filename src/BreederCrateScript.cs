@@ -49,11 +49,11 @@ public class BreederCrateScript : CrateScript
     {
         // The base handler throws a picked crate 10 left and 30 up. Saving and restoring keeps the
         // chicken where it was caught, so the climb starts from there.
-        curTargetPos = transform.position;
+        Vector3 caughtPos = transform.position;
 
         base.OnTriggerEnter2D(other);
 
-        transform.position = curTargetPos;
+        transform.position = caughtPos;
 
         // Same pickup condition as the base handler.
         if (other.tag == "Player" && !plHandle.IsDead && !plHandle.isCatotonic)
@@ -69,7 +69,7 @@ public class BreederCrateScript : CrateScript
                     }
                 }
                 // Flies 30 units straight up, then returns to breederXPos after 10 seconds.
-                curTargetPos += (Vector3.up * 30);
+                curTargetPos = caughtPos + (Vector3.up * 30);
                 lerp = true;
                 inPlay = false;
                 Invoke("placeAgain", 10);

@@ -122,6 +122,9 @@ public class BonusTests : EngineTest
         Enter(bird);
         Assert.Equal(1, scores.Coins);
         Enter(breeder);
+        // The level's own enemy enters the chicken's trigger during the climb; the climb goes on.
+        Host.Frames(2);
+        GameObject.Find("enemy").transform.position = breeder.transform.position;
         Host.Seconds(3);
         Assert.Equal(cameraY + 30, breeder.transform.position.y, 1);
         Enter(bird);
