@@ -63,7 +63,7 @@ public class BirdFlyScript : MonoBehaviour
         // Moves only while on screen. Speed is per physics step, not scaled by time.
         if (isVisible)
         {
-            transform.position += new Vector3(birdSpeed.x, birdSpeed.y, transform.position.z);
+            transform.position += new Vector3(birdSpeed.x, birdSpeed.y, 0);
         }
     }
 

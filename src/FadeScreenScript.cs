@@ -19,13 +19,14 @@ public class FadeScreenScript : MonoBehaviour {
 	public int drawDepth = -1000;
 
 	private void OnGUI() {
-		if (fadeDirection != 0)
+		// OnGUI runs for several events a frame; the fade steps on the one repaint.
+		if (fadeDirection != 0 && Event.current.type == EventType.Repaint)
 		{
 			alpha -= fadeDirection * fadeSpeed * Time.deltaTime;
 			alpha = Mathf.Clamp01(alpha);
 			
 			// A fade to clean stops at targetFaded instead of going all the way to 0.
-			if (alpha >= 1f || alpha <= targetFaded)
+			if ((fadeDirection < 0 && alpha >= 1f) || (fadeDirection > 0 && alpha <= targetFaded))
 			{
 				fadeDirection = 0;
 			}

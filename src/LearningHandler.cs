@@ -11,7 +11,7 @@ public class LearningHandler : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-	    if (Application.isEditor) {
+	    if (Application.isEditor || !Application.isMobilePlatform) {
             isMobile = false;
         }
         // Update still runs at timeScale 0, so input keeps being read while play is frozen.

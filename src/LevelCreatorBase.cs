@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -450,7 +451,8 @@ public abstract class LevelCreatorBase : MonoBehaviour
         // Tracks the highest ground edge still in play for the camera floor. If no edge remains,
         // the floor is -100.
         float minFollowerY = -100;
-        foreach (Transform child in gameLayer.transform)
+        // A copy of the children is walked, since sending one back to its pool moves it away.
+        foreach (Transform child in gameLayer.transform.Cast<Transform>().ToArray())
         {
             if (child.position.x < outX)
             {

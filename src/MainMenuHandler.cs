@@ -14,7 +14,7 @@ public class MainMenuHandler : MonoBehaviour {
 	
 	public float starsAppearing = 0.1f;
 	
-	private int sign = -1;
+	private int sign = 1;
 	
 	private SpriteRenderer stars1;
 	private SpriteRenderer stars2;
@@ -101,9 +101,9 @@ public class MainMenuHandler : MonoBehaviour {
 	}
 	
 	void Update() {
-		// Stars fade between two layers; the sign flips at each end of the 0..1 range.
+		// Stars fade between two layers; the sign turns down at 1 and up at 0.
 		if (starsAlphaLevel>=1 || starsAlphaLevel<=0) {
-			sign = sign*-1;
+			sign = starsAlphaLevel>=1 ? -1 : 1;
 		}
 		starsAlphaLevel = starsAlphaLevel + sign*starsAppearing*Time.deltaTime;
 		stars1.color = new Color(1, 1, 1, 1-starsAlphaLevel);

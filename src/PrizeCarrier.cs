@@ -69,7 +69,7 @@ public class PrizeCarrier : BonusCarrier
 				CostumeSelector.costumeList.TryGetValue (costumeId, out costumePath);
 				GameObject costume = Instantiate (Resources.Load (costumePath, typeof(GameObject))) as GameObject;
 				costume.transform.parent = transform;
-				costume.transform.position = Vector3.zero;
+				costume.transform.localPosition = Vector3.zero;
 				// The costume is shrunk to one third of its prefab scale.
 				costume.transform.localScale = costume.transform.localScale / 3;
 
@@ -89,7 +89,7 @@ public class PrizeCarrier : BonusCarrier
 				LevelLocker.puzzleList.TryGetValue(piceId, out pusrlePath);
 				GameObject puzzle = Instantiate (Resources.Load (pusrlePath, typeof(GameObject))) as GameObject;
 				puzzle.transform.parent = transform;
-				puzzle.transform.position = Vector3.zero;
+				puzzle.transform.localPosition = Vector3.zero;
 			}
 		}
 		

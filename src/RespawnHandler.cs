@@ -111,6 +111,7 @@ public class RespawnHandler : MonoBehaviour {
 	/// </summary>
 	public void positiveAnswer() {
 		stillNeededHash = -1;
+		questionPanel.SetActive (false);
 		scHandle.Energy = scHandle.Energy-neededRespawnEnergy;
 		if (nlo!=null) {
 			nloHandler.releaseCat ();
@@ -205,7 +206,7 @@ public class RespawnHandler : MonoBehaviour {
 			}
 		}
 		// With no ground found the player stays where it is now.
-		if (overloaded) {
+		if (!groundFinded) {
 			Debug.Log("Unable found forward ground!");
 			destForwardPos = player.transform.position;
 		}

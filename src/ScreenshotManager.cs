@@ -120,6 +120,7 @@ public class ScreenshotManager : MonoBehaviour {
 	IEnumerator MakeScreenshotInt (){
   		yield return new WaitForEndOfFrame ();
        playSound();
+       Destroy(screenshot);
       	// Centred square with a side of Screen.height. With 1920×1080 the x offset is 420. Assumes
       	// landscape.
       	screenshot=CaptureImage (Mathf.RoundToInt((Screen.width-Screen.height)/2),0, Screen.height,Screen.height);

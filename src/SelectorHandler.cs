@@ -44,7 +44,7 @@ public class SelectorHandler : MonoBehaviour {
 	
 	/// <summary>
 	/// Average spacing between neighbouring children sets the scaling range; the first child adds 0
-	/// to the sum.
+	/// to the sum, so it is divided by the gaps.
 	/// </summary>
 	private void init() {
 		Transform current = this.transform.GetChild(0);
@@ -55,7 +55,7 @@ public class SelectorHandler : MonoBehaviour {
 			sum+=Mathf.Abs(this.transform.GetChild(i).position.x - current.position.x);
 			current = this.transform.GetChild(i);
 		}
-		averegeDist = sum/count;
+		averegeDist = sum/(count-1);
 		this.transform.gameObject.GetComponentInParent<ScrollRect>().horizontal = updateable;
 		restoreSelection();
 	}

@@ -59,7 +59,7 @@ public class ShareScript : MonoBehaviour
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), APP_GP_URL);
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Look at my result in Cat Runner Game!");
 
-                intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+                intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
                 AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 

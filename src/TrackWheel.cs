@@ -292,6 +292,7 @@ public class TrackWheel : MonoBehaviour
 		freeRotation = true;
 		
 		float avgSpd = getAvgSpeed();
+		Array.Clear(lastSpeeds, 0, lastSpeedSize);
 		int dir = 1;
 		if (Mathf.Abs(avgSpd) != avgSpd)
 		{

@@ -133,6 +133,15 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
+    public enum EventType { Repaint }
+
+    /// <summary>The GUI event that OnGUI handles: the stand-in calls OnGUI once a frame, for its repaint.</summary>
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type { get { return EventType.Repaint; } }
+    }
+
     /// <summary>Keeps what was drawn in this frame's OnGUI pass.</summary>
     public static class GUI
     {

@@ -133,6 +133,12 @@ public class BonusTests : EngineTest
         Host.Seconds(7.1f);
         Assert.Equal(50f, breeder.transform.position.x);
         Assert.True(breeder.GetComponent<BreederCrateScript>().inPlay);
+
+        // In view, the bird flies by its speed and keeps its depth.
+        bird.transform.position = new Vector3(Camera.main.transform.position.x, cameraY, 1);
+        Host.Frames(3);
+        Assert.True(bird.transform.position.x < Camera.main.transform.position.x);
+        Assert.Equal(1f, bird.transform.position.z);
     }
 
     [Fact]

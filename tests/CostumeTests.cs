@@ -81,7 +81,7 @@ public class CostumeTests : EngineTest
         Transform pinkBow = list.GetChild(2);
         list.position = new Vector3(-3.6f, list.position.y, 0);
         Host.Frames(1);
-        Assert.Equal(0.6f + 0.4f * (1 - 0.4f / 1.75f), pinkBow.localScale.x, 3);
+        Assert.Equal(0.6f + 0.4f * (1 - 0.4f / 2), pinkBow.localScale.x, 3);
         Assert.Equal(0.6f, list.GetChild(0).localScale.x, 3);
         list.GetComponent<SelectorHandler>().OnDragOver();
         Host.Frames(300);

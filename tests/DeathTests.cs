@@ -99,6 +99,8 @@ public class DeathTests : EngineTest
         Assert.Equal(150, scores.Energy);
         Assert.Equal(x - 20, enemy.transform.position.x, 3);
         Assert.Equal(nloAt.x - 10, GameObject.Find("NLO").transform.position.x, 3);
+        // Escape while the cat is carried forward refuses nothing: the offer is already taken.
+        Host.Key(KeyCode.Escape);
         Host.Seconds(1);
         Assert.False(Offered);
         Assert.True(respawn.gamePanel.activeSelf);

@@ -237,9 +237,14 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
-    public void TheRecyclerDestroysUntaggedObjectsAndFreesCrates()
+    public void TheRecyclerDestroysUntaggedObjectsFreesCratesAndSendsNeighboursBackInOnePass()
     {
         Play("CityScene");
+        // The first tile and its two windows stand side by side in gameLayer.
+        List<Transform> building = InPlay("GroundMiddle", "WindowPattern").Where(t => t.position.x == 0).ToList();
+        Assert.Equal(3, building.Count);
+        foreach (Transform t in building)
+            t.position = new Vector3(-50, t.position.y, 0);
         GameObject stray = Scenes.Under(GameObject.Find("gameLayer"), "stray");
         stray.transform.position = new Vector3(-50, 0, 0);
         CrateScript crate = GameObject.Find("crate").GetComponent<CrateScript>();
@@ -248,6 +253,7 @@ public class LevelTests : EngineTest
         Host.Frames(1);
         Assert.True(stray == null);
         Assert.False(crate.inPlay);
+        Assert.All(building, t => Assert.NotEqual("gameLayer", t.parent.name));
     }
 
     [Fact]

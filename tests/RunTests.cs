@@ -82,7 +82,7 @@ public class RunTests : EngineTest
     }
 
     [Fact]
-    public void ClicksDriveTheGameInTheEditorAndThePauseButtonStopsTime()
+    public void ClicksDriveTheGameInTheEditorAndOnADesktopAndThePauseButtonStopsTime()
     {
         Host.Device(false, true);
         Scene();
@@ -104,6 +104,15 @@ public class RunTests : EngineTest
         handler.pauseGame();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(handler.GamePaused);
+
+        // A desktop build, out of the editor, lets the tutorial go on a click too.
+        Host.Device(false, false);
+        Scene();
+        Host.Frames(1);
+        Assert.Equal(0f, Time.timeScale);
+        Host.Mouse(Vector3.zero, up: true);
+        Host.Frames(1);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -338,6 +338,11 @@ public class SceneryTests : EngineTest
         script.FadeToBlack();
         Host.Seconds(3);
         Assert.Equal(1f, script.alpha);
+        // From below the clean target, a fade to black still goes all the way.
+        script.alpha = 0.1f;
+        script.FadeToBlack();
+        Host.Seconds(5);
+        Assert.Equal(1f, script.alpha);
     }
 
     [Fact]

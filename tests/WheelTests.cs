@@ -22,6 +22,13 @@ public class WheelTests : EngineTest
 
     bool Shown(string button) { return ((GameObject)typeof(TrackWheel).GetField(button).GetValue(track)).activeSelf; }
 
+    /// <summary>The prize the carrier shows stands at the carrier, mid-screen.</summary>
+    void AtCarrier(PrizeType type)
+    {
+        Transform carrier = track.carriers[(int)type].transform;
+        Assert.Equal(carrier.position, carrier.GetChild(carrier.childCount - 1).position);
+    }
+
     void Pointer(int sector) { GameObject.Find("sector" + sector).SendMessage("OnTriggerEnter2D", pointer.GetComponent<Collider2D>()); }
 
     [Fact]
@@ -82,17 +89,21 @@ public class WheelTests : EngineTest
     public void TheSectorsPayCostumesPuzzlePiecesAndEnergy()
     {
         Scene(0);
+        Camera.main.transform.position = new Vector3(5, 2, -10);
         Pointer(7);
         wheel.SendMessage("unlockPrize");
         int costume = CostumeSelector.getCurrentCostumeIndex();
         Assert.InRange(costume, 2, 8);
         Assert.True(track.carriers[(int)PrizeType.Character].activeSelf);
+        AtCarrier(PrizeType.Character);
         Pointer(10);
         wheel.SendMessage("unlockPrize");
         int pieces = 0;
         for (int level = 51; level <= 66; level++)
             pieces += Opener.isOpened(level) ? 1 : 0;
         Assert.Equal(1, pieces);
+        AtCarrier(PrizeType.Puzzle);
+        Camera.main.transform.position = new Vector3(0, 0, -10);
         Pointer(3);
         wheel.SendMessage("unlockPrize");
         track.getPrize();
