@@ -18,7 +18,7 @@ public class SettingsMenuHandler : MonoBehaviour {
 		parentPanel.SetActive(false);
 		this.gameObject.SetActive(true);
 		catsName = GameObject.Find("CatsName").GetComponent<InputField>();
-		catsName.text = PlayerPrefs.GetString("catsname");
+		catsName.text = PlayerPrefs.GetString(SettingsConsts.CATS_NAME_CODE);
 	}
 	
 	public void returnToParent() {
@@ -26,7 +26,7 @@ public class SettingsMenuHandler : MonoBehaviour {
 		this.gameObject.SetActive(false);
 		
 		// The name is saved before the costume is reselected.
-		PlayerPrefs.SetString("catsname", catsName.text);
+		PlayerPrefs.SetString(SettingsConsts.CATS_NAME_CODE, catsName.text);
 
 		//reselect costume
 		CostumeSelector player = GameObject.Find("Player").GetComponent<CostumeSelector>();

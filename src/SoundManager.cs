@@ -27,7 +27,7 @@ public class SoundManager : MonoBehaviour {
 	/// Only a stored volume of exactly 1 counts as on; a missing key reads 0, so sound starts off.
 	/// </summary>
 	public void checkTheSound() {
-		float soundVol = PlayerPrefs.GetFloat("soundvolume");
+		float soundVol = PlayerPrefs.GetFloat(SettingsConsts.SOUND_VOLUME);
 		if (soundVol==1) {
 			soundEnable(true);
 		} else {
@@ -52,6 +52,6 @@ public class SoundManager : MonoBehaviour {
 				soundOnButton.SetActive(true);
 			}
 		}
-		PlayerPrefs.SetFloat("soundvolume", AudioListener.volume);
+		PlayerPrefs.SetFloat(SettingsConsts.SOUND_VOLUME, AudioListener.volume);
 	}
 }

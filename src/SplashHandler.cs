@@ -26,13 +26,13 @@ public class SplashHandler : MonoBehaviour {
 	void Update() {
 		if (!selectionDone) {
 			selectionDone = true;
-			string alreadyPlayed = PlayerPrefs.GetString("alreadyplayed");
+			string alreadyPlayed = PlayerPrefs.GetString(SettingsConsts.ALREADY_PLAYED);
 			if (!"Y".Equals(alreadyPlayed)) {
-				PlayerPrefs.SetString("alreadyplayed", "Y");
+				PlayerPrefs.SetString(SettingsConsts.ALREADY_PLAYED, "Y");
 				PlayerPrefs.Save();
 				LevelManager.Load("CityScene", false);
 			} else {
-				string giftActivated = PlayerPrefs.GetString("giftnotificationactivated");
+				string giftActivated = PlayerPrefs.GetString(SettingsConsts.NOTIFED_ABOUT_GIFT);
 				if ("NOTIFIED".Equals(giftActivated) && GiftHandler.isGiftReady()) {
 					LevelManager.Load("GiftScene", false);
 				} else {
