@@ -100,7 +100,7 @@ public class GiftHandler : MonoBehaviour
             notifyText = targetNotificationMessage.text;
         }
         // The cast truncates the seconds, so for example 899.7 seconds becomes 899.
-        LocalNotification.SendNotification(notifyId, (long)(int)notifyAfterTimeSpan.TotalSeconds, "Cat Runner", notifyText, colorTmp, true, true, true, string.Empty, LocalNotification.NotificationExecuteMode.Inexact);
+        LocalNotification.SendNotification(notifyId, (long)notifyAfterTimeSpan.TotalSeconds, "Cat Runner", notifyText, colorTmp, true, true, true, string.Empty, LocalNotification.NotificationExecuteMode.Inexact);
         PlayerPrefs.SetString(SettingsConsts.NOTIFED_ABOUT_GIFT, "NOTIFIED");
     }
 

@@ -35,7 +35,7 @@ public class MainMenuSoundsHandler : MonoBehaviour {
             // Rerolls until the index changes. Random.Range(int, int) excludes the upper bound,
             // giving 0 to 4; with a single possible value this loop would never end.
             while (ras == nextAudioSource) {
-                nextAudioSource = Mathf.RoundToInt(UnityEngine.Random.Range (0, 5));
+                nextAudioSource = UnityEngine.Random.Range (0, 5);
             }
         }
     }

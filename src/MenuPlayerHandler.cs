@@ -34,7 +34,7 @@ public class MenuPlayerHandler : MonoBehaviour {
 		_playerRB.isKinematic = true;
 		_playerRB.velocity = Vector2.zero;
 		isRunPaused = true;
-		Invoke("startRun", Mathf.Round(Random.Range(1, 4)));
+		Invoke("startRun", Random.Range(1, 4));
 	}
 	
 	private void startRun() {

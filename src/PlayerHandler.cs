@@ -109,7 +109,7 @@ public class PlayerHandler : MonoBehaviour
 
     public void reanimator()
     { 
-        _animator = transform.GetChild(0).GetComponent<Animator>() as Animator;
+        _animator = transform.GetChild(0).GetComponent<Animator>();
     }
 	
     /// <summary>

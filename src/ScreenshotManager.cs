@@ -53,8 +53,8 @@ public class ScreenshotManager : MonoBehaviour {
     	}
     
 		// Half the gap between the sides plus borderPercent of the shorter side. With 1920×1080 at
-		// 5%: 840/2 + 54 = 474. The division is integer before rounding.
-		int horDelta = Mathf.RoundToInt ((scrHeight - scrWidth) / 2 + scrWidth * borderPercent / 100);
+		// 5%: 840/2 + 54 = 474, in integer arithmetic.
+		int horDelta = (scrHeight - scrWidth) / 2 + scrWidth * borderPercent / 100;
 
 		leftPanelTransform.anchoredPosition = new Vector2 (horDelta / 2, 0);
 		leftPanelTransform.sizeDelta = new Vector2 (horDelta, 0);
@@ -63,7 +63,7 @@ public class ScreenshotManager : MonoBehaviour {
 		rightPanelTransform.sizeDelta = new Vector2 (horDelta, 0);
 
 		// for top panel
-		topPanelTransform.sizeDelta = new Vector2 (0, Mathf.RoundToInt (scrWidth * borderPercent/ 50));
+		topPanelTransform.sizeDelta = new Vector2 (0, scrWidth * borderPercent/ 50);
     nameTransform.sizeDelta = new Vector2 (nameTransform.sizeDelta.x, topPanelTransform.sizeDelta.y);
     // Places the name just past the left panel, vertically centred in the top band.
     nameTransform.anchoredPosition =  new Vector2(horDelta + nameTransform.sizeDelta.x / 2, -0.5f * nameTransform.sizeDelta.y);
@@ -71,7 +71,7 @@ public class ScreenshotManager : MonoBehaviour {
     nameTransform.GetComponent<Text>().fontSize = Mathf.RoundToInt (topPanelTransform.sizeDelta.y / 3);
 
 		// Bottom band is bottomBorderPercent of the shorter side, e.g. 1080 × 15 / 100 = 162.
-		int vertDelta = Mathf.RoundToInt (scrWidth * bottomBorderPercent / 100);
+		int vertDelta = scrWidth * bottomBorderPercent / 100;
 		bottomPanelTransform.anchoredPosition = new Vector2 (0, vertDelta / 2);
 		bottomPanelTransform.sizeDelta = new Vector2 (0, vertDelta);
 
@@ -123,7 +123,7 @@ public class ScreenshotManager : MonoBehaviour {
        Destroy(screenshot);
       	// Centred square with a side of Screen.height. With 1920×1080 the x offset is 420. Assumes
       	// landscape.
-      	screenshot=CaptureImage (Mathf.RoundToInt((Screen.width-Screen.height)/2),0, Screen.height,Screen.height);
+      	screenshot=CaptureImage ((Screen.width-Screen.height)/2,0, Screen.height,Screen.height);
 	}
 
 	Texture2D CaptureImage (int x, int y, int width, int height)

@@ -59,7 +59,7 @@ public class SmokeScript : MonoBehaviour
 		// speedSign is flipped on a random 1 to 4 second timer, but the movement in LateUpdate
 		// never reads it.
 		speedSign = speedSign * -1;
-		Invoke("horizontalMovement", (float)Random.Range(1, 5));
+		Invoke("horizontalMovement", Random.Range(1, 5));
 	}
 
 	void OnBecameVisible() {

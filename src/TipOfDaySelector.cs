@@ -9,7 +9,7 @@ public class TipOfDaySelector : MonoBehaviour {
 		int countOfChildren = this.transform.childCount;
 		int selectedChild = Random.Range(0, countOfChildren);
 		for (int i=0; i<countOfChildren; i++) {
-			if (!(i==selectedChild)) {
+			if (i!=selectedChild) {
 				this.transform.GetChild(i).gameObject.SetActive(false);
 			}
 		}

@@ -14,7 +14,7 @@ public class buildingColliderScript : MonoBehaviour
 	{
 		coldr = GetComponent<BoxCollider2D> ();
 		if (coldr == null) {
-			Debug.LogError("Collider for "+name.ToString() + " not found ");
+			Debug.LogError("Collider for "+name + " not found ");
 		}
 	}
 
