@@ -39,12 +39,12 @@ public class CostumeSelector : MonoBehaviour
 	
 	public void reselectCostume(){
 		costume = transform.GetChild (0).gameObject;
-		string costum;
-		if (!costumeList.TryGetValue (getCurrentCostumeIndex (), out costum)) {
+		string costumePath;
+		if (!costumeList.TryGetValue (getCurrentCostumeIndex (), out costumePath)) {
 		    // An index with no entry falls back to the standard costume.
-		    costum = "Characters/Standard";
+		    costumePath = "Characters/Standard";
 		}		
-		selectCostume (costum);
+		selectCostume (costumePath);
 		AbstractCharacter character = GetComponentInChildren<AbstractCharacter>();
 		if (character != null) {
 			character.initCharacter();

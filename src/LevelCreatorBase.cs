@@ -100,10 +100,10 @@ public abstract class LevelCreatorBase : MonoBehaviour
         outofbounceX = transform.position.x - outofbounceXDepth;
         recycler(outofbounceX);
 
-        var childrenCount1 = gameLayer.transform.childCount;
+        var childrenCount = gameLayer.transform.childCount;
         // New tiles are spawned only while gameLayer holds fewer than childrenCountToContinue
         // children, which caps how far ahead the level is built.
-        if (childrenCount1 < childrenCountToContinue)
+        if (childrenCount < childrenCountToContinue)
         {
             spawnTile();
         }
@@ -392,13 +392,13 @@ public abstract class LevelCreatorBase : MonoBehaviour
         gameLayer.GetComponent<CrateManager>().FreeCrates();
 
         var allFlyLevelObjects = GameObject.FindGameObjectsWithTag("Bird");
-        BirdFlyScript mainProps;
+        BirdFlyScript birdScript;
         foreach (var fly in allFlyLevelObjects)
         {
-            mainProps = fly.GetComponent<BirdFlyScript>();
-            if (mainProps != null)
+            birdScript = fly.GetComponent<BirdFlyScript>();
+            if (birdScript != null)
             {
-                mainProps.resetCoins();
+                birdScript.resetCoins();
             }
         }
 

@@ -65,7 +65,7 @@ public class LevelCreatorCity : LevelCreatorBase
     override protected void changeLevelPresets()
     {
         int oldHLevel = this.heightLevel;
-        int param7 = 5;
+        int pointsStep = 5;
 
         base.changeLevelPresets();
         // Below 25 points the height change is undone, so early ground stays flat.
@@ -76,57 +76,57 @@ public class LevelCreatorCity : LevelCreatorBase
 
         // The thresholds run in rising order, and a later one overwrites an earlier one. Since
         // Range's maximum is exclusive, for example, above 25 points gaps are 1 to 2 blanks.
-        if (scHandle.Points > 5 * param7)
+        if (scHandle.Points > 5 * pointsStep)
         {
             this.blankSizeMax = 3;
         }
 
-        if (scHandle.Points > 10 * param7)
+        if (scHandle.Points > 10 * pointsStep)
         {
             this.blankSizeMin = 2;
         }
 
-        if (scHandle.Points > 15 * param7)
+        if (scHandle.Points > 15 * pointsStep)
         {
             this.blankSizeMax = 4;
         }
 
-        if (scHandle.Points > 20 * param7)
+        if (scHandle.Points > 20 * pointsStep)
         {
             this.blankSizeMin = 3;
         }
 
-        if (scHandle.Points > 25 * param7)
+        if (scHandle.Points > 25 * pointsStep)
         {
             this.blankSizeMax = 5;
         }
 
-        if (scHandle.Points > 35 * param7)
+        if (scHandle.Points > 35 * pointsStep)
         {
             this.blankSizeMin = 4;
         }
 
-        if (scHandle.Points > 45 * param7)
+        if (scHandle.Points > 45 * pointsStep)
         {
             this.blankSizeMax = 6;
         }
 
-        if (scHandle.Points > 55 * param7)
+        if (scHandle.Points > 55 * pointsStep)
         {
             this.blankSizeMin = 5;
         }
 
-        if (scHandle.Points > 75 * param7)
+        if (scHandle.Points > 75 * pointsStep)
         {
             this.blankSizeMax = 7;
         }
 
-        if (scHandle.Points > 95 * param7)
+        if (scHandle.Points > 95 * pointsStep)
         {
             this.blankSizeMin = 6;
         }
 
-        if (scHandle.Points > 110 * param7)
+        if (scHandle.Points > 110 * pointsStep)
         {
             this.blankSizeMax = 8;
         }

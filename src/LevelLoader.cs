@@ -30,13 +30,13 @@ public class LevelLoader : MonoBehaviour {
 
     protected void loadResource(string resourceName, Transform parent, string objectName) {
         try {
-            GameObject tmpBlank;
+            GameObject loaded;
             // A failed load or instantiate is logged and skipped, so one bad prefab does not stop
             // the rest of the level from loading.
-            tmpBlank = Instantiate(Resources.Load(resourceName, typeof(GameObject))) as GameObject;
-            tmpBlank.transform.parent = parent;
+            loaded = Instantiate(Resources.Load(resourceName, typeof(GameObject))) as GameObject;
+            loaded.transform.parent = parent;
             if (objectName != null) {
-                tmpBlank.name = objectName;
+                loaded.name = objectName;
             }
         } catch (Exception e) {
             Debug.Log("Error when instantiating : "+resourceName+" : "+e.ToString());

@@ -138,11 +138,11 @@ public class LevelLocker :  MonoBehaviour {
 	}
 
 	public static void RefreshLevelLockers(){
-		GameObject toPanel = GameObject.Find("MainPanel");
-		if(toPanel != null){
-			LevelLocker[] lockers = toPanel.transform.GetComponentsInChildren<LevelLocker>();
-			foreach(LevelLocker lock2 in lockers){
-				lock2.refreshView();
+		GameObject mainPanel = GameObject.Find("MainPanel");
+		if(mainPanel != null){
+			LevelLocker[] lockers = mainPanel.transform.GetComponentsInChildren<LevelLocker>();
+			foreach(LevelLocker locker in lockers){
+				locker.refreshView();
 			}
 		}
 	}

@@ -27,14 +27,14 @@ public class MainMenuSoundsHandler : MonoBehaviour {
     void Update () {
         audioDelay += Time.deltaTime;
         if (targetAudioDelay < audioDelay) {
-            int ras = nextAudioSource;
+            int playedSource = nextAudioSource;
             // Resetting to zero rather than subtracting the target drops any overshoot, so
             // intervals run slightly longer than the target.
             audioDelay = 0f;
-            this.audioSources [ras].Play ();
+            this.audioSources [playedSource].Play ();
             // Rerolls until the index changes. Random.Range(int, int) excludes the upper bound,
             // giving 0 to 4; with a single possible value this loop would never end.
-            while (ras == nextAudioSource) {
+            while (playedSource == nextAudioSource) {
                 nextAudioSource = UnityEngine.Random.Range (0, 5);
             }
         }

@@ -15,7 +15,7 @@ public class PlayerHandler : MonoBehaviour
     int _animState = Animator.StringToHash("animState");
 
     Animator _animator;
-    Rigidbody2D _player;
+    Rigidbody2D _rigidbody;
 
 	public float minXVelocity=1.5f;
 	public float xAccelerate = 4;
@@ -95,7 +95,7 @@ public class PlayerHandler : MonoBehaviour
         gameLayer = GameObject.Find("gameLayer");
         scHandle = GetComponent<ScoreHandler>();
 
-		_player = GetComponent<Rigidbody2D> ();
+		_rigidbody = GetComponent<Rigidbody2D> ();
 
         // Keeps the starting speed limits so spawn() can restore them after increaseSpeed or other
         // changes.
@@ -120,12 +120,12 @@ public class PlayerHandler : MonoBehaviour
     {
         if (!isDead && !isCatotonic)
         {
-            xVelocity = _player.velocity.x;
-            yVelocity = _player.velocity.y;
+            xVelocity = _rigidbody.velocity.x;
+            yVelocity = _rigidbody.velocity.y;
 
             if (jumpPress)
             {
-                particalJump(false);
+                partialJump(false);
             }
 
             //check grounded
@@ -153,7 +153,7 @@ public class PlayerHandler : MonoBehaviour
                 {
                     // Speeds up gradually on the ground until minXVelocity is reached, never
                     // slowing a faster runner.
-                    _player.velocity = new Vector2(xVelocity + xAccelerate * Time.deltaTime, yVelocity);
+                    _rigidbody.velocity = new Vector2(xVelocity + xAccelerate * Time.deltaTime, yVelocity);
                 }
 
             }
@@ -186,13 +186,13 @@ public class PlayerHandler : MonoBehaviour
             if (transform.position.x - deadXPos > deadMovingDelta)
             {
                 xVelocity = deadXVelocity * -1f;
-                _player.velocity = new Vector2(xVelocity, 0f);
+                _rigidbody.velocity = new Vector2(xVelocity, 0f);
             }
 
             if (deadXPos - transform.position.x > deadMovingDelta)
             {
                 xVelocity = deadXVelocity;
-                _player.velocity = new Vector2(xVelocity, 0f);
+                _rigidbody.velocity = new Vector2(xVelocity, 0f);
             }
             
         }
@@ -210,7 +210,7 @@ public class PlayerHandler : MonoBehaviour
             {
                 jumpPress = true;
 
-                particalJump(true);
+                partialJump(true);
                 secondaryJumpUsed = false;
             }
             else 
@@ -232,7 +232,7 @@ public class PlayerHandler : MonoBehaviour
                         resultJump = secondaryJumpForce * 10f;
                     }
 
-                    _player.AddForce(resultJump);
+                    _rigidbody.AddForce(resultJump);
                 }
             }
         }
@@ -249,7 +249,7 @@ public class PlayerHandler : MonoBehaviour
     /// The first call gives 20 percent of maxVelocity.y at once, 1 with the defaults; later calls
     /// add jumpForce.y per tick, 0.2 at a 0.02 step, until the total reaches maxVelocity.y.
     /// </summary>
-    private void particalJump(bool isInitial)
+    private void partialJump(bool isInitial)
     {
         if (isInitial)
         {
@@ -268,7 +268,7 @@ public class PlayerHandler : MonoBehaviour
 
         if (usedVerticalForce < maxVelocity.y)
         {
-            _player.velocity = new Vector2(xVelocity, yVelocity + currentVerticalForce);
+            _rigidbody.velocity = new Vector2(xVelocity, yVelocity + currentVerticalForce);
         }
         else
         {
@@ -284,7 +284,7 @@ public class PlayerHandler : MonoBehaviour
         killedByEnemy = false;
         isCatotonic = false;
 
-        _player.velocity = new Vector2(0f, 0f);
+        _rigidbody.velocity = new Vector2(0f, 0f);
 
         secondaryJumpUsed = false;
     }
@@ -345,7 +345,7 @@ public class PlayerHandler : MonoBehaviour
         deadXPos = transform.position.x;
 
         xVelocity = xVel;
-        _player.velocity = new Vector2(xVelocity, 0f);
+        _rigidbody.velocity = new Vector2(xVelocity, 0f);
 
         pauseGame();
     }
@@ -377,11 +377,11 @@ public class PlayerHandler : MonoBehaviour
         float xVel = value * jumpForce.x;
 
         // Clamps so a negative boost can bring horizontal speed to zero but never reverse it.
-        if (xVel + _player.velocity.x < 0f)
+        if (xVel + _rigidbody.velocity.x < 0f)
         {
-            xVel = _player.velocity.x * (-1f);
+            xVel = _rigidbody.velocity.x * (-1f);
         }
 
-        _player.velocity += new Vector2(xVel, 0f);
+        _rigidbody.velocity += new Vector2(xVel, 0f);
     }
 }

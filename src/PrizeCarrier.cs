@@ -85,9 +85,9 @@ public class PrizeCarrier : BonusCarrier
 			}else
 				if (prizeType.Equals(PrizeType.Puzzle) && (piceId != -1))
 			{
-				string pusrlePath;
-				LevelLocker.puzzleList.TryGetValue(piceId, out pusrlePath);
-				GameObject puzzle = Instantiate (Resources.Load (pusrlePath, typeof(GameObject))) as GameObject;
+				string puzzlePath;
+				LevelLocker.puzzleList.TryGetValue(piceId, out puzzlePath);
+				GameObject puzzle = Instantiate (Resources.Load (puzzlePath, typeof(GameObject))) as GameObject;
 				puzzle.transform.parent = transform;
 				puzzle.transform.localPosition = Vector3.zero;
 			}

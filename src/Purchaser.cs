@@ -337,9 +337,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
 		                        product.definition.storeSpecificId, failureReason));
 	}
 	
-	private void refreshCostume (int currenCostumeIndex)
+	private void refreshCostume (int costumeIndex)
 	{
-		CostumeSelector.setCurrentCostumeIndex(currenCostumeIndex);
+		CostumeSelector.setCurrentCostumeIndex(costumeIndex);
 		CostumeSelector cs = GameObject.Find("Player").GetComponent<CostumeSelector> ();
 		if (cs != null) {
 			cs.reselectCostume();

@@ -118,8 +118,8 @@ public class RespawnHandler : MonoBehaviour {
 			nlo.transform.position = nlo.transform.position + new Vector3(-10f, 0f, 0f);
 			nloHandler.CurrentSpeed = nloHandler.initialSpeed;
 		}
-		GameObject[] enmies = GameObject.FindGameObjectsWithTag("Enemy");
-		foreach (GameObject e in enmies) {
+		GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+		foreach (GameObject e in enemies) {
 			e.transform.position +=((Vector3.left)*20f);
 		}
 		playerLerp = true;
@@ -174,7 +174,7 @@ public class RespawnHandler : MonoBehaviour {
 	/// </summary>
 	private Vector3 foundForwardGround() {
 		// Probing stops going down once below this camera bound minus 1.28.
-		float camRightBorder = _c2f.minY - 1.28f;
+		float camBottomBorder = _c2f.minY - 1.28f;
 		bool groundFinded = false;
 		bool overloaded = false;
 		int tryCounter = 0;
@@ -195,7 +195,7 @@ public class RespawnHandler : MonoBehaviour {
 					if (hit.collider!=null) {
 						groundFinded=true;
 					} else {
-						if (destForwardPos.y>camRightBorder) {
+						if (destForwardPos.y>camBottomBorder) {
 							destForwardPos += Vector3.down/3;
 						}
 					}

@@ -38,23 +38,21 @@ public class ScreenshotManager : MonoBehaviour {
 		RectTransform bottomPanelTransform = GameObject.Find("BottomPanel").GetComponent<RectTransform>();
     	RectTransform nameTransform = GameObject.Find("CatRunnerText").GetComponent<RectTransform>();
 
-   	// Despite their names, after the swap below scrHeight holds the longer screen side and
-   	// scrWidth the shorter.
-   	int scrHeight = Screen.width;
-   	int scrWidth = Screen.height;
+   	int longSide = Screen.width;
+   	int shortSide = Screen.height;
     
-    	int tempValue=scrHeight;
-    	int tempValue1=scrWidth;
+    	int tempValue=longSide;
+    	int tempValue1=shortSide;
     
-    	if ( scrWidth > scrHeight )
+    	if ( shortSide > longSide )
     	{
-        	scrHeight = tempValue1;
-        	scrWidth = tempValue;
+        	longSide = tempValue1;
+        	shortSide = tempValue;
     	}
     
 		// Half the gap between the sides plus borderPercent of the shorter side. With 1920×1080 at
 		// 5%: 840/2 + 54 = 474, in integer arithmetic.
-		int horDelta = (scrHeight - scrWidth) / 2 + scrWidth * borderPercent / 100;
+		int horDelta = (longSide - shortSide) / 2 + shortSide * borderPercent / 100;
 
 		leftPanelTransform.anchoredPosition = new Vector2 (horDelta / 2, 0);
 		leftPanelTransform.sizeDelta = new Vector2 (horDelta, 0);
@@ -63,7 +61,7 @@ public class ScreenshotManager : MonoBehaviour {
 		rightPanelTransform.sizeDelta = new Vector2 (horDelta, 0);
 
 		// for top panel
-		topPanelTransform.sizeDelta = new Vector2 (0, scrWidth * borderPercent/ 50);
+		topPanelTransform.sizeDelta = new Vector2 (0, shortSide * borderPercent/ 50);
     nameTransform.sizeDelta = new Vector2 (nameTransform.sizeDelta.x, topPanelTransform.sizeDelta.y);
     // Places the name just past the left panel, vertically centred in the top band.
     nameTransform.anchoredPosition =  new Vector2(horDelta + nameTransform.sizeDelta.x / 2, -0.5f * nameTransform.sizeDelta.y);
@@ -71,7 +69,7 @@ public class ScreenshotManager : MonoBehaviour {
     nameTransform.GetComponent<Text>().fontSize = Mathf.RoundToInt (topPanelTransform.sizeDelta.y / 3);
 
 		// Bottom band is bottomBorderPercent of the shorter side, e.g. 1080 × 15 / 100 = 162.
-		int vertDelta = scrWidth * bottomBorderPercent / 100;
+		int vertDelta = shortSide * bottomBorderPercent / 100;
 		bottomPanelTransform.anchoredPosition = new Vector2 (0, vertDelta / 2);
 		bottomPanelTransform.sizeDelta = new Vector2 (0, vertDelta);
 

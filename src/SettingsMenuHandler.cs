@@ -29,9 +29,9 @@ public class SettingsMenuHandler : MonoBehaviour {
 		PlayerPrefs.SetString(SettingsConsts.CATS_NAME_CODE, catsName.text);
 
 		//reselect costume
-		CostumeSelector player = GameObject.Find("Player").GetComponent<CostumeSelector>();
-		if (player != null) {
-			player.reselectCostume();
+		CostumeSelector costumeSelector = GameObject.Find("Player").GetComponent<CostumeSelector>();
+		if (costumeSelector != null) {
+			costumeSelector.reselectCostume();
 		}
 	}
 	

@@ -349,26 +349,26 @@ public class TrackWheel : MonoBehaviour
 		int energy = 0;
 		int coins = 0;
 		int costId = 0;
-		int pise = 0;
+		int pieceId = 0;
 		if ((selectedSector == 1) || (selectedSector == 7))
 		{
 			//выдаем костюм
 			//узнаем сколько костюмов доступно
 			
-			int costumeCout = -1;
+			int costumeCount = -1;
 			foreach (int id in CostumeSelector.costumeList.Keys)
 			{
-				if (id > costumeCout)
+				if (id > costumeCount)
 				{
-					costumeCout = id;
+					costumeCount = id;
 				}
 			}
 			
 			
 			// The int Range excludes its max, so +1 lets the highest id be drawn. Ids 0 and 1 are
 			// never drawn.
-			costumeCout++;
-			costId = UnityEngine.Random.Range(2,costumeCout);
+			costumeCount++;
+			costId = UnityEngine.Random.Range(2,costumeCount);
 			Opener.openAccessLevel (costId);
 			
 			CostumeSelector.setCurrentCostumeIndex (costId);
@@ -384,8 +384,8 @@ public class TrackWheel : MonoBehaviour
 		if ((selectedSector == 4) || (selectedSector == 10))
 		{
 			// Puzzle pieces 1 to 16.
-			pise = UnityEngine.Random.Range(1,17);
-			LevelLocker.openPice(pise);
+			pieceId = UnityEngine.Random.Range(1,17);
+			LevelLocker.openPice(pieceId);
 		}else
 		if (selectedSector == 5)
 		{
@@ -435,10 +435,10 @@ public class TrackWheel : MonoBehaviour
 			currentCarrier.CostumeId = costId;		
 		}
 		
-		if (pise > 0)
+		if (pieceId > 0)
 		{
 			currentCarrier = getPrizeCarrier (PrizeType.Puzzle);
-			currentCarrier.PiceId = pise;
+			currentCarrier.PiceId = pieceId;
 		}
 
 		// getPrizeCarrier returns null when carriers holds no carrier of that type.
@@ -453,7 +453,7 @@ public class TrackWheel : MonoBehaviour
 	
 	private void prepareNewTurn(bool useCoins)
 	{
-		//Déctracking coins
+		//Deducting coins
 		_scoreHandler.Coins -= turnCost;
 		
 		if(useCoins)
