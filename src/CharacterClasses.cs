@@ -49,14 +49,14 @@ public abstract class AbstractCharacter : MonoBehaviour{
         // Crates are found by name among the direct children of "gameLayer". If none is found, the
         // fields keep their earlier values.
         if ((gameLayer = GameObject.Find("gameLayer"))) {
-            Transform t = GameObject.Find("gameLayer").transform;
+            Transform t = gameLayer.transform;
             for (int i = 0; i < t.childCount; i++) {
-                gameLayer = t.GetChild(i).gameObject;
-                if (gameLayer.name == "broomCrate") {
-                    broomCrate = gameLayer;
+                GameObject child = t.GetChild(i).gameObject;
+                if (child.name == "broomCrate") {
+                    broomCrate = child;
                 }
-                if (gameLayer.name == "ballonCrate") {
-                    ballonCrate = gameLayer;
+                if (child.name == "ballonCrate") {
+                    ballonCrate = child;
                 }
             }
         }

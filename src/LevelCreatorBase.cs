@@ -402,9 +402,8 @@ public abstract class LevelCreatorBase : MonoBehaviour
             }
         }
 
-        GameObject topHandlerObj = GameObject.Find("Player");
-        PlayerHandler topHandler = topHandlerObj.GetComponent<PlayerHandler>();
-        topHandler.spawn();
+        PlayerHandler playerHandler = player.GetComponent<PlayerHandler>();
+        playerHandler.spawn();
 
 
         GameObject tmpNlo = GameObject.Find("NLO");
@@ -422,7 +421,7 @@ public abstract class LevelCreatorBase : MonoBehaviour
 
         moveBackgroundsToStart();
         additionalReloadReset();
-        topHandler.pauseGame();
+        playerHandler.pauseGame();
     }
 
     virtual protected void setMinFollowerLevel(float minValue)

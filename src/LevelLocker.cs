@@ -6,7 +6,7 @@ public class LevelLocker :  MonoBehaviour {
 	
 	private const int MOVEMENT = 50;
 	
-	public LevelType levelType = new LevelType();
+	public LevelType levelType = LevelType.City;
 	
 	public GameObject[] lockPices = new GameObject[4];
 	

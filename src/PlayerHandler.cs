@@ -88,9 +88,7 @@ public class PlayerHandler : MonoBehaviour
 	// Use this for initialization
 	void Start () 
     {
-        // The buffer only needs to be non-empty; any ground hit counts, so its size of 25 has no
-        // link to respawn energy.
-        GroundOverlap = new Collider2D[BASE_RESPAWN_ENERGY];
+        GroundOverlap = new Collider2D[25];
 
         gameLayer = GameObject.Find("gameLayer");
         scHandle = GetComponent<ScoreHandler>();

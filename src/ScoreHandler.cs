@@ -221,24 +221,17 @@ public class ScoreHandler : MonoBehaviour
 
     public static int getHighScoreFromDB( LevelType type)
     {
-        int sum = dec(getScoreName(type), PlayerPrefs.GetString(getScoreHashName(type)));
-
-        return sum;
+        return dec(getScoreName(type), PlayerPrefs.GetString(getScoreHashName(type)));
     }
 
     private int getCoinsFromDB()
     {
-        int sum = dec("coins", PlayerPrefs.GetString("coins_hash"));
-
-
-        return sum;
+        return dec("coins", PlayerPrefs.GetString("coins_hash"));
     }
 
     private int getEnergyFromDB()
     {
-        int sum = dec("energy", PlayerPrefs.GetString("energy_hash"));
-
-        return sum;
+        return dec("energy", PlayerPrefs.GetString("energy_hash"));
     }
 
     /// <summary>
