@@ -64,7 +64,7 @@ public abstract class LevelCreatorBase : MonoBehaviour
     protected void releaseObject(Transform trns, Transform parent)
     {
         // Returning an object to the pool is just a parent change, and it keeps its position.
-        trns.gameObject.transform.parent = parent;
+        trns.parent = parent;
     }
 
     protected void releaseTypedObject(Transform trns, string typeName, string parentName)
@@ -189,7 +189,7 @@ public abstract class LevelCreatorBase : MonoBehaviour
             childNum = Random.Range(0, cnt);
             tmpPattern = gBlankPattern.GetChild(childNum).gameObject;
 
-            var patternName = tmpPattern.transform.gameObject.name;
+            var patternName = tmpPattern.name;
             // A pattern ending in "_l" is skipped after a left edge and one ending in "_r" is
             // skipped after a right edge. A skipped pattern is not retried and does not count as
             // placed.

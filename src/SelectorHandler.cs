@@ -56,7 +56,7 @@ public class SelectorHandler : MonoBehaviour {
 			current = this.transform.GetChild(i);
 		}
 		averegeDist = sum/(count-1);
-		this.transform.gameObject.GetComponentInParent<ScrollRect>().horizontal = updateable;
+		this.GetComponentInParent<ScrollRect>().horizontal = updateable;
 		restoreSelection();
 	}
 
@@ -127,7 +127,7 @@ public class SelectorHandler : MonoBehaviour {
 		}
 		for (int i=0; i<this.transform.childCount; i++) {
 			if (curName.Equals(this.transform.GetChild(i).name)) {
-				current = this.transform.GetChild(i).transform;
+				current = this.transform.GetChild(i);
 				currentIndex = i;
 				cameraX = mainCamera.transform.position.x;
 				curTargetPos = new Vector3(this.transform.position.x - current.position.x + cameraX, this.transform.position.y, this.transform.position.z);

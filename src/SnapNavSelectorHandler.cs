@@ -18,7 +18,7 @@ public class SnapNavSelectorHandler : SelectorHandler {
 		base.Update();
 		if (prevIndex!=currentIndex) {
 			for (int i=0; i<snapNavPanel.transform.childCount; i++) {
-				tmpObj = snapNavPanel.transform.GetChild(i).transform;
+				tmpObj = snapNavPanel.transform.GetChild(i);
 				if (i==currentIndex) {
 					tmpObj.FindChild("Full").gameObject.SetActive(true);
 					if (i==0) {
