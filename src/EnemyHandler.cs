@@ -5,7 +5,7 @@ public class EnemyHandler : MonoBehaviour {
     public LayerMask groundLayer;
     public float velocityX=1, xDiff = 0.2f, rayDist = 0.7f;
     private int direction = 1;
-    private Vector2 currPos, raycastDownPoint, raycastForwardPoint;
+    private Vector2 currPos, raycastDownDirection, raycastForwardDirection;
     private bool isVisible, paused;
 
     //Cached vars
@@ -33,18 +33,18 @@ public class EnemyHandler : MonoBehaviour {
             currPos = new Vector2(transform.position.x + xDiff * direction, transform.position.y);
             // The probe points diagonally down and ahead. With xDiff 0.2 and direction 1 it is
             // (1.2, -1).
-            raycastDownPoint = new Vector2((1 + xDiff) * direction, -1);
-            raycastForwardPoint = new Vector2(direction, 0);
+            raycastDownDirection = new Vector2((1 + xDiff) * direction, -1);
+            raycastForwardDirection = new Vector2(direction, 0);
 
             // No ground under the probe means a ledge, so turn back. Otherwise ground is present,
             // so check for a wall ahead.
-            if (Physics2D.Raycast(currPos, raycastDownPoint, rayDist, groundLayer).collider == null)
+            if (Physics2D.Raycast(currPos, raycastDownDirection, rayDist, groundLayer).collider == null)
             {
                 ChangeDirection();
             }
             else
             {
-                if (Physics2D.Raycast(currPos, raycastForwardPoint, rayDist, groundLayer).collider != null)
+                if (Physics2D.Raycast(currPos, raycastForwardDirection, rayDist, groundLayer).collider != null)
                 {
                     ChangeDirection();
                 }

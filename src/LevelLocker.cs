@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class LevelLocker :  MonoBehaviour {
 	
-	private const int MOVEMENT = 50;
+	private const int PIECES_OFFSET = 50;
 	
 	public LevelType levelType = LevelType.City;
 	
@@ -68,7 +68,7 @@ public class LevelLocker :  MonoBehaviour {
 		int pice = -1;
 		if (startPices.TryGetValue(type, out start)){
 			for (int i=0;i<4;i++){
-				pice = start + MOVEMENT + i;
+				pice = start + PIECES_OFFSET + i;
 				if (lockPices.Length>i && Opener.isOpened(pice) && lockPices[i] != null){
 					lockPices[i].SetActive(false);
 				}
@@ -85,7 +85,7 @@ public class LevelLocker :  MonoBehaviour {
 		}
 		if (startPices.TryGetValue(type, out start)){
 			for (int i=0;i<4;i++){
-				pice = start + MOVEMENT + i;
+				pice = start + PIECES_OFFSET + i;
 				if (!Opener.isOpened(pice)){
 					ret = false;
 				}
@@ -128,7 +128,7 @@ public class LevelLocker :  MonoBehaviour {
 	}
 	
 	public static void openPice(int piceId){
-		int pice = MOVEMENT + piceId;
+		int pice = PIECES_OFFSET + piceId;
 		Opener.openAccessLevel(pice);
 	}
 	

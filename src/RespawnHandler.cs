@@ -41,7 +41,7 @@ public class RespawnHandler : MonoBehaviour {
 	private bool playerLerp;
 	private Vector3 curLerpPos;
 
-	private float stillNeededHash;
+	private float offerToken;
 	
 	private void Start() {
 		player = GameObject.Find("Player");
@@ -88,8 +88,8 @@ public class RespawnHandler : MonoBehaviour {
 				gamePanel.SetActive (false);
 				// A fresh token per offer lets an answer cancel the pending timeout, since
 				// answering sets the token to -1.
-				stillNeededHash = Random.Range(0f, 1f);
-				InvokeRealTime("negativeAnswer", 7f, stillNeededHash);
+				offerToken = Random.Range(0f, 1f);
+				InvokeRealTime("negativeAnswer", 7f, offerToken);
 			} else {
 				playerDeath();
 			}
@@ -110,7 +110,7 @@ public class RespawnHandler : MonoBehaviour {
 	/// once.
 	/// </summary>
 	public void positiveAnswer() {
-		stillNeededHash = -1;
+		offerToken = -1;
 		questionPanel.SetActive (false);
 		scHandle.Energy = scHandle.Energy-neededRespawnEnergy;
 		if (nlo!=null) {
@@ -129,26 +129,25 @@ public class RespawnHandler : MonoBehaviour {
 	}
 	
 	public void negativeAnswer() {
-		stillNeededHash = -1;
+		offerToken = -1;
 		unpause();
 		playerDeath();
 	}
 
-	public void InvokeRealTime(string functionName, float delay, float hash) {
-		StartCoroutine(InvokeRealTimeHelper(functionName, delay, hash));
+	public void InvokeRealTime(string functionName, float delay, float token) {
+		StartCoroutine(InvokeRealTimeHelper(functionName, delay, token));
 	}
 
 	/// <summary>
 	/// Calls the named method by SendMessage after the delay, unless the token changed in between;
 	/// the progress bar fills over the same delay.
 	/// </summary>
-	IEnumerator InvokeRealTimeHelper(string functionName, float delay, float hash)
+	IEnumerator InvokeRealTimeHelper(string functionName, float delay, float token)
 	{
-		float thisHash = hash;
 		float timeElapsed = 0f;
 		progressBar.maxValue = delay;
 		progressBar.value = timeElapsed;
-		while(timeElapsed < delay && thisHash == stillNeededHash)
+		while(timeElapsed < delay && token == offerToken)
 		{
 			// adjust with Time.timeScale if you don't want to use real time
 			timeElapsed += Time.unscaledDeltaTime;
@@ -156,7 +155,7 @@ public class RespawnHandler : MonoBehaviour {
 			yield return null;
 		}
 		
-		if (thisHash == stillNeededHash) {
+		if (token == offerToken) {
 			SendMessage(functionName);
 		}
 	}

@@ -12,7 +12,7 @@ public class SelectorHandler : MonoBehaviour {
 	public float targetScale = 0.6f;
 	
 	public float minSensiveDistance = 0.001f;
-	private float averegeDist;
+	private float averageDist;
 	private float prevTime, ownDeltaTime;
 
 	protected Transform current;
@@ -55,7 +55,7 @@ public class SelectorHandler : MonoBehaviour {
 			sum+=Mathf.Abs(this.transform.GetChild(i).position.x - current.position.x);
 			current = this.transform.GetChild(i);
 		}
-		averegeDist = sum/(count-1);
+		averageDist = sum/(count-1);
 		this.GetComponentInParent<ScrollRect>().horizontal = updateable;
 		restoreSelection();
 	}
@@ -101,10 +101,10 @@ public class SelectorHandler : MonoBehaviour {
 				currentIndex = i;
 			}
 			
-			if (absX<averegeDist) {
+			if (absX<averageDist) {
 				// Scale grows linearly from targetScale to 1 as a child nears the centre; e.g. 0.6
 				// at half the spacing gives 0.8.
-				scale = targetScale + (1-targetScale)*(1-absX/averegeDist);
+				scale = targetScale + (1-targetScale)*(1-absX/averageDist);
 			} else {
 				scale = targetScale;
 			}		
