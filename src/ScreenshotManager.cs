@@ -42,11 +42,10 @@ public class ScreenshotManager : MonoBehaviour {
    	int shortSide = Screen.height;
     
     	int tempValue=longSide;
-    	int tempValue1=shortSide;
     
     	if ( shortSide > longSide )
     	{
-        	longSide = tempValue1;
+        	longSide = shortSide;
         	shortSide = tempValue;
     	}
     
