@@ -115,9 +115,9 @@ public class BalloonScript : MonoBehaviour
         if (isConnected)
         {
             transform.position += new Vector3(speedX * Time.deltaTime, 0, 0);
-            // While connected, the gravity scale drops by gravityReduce every step. Activate and
+            // While connected, the gravity scale grows by gravityReduce every step. Activate and
             // Deactivate put back the value read in Start.
-            _rigidbody.gravityScale -= gravityReduce;
+            _rigidbody.gravityScale += gravityReduce;
         }
 
         // rescaleCamera is set by Activate and Deactivate. It clears itself once the target size

@@ -183,6 +183,16 @@ public class BonusTests : EngineTest
         Assert.True(balloon.GetComponent<BalloonScript>().isConnected);
         OnCat(GameObject.Find("bell"));
         Assert.False(balloon.GetComponent<BalloonScript>().isConnected);
+
+        // A long flight tops out and comes down, as the balloon's gravity grows while it is hooked.
+        OnCat(GameObject.Find("ballonCrate"));
+        float top = player.transform.position.y;
+        for (int i = 0; i < 750; i++)
+        {
+            Host.Frames(1);
+            top = Math.Max(top, player.transform.position.y);
+        }
+        Assert.True(player.transform.position.y < top - 1);
     }
 
     [Fact]
